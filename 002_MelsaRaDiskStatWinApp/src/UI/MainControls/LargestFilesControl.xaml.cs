@@ -1,0 +1,108 @@
+using MelsaRa.DiskStat.WinApp.Logic;
+using MelsaRa.DiskStat.WinApp.Main;
+using MelsaRa.DiskStat.WinApp.UI.Controls;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MelsaRa.DiskStat.WinApp.UI.MainControls
+{
+    public partial class LargestFilesControl : BaseFilesControl
+    {
+        /// <summary>
+        /// Defaults to false, so the full list and all columns show until XAML sets Compact.
+        /// </summary>
+        public static readonly DependencyProperty CompactProperty = DependencyProperty.Register("Compact", typeof(bool), typeof(LargestFilesControl), new FrameworkPropertyMetadata(false, OnCompactChanged));
+
+        public bool Compact { get { return (bool) GetValue(CompactProperty); } set { SetValue(CompactProperty, value); } }
+
+        private static void OnCompactChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
+        {
+            (target as LargestFilesControl)?.UpdateCompact();
+        }
+
+        /// <summary>
+        /// In compact mode this returns a new collection of the ten largest files by SizeOnDisk,
+        /// e.g. 250 items give 10 and 4 items give 4. The cast assumes the caller passes a
+        /// FileObjectCollection.
+        /// </summary>
+        protected override System.Collections.IEnumerable GetFileObjectCollection(System.Collections.IEnumerable fileObjectCollection)
+        {
+            if (Compact == false)
+            {
+                return fileObjectCollection;
+            }
+
+            System.Collections.IEnumerable largestFilesCollection = new FileObjectCollection(((FileObjectCollection)fileObjectCollection).OrderByDescending(p => p.SizeOnDisk).Take(10));
+            return largestFilesCollection;
+        }
+
+        public LargestFilesControl()
+        {
+            InitializeComponent();
+
+            this.SortKeepingDataGrid = this.DataGrid;
+            // Rows are shown only where CheckFilterCurrentFolderOnly is true.
+            this.SortKeepingDataGrid.FilterItemCallback = this.FilterItem; // The second 'FilterItem' does NOT call the property 'Controls.CurrentFolderFilterControl.FilterItem'.
+            this.MarkAllCheckBox = this.DataGrid_MarkAllCheckBox;
+        }
+
+        private void DataGridRow_MouseRightButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            MainWindow.ThisMainWindow?.DiskStatContent.DataGridRow_MouseRightButtonUp(this.SortKeepingDataGrid, Main.Content.ContextMenuType.DataGridRow_FilteredFiles, sender, e);
+        }
+
+        /// <summary>
+        /// Compact mode stretches column 0 and hides every column but 0 and 2. Turning Compact off
+        /// does not show the columns again.
+        /// </summary>
+        protected void UpdateCompact()
+        {
+            // During construction the grid may not be assigned yet, and then nothing changes.
+            if (Compact && this.SortKeepingDataGrid != null)
+            {
+                this.SortKeepingDataGrid.Columns[0].Width = new DataGridLength(1, DataGridLengthUnitType.Star);
+
+                // Hide columns.
+                this.SortKeepingDataGrid.Columns[1].Visibility = Visibility.Collapsed;
+                for (int i = 3; i < this.SortKeepingDataGrid.Columns.Count; i++)
+                {
+                    this.SortKeepingDataGrid.Columns[i].Visibility = Visibility.Collapsed;
+                }
+            }
+        }
+
+        /// <summary>
+        /// This is the DataContext changed function so that the ItemsSource can be set in XAML to "{Binding LargestFilesStats}".
+        /// </summary>
+        public override void UpdateDataContext()
+        {
+            if (this.DataContext == null || this.DataContext is FileObject == false)
+            {
+                return;
+            }
+
+            // Sorts by column 2 descending first, then column 3 ascending for ties.
+            this.SetItemSource(((FileObject)this.DataContext).LargestFilesStats,
+                2, System.ComponentModel.ListSortDirection.Descending,
+                3, System.ComponentModel.ListSortDirection.Ascending);
+
+            // The mark-all header is refreshed here because new items can change its state.
+            this.UpdateMarkAllCheckBox();
+        }
+
+        public override void UpdateMarkAllCheckBox()
+        {
+            this.UpdateDataGridMarkAllHeaders();
+        }
+
+        /// <summary>
+        /// Non-FileObject items are always hidden.
+        /// </summary>
+        protected bool FilterItem(object e)
+        {
+            FileObject fileObject = e as FileObject;
+            return fileObject != null && fileObject.CheckFilterCurrentFolderOnly;
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Concurrent;
+using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
+using MelsaRa.Shared.Lib.Base.FileEx;
+
+
+namespace MelsaRa.DiskStat.FileSystem
+{
+    /// <summary>
+    /// Allocated size on disk of a native file, derived from cluster size, compression, sparse
+    /// state and small-file residency.
+    /// </summary>
+    public static class FileSizeOnDisk
+    {
+        /// <summary>
+        /// Cluster size keyed by root path and kept for the life of the process. A failed query is
+        /// cached as 0, so that root is never queried again.
+        /// </summary>
+        private static ConcurrentDictionary<string, uint> CluserSizeMapping = new ();
+
+        private static uint GetClusterSize(string drive)
+        {
+            if (drive == default || string.IsNullOrEmpty(drive))
+            {
+                return 0;
+            }
+
+            if (!CluserSizeMapping.TryGetValue(drive, out uint clusterSize))
+            {
+               // Cluster size is sectors per cluster times bytes per sector, for example 8 × 512 =
+               // 4096. The result is 0 when the call fails.
+               clusterSize = NativeMethods.GetDiskFreeSpaceW(drive, out uint SectorsPerCluster, out uint BytesPerSector, out _, out _) == 0
+                    ? 0 : SectorsPerCluster * BytesPerSector;
+               CluserSizeMapping.TryAdd(drive, clusterSize);
+            }
+
+            return clusterSize;
+        }
+
+        /// <summary>
+        /// Get size on disk
+        /// </summary>
+        /// <param name="abstractFile"></param>
+        /// <param name="useGetFileInformationByHandleEx"></param>
+        /// <returns></returns>
+        public static long Get(NativeFile abstractFile, bool useGetFileInformationByHandleEx)
+        {
+            try
+            {
+                // Online-only files hold no local clusters, and empty files take none, so both
+                // count as 0.
+                if (abstractFile == default || abstractFile.IsAvailableOnlineOnly || abstractFile.Size == 0)
+                {
+                    return 0;
+                }
+
+                // https://www.pinvoke.net/default.aspx/kernel32.getdiskfreespace
+                uint clusterSize = GetClusterSize(abstractFile.RootPath);
+
+                // if not optimized to Windows standard
+                if (abstractFile.IsCompressed || abstractFile.IsSparseFile)
+                {
+                    uint sizeLow = NativeMethods.GetCompressedFileSizeW(abstractFile.FullPath, out uint sizeHigh);
+                    // Rounds the stored (compressed or sparse) byte count up to whole clusters.
+                    // For example, 5000 bytes with 4096-byte clusters gives 8192.
+                    return ((((long)sizeHigh << 32) | sizeLow) + clusterSize - 1) / clusterSize * clusterSize;
+                }
+
+                // see :  https://devblogs.microsoft.com/oldnewthing/?p=70933/
+                // MFT resident data
+                if (abstractFile.Size < 900)
+                {
+                    if (useGetFileInformationByHandleEx)
+                    {
+                        SafeFileHandle safeFileHandle = GetFileHandle(abstractFile.FullPath);
+                        long retVal = 0;
+                        NativeMethods.FILE_STANDARD_INFO fileProperties = default;
+                        if (NativeMethods.GetFileInformationByHandleEx(safeFileHandle.DangerousGetHandle(), NativeMethods.FILE_INFO_BY_HANDLE_CLASS.FileStandardInfo, out fileProperties, (uint)Marshal.SizeOf(fileProperties)))
+                        {
+                            // An allocation smaller than one cluster is treated as resident data
+                            // and counted as 0.
+                            retVal = fileProperties.AllocationSize.ToInt64() < clusterSize ? 0 : fileProperties.AllocationSize.ToInt64();
+                        } else
+                        {
+                            // If the query fails, the logical size is rounded up to whole clusters
+                            // instead.
+                            retVal = abstractFile.Size;
+                            retVal = (retVal + clusterSize - 1) / clusterSize * clusterSize;
+                        }
+                        safeFileHandle.Dispose();
+                        return retVal;
+                    }
+
+                    // Without the handle query, every small file counts as 0.
+                    return 0;
+                }
+                // Ordinary case: 10000 bytes with 4096-byte clusters gives 12288.
+                return (abstractFile.Size + clusterSize - 1) / clusterSize * clusterSize;
+            }
+            catch
+            {
+                throw;
+            }
+        }
+
+        // method returns handle of opened file
+        // IntPtr is .net safe equivalent for (void *) and C style handles in general
+        private static SafeFileHandle GetFileHandle(string path)
+        {
+            // Backup semantics allows folders as well as files to be opened for the query.
+            return NativeMethods.CreateFile(path, NativeMethods.EFileAccess.FILE_GENERIC_READ, NativeMethods.EFileShare.Read, IntPtr.Zero, NativeMethods.ECreationDisposition.OpenExisting, NativeMethods.EFileAttributes.BackupSemantics, IntPtr.Zero);
+        }
+    }
+}
