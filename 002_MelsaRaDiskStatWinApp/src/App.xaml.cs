@@ -82,7 +82,7 @@ namespace MelsaRa.DiskStat.WinApp
 			asUI.ParseParameters(e.Args);
 			// Kept so Restart can pass the same arguments again.
 			Args = e.Args;
-			Config.DatabasePath = AppConfig.StartupPath;
+			FileSystem.Config.DatabasePath = AppConfig.StartupPath;
 
 			// language settings
 			UICulture.SetCurrentCulture((!string.IsNullOrEmpty(asUI.Param.LangCode)) ? asUI.Param.LangCode : AppConfig.LanguageCulture);

@@ -30,7 +30,7 @@ namespace MelsaRa.DiskStat.WinApp.Licensing
 		private void SaveEncryptedLicense(string license)
 		{
 			Config.Settings.License = license;
-			Config.Save(externalSettingsChanged: true);
+			Config.Save(forceSave: true);
 		}
 
 		public OOLicenseResult CheckLicenseLocal()

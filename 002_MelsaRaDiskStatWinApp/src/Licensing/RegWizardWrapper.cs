@@ -1,4 +1,4 @@
-global using ProductURI = MelsaRa.Shared.Lib.Base.Config.ProductURI;
+global using ProductURI = MelsaRa.DiskStat.WinApp.ProductURI;
 using MelsaRa.License.RegWizardLib.Logic;
 using MelsaRa.License.SharedLib;
 using MelsaRa.Shared.Lib.UI.Support;

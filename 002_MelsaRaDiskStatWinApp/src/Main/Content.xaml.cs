@@ -180,8 +180,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
             catch
             {
                 string fullPath = selectedItem?.FullPath ?? string.Empty;
-                MessageBoxEx.Show(string.Format(Resources.Content_OpenFileOrFolderInList_Error_Message, fullPath),
-                    Resources.Content_OpenFileOrFolderInList_Error_Title,
+                MessageBoxEx.Show(string.Format(Properties.Resources.Content_OpenFileOrFolderInList_Error_Message, fullPath),
+                    Properties.Resources.Content_OpenFileOrFolderInList_Error_Title,
                     MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
@@ -419,7 +419,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
             }
             else if (!AbstractOperations.DirectoryExists(path))
             {
-                MessageBoxEx.Show(Resources.Msg_InvalidPath_Text, Resources.Msg_InvalidPath_Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBoxEx.Show(Properties.Resources.Msg_InvalidPath_Text, Properties.Resources.Msg_InvalidPath_Title, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             else
             {
@@ -993,22 +993,22 @@ namespace MelsaRa.DiskStat.WinApp.Main
         {
             var contextMenu = new ContextMenu();
 
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Explore, null, Menu_Explore_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, null, Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, FileObject.IsAnyItemMarked));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, FileObject.IsAnyItemMarked));
 
             // Clearing all marks globally is offered only while something is marked.
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Paste, "CmdPastePath", Menu_ShellPaste_OnClick, IsPasteAllowed));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Paste, "CmdPastePath", Menu_ShellPaste_OnClick, IsPasteAllowed));
             if (SelectedFolder?.IsNewFolderAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_NewFolder, "CreateFolderPath", Menu_Edit_NewFolder_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_NewFolder, "CreateFolderPath", Menu_Edit_NewFolder_OnClick));
             }
 
             return contextMenu;
@@ -1017,54 +1017,54 @@ namespace MelsaRa.DiskStat.WinApp.Main
         private ContextMenu GetContextMenuForDataGridRow(FileObject fileObject)
         {
             var contextMenu = new ContextMenu();
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Explore, "ExplorerPath", Menu_Explore_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, "ExplorerPath", Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Actions_AnalyzeObject, "AnalyzeDiskPath", Menu_AnalyzeDrive_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Actions_AnalyzeObject, "AnalyzeDiskPath", Menu_AnalyzeDrive_OnClick));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_File_LoadAnalysis, "LoadDiskAnalysisPath", Menu_LoadAnalysis_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_File_SaveAnalysis, "MenuExportPath", Menu_SaveAnalysis_OnClick, (fileObject?.IsSubRoot == false && fileObject?.IsFolderAnalyzed == true)));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_File_LoadAnalysis, "LoadDiskAnalysisPath", Menu_LoadAnalysis_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_File_SaveAnalysis, "MenuExportPath", Menu_SaveAnalysis_OnClick, (fileObject?.IsSubRoot == false && fileObject?.IsFolderAnalyzed == true)));
             contextMenu.Items.Add(new Separator());
 
             // Marked is nullable: null shows both Select and Unselect, true shows only Unselect...
             // false shows only Select.
             if (fileObject?.Marked != false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Select, "SelectPath", Menu_SelectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_SelectRange_OnClick));
             }
 
             if (fileObject?.Marked != true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Unselect, "SelectPath", Menu_UnselectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_UnselectRange_OnClick));
             }
 
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, FileObject.IsAnyItemMarked));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, FileObject.IsAnyItemMarked));
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Cut, "CmdCutPath", Menu_ShellCut_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Paste, "CmdPastePath", Menu_ShellPaste_OnClick, IsPasteAllowed));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Cut, "CmdCutPath", Menu_ShellCut_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Paste, "CmdPastePath", Menu_ShellPaste_OnClick, IsPasteAllowed));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
             if (fileObject?.IsRenameAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_OnClick));
             }
 
             if (fileObject?.IsNewFolderAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_NewFolder, "CreateFolderPath", Menu_Edit_NewFolder_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_NewFolder, "CreateFolderPath", Menu_Edit_NewFolder_OnClick));
             }
 
             if (fileObject?.IsPropertiesAllowed == true)
             {
                 contextMenu.Items.Add(new Separator());
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_OnClick));
             }
 
             return contextMenu;
@@ -1075,21 +1075,21 @@ namespace MelsaRa.DiskStat.WinApp.Main
             var contextMenu = new ContextMenu();
             if (item?.Marked != false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Select, "SelectPath", Menu_SelectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_SelectRange_OnClick));
             }
 
             if (item?.Marked != true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Unselect, "SelectPath", Menu_UnselectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_UnselectRange_OnClick));
             }
 
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
             // For type rows the unmark-all state comes from the type itself rather than from the
             // global marked flag.
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, item?.IsAnyItemMarked == true));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, item?.IsAnyItemMarked == true));
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             return contextMenu;
@@ -1098,41 +1098,41 @@ namespace MelsaRa.DiskStat.WinApp.Main
         private ContextMenu GetContextMenuForDataGridRow_FilteredFiles(FileObject fileObject)
         {
             var contextMenu = new ContextMenu();
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Explore, null, Menu_Explore_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, null, Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
 
             if (fileObject?.Marked != false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Select, null, Menu_SelectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, null, Menu_SelectRange_OnClick));
             }
 
             if (fileObject?.Marked != true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Unselect, null, Menu_UnselectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, null, Menu_UnselectRange_OnClick));
             }
 
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, FileObject.IsAnyItemMarked));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAll_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAll_Click, FileObject.IsAnyItemMarked));
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Cut, "CmdCopyPath", Menu_ShellCut_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Cut, "CmdCopyPath", Menu_ShellCut_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
             if (fileObject?.IsRenameAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_OnClick));
             }
 
             if (fileObject?.IsPropertiesAllowed == true)
             {
                 contextMenu.Items.Add(new Separator());
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_OnClick));
             }
 
             return contextMenu;
@@ -1141,43 +1141,43 @@ namespace MelsaRa.DiskStat.WinApp.Main
         private ContextMenu GetContextMenuForDataGridRow_Duplicates(FileObject fileObject)
         {
             var contextMenu = new ContextMenu();
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Explore, null, Menu_Explore_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, null, Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
 
             if (fileObject?.Marked != false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Select, null, Menu_SelectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, null, Menu_SelectRange_OnClick));
             }
 
             if (fileObject?.Marked != true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Unselect, null, Menu_UnselectRange_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, null, Menu_UnselectRange_OnClick));
             }
 
             // In the duplicates view, mark and unmark all act on originals and duplicates of the
             // selected folder instead of the grid rows.
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAllOriginalsAndDuplicates_Click));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAllOriginalsAndDuplicates_Click, FileObject.IsAnyItemMarked));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_MarkAll, "CmdMarkAllPath", Menu_MarkAllOriginalsAndDuplicates_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_UnMarkAll, "CmdRemoveSelectionPath", Menu_UnMarkAllOriginalsAndDuplicates_Click, FileObject.IsAnyItemMarked));
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_MarkAllDuplicateFiles, "CmdSelectDuplicatesPath", Menu_MarkAllDuplicates_Click));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_MarkAllOriginalFiles, "CmdSelectOriginalsPath", Menu_MarkAllOriginals_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_MarkAllDuplicateFiles, "CmdSelectDuplicatesPath", Menu_MarkAllDuplicates_Click));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_MarkAllOriginalFiles, "CmdSelectOriginalsPath", Menu_MarkAllOriginals_Click));
 
             if (FileObject.IsAnyItemMarked)
             {
                 contextMenu.Items.Add(new Separator());
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_Delete, "CmdDeletePath", Menu_BatchProcessing_Delete_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_Delete, "CmdDeletePath", Menu_BatchProcessing_Delete_OnClick));
             }
 
             if (fileObject?.IsPropertiesAllowed == true)
             {
                 contextMenu.Items.Add(new Separator());
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_OnClick));
             }
 
             return contextMenu;
@@ -1188,64 +1188,64 @@ namespace MelsaRa.DiskStat.WinApp.Main
             var contextMenu = new ContextMenu();
             if (fileObject?.IsExpanded == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Collapse, "CollapsePath", Menu_Collapse_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Collapse, "CollapsePath", Menu_Collapse_OnClick));
             }
 
             if (fileObject?.IsExpanded == false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Expand, "ExpandPath", Menu_Expand_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Expand, "ExpandPath", Menu_Expand_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
 
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Explore, "ExplorerPath", Menu_Explore_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Open, "MenuImportPath", Menu_Open_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, "ExplorerPath", Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Actions_AnalyzeObject, "AnalyzeDiskPath", Menu_AnalyzeDrive_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Actions_AnalyzeObject, "AnalyzeDiskPath", Menu_AnalyzeDrive_OnClick));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_File_LoadAnalysis, "LoadDiskAnalysisPath", Menu_LoadAnalysis_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_File_SaveAnalysis, "MenuExportPath", Menu_SaveAnalysis_OnClick, (fileObject?.IsSubRoot == false && fileObject?.IsFolderAnalyzed == true)));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_File_LoadAnalysis, "LoadDiskAnalysisPath", Menu_LoadAnalysis_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_File_SaveAnalysis, "MenuExportPath", Menu_SaveAnalysis_OnClick, (fileObject?.IsSubRoot == false && fileObject?.IsFolderAnalyzed == true)));
             if (fileObject?.IsVirtualAndRootVolume == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Actions_RemoveAnalysis, null, Menu_Actions_RemoveAnalysis_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Actions_RemoveAnalysis, null, Menu_Actions_RemoveAnalysis_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
             if (fileObject?.Marked != false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Select, "SelectPath", Menu_Select_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_Select_OnClick));
             }
 
             if (fileObject?.Marked != true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Unselect, "SelectPath", Menu_Unselect_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_Unselect_OnClick));
             }
 
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_TreeView_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Cut, "CmdCutPath", Menu_ShellCut_TreeView_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Paste, "CmdPastePath", Menu_ShellPaste_TreeView_OnClick, IsPasteAllowed));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_TreeView_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Cut, "CmdCutPath", Menu_ShellCut_TreeView_OnClick, IsAnyFileOrFolderSelectedInDataGrid));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Paste, "CmdPastePath", Menu_ShellPaste_TreeView_OnClick, IsPasteAllowed));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_TreeView_OnClick, FileObject.IsAnyItemMarked));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_TreeView_OnClick, FileObject.IsAnyItemMarked));
             if (fileObject?.IsRenameAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_TreeView_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_TreeView_OnClick));
             }
 
             if (fileObject?.IsNewFolderAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_NewFolder, "CreateFolderPath", Menu_Edit_NewFolder_TreeView_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_NewFolder, "CreateFolderPath", Menu_Edit_NewFolder_TreeView_OnClick));
             }
 
             if (fileObject?.IsPropertiesAllowed == true)
             {
                 contextMenu.Items.Add(new Separator());
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_TreeView_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_TreeView_OnClick));
             }
 
             return contextMenu;
@@ -1254,39 +1254,39 @@ namespace MelsaRa.DiskStat.WinApp.Main
         private ContextMenu GetContextMenuForTreeMapItem(FileObject fileObject)
         {
             var contextMenu = new ContextMenu();
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Open, "MenuImportPath", Menu_Open_TreeMap_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Explore, "ExplorerPath", Menu_Explore_TreeMap_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Open, "MenuImportPath", Menu_Open_TreeMap_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, "ExplorerPath", Menu_Explore_TreeMap_OnClick));
             contextMenu.Items.Add(new Separator());
 
             if (fileObject?.Marked != false)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Select, "SelectPath", Menu_Select_TreeMap_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_Select_TreeMap_OnClick));
             }
 
             if (fileObject?.Marked != true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Unselect, "SelectPath", Menu_Unselect_TreeMap_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_Unselect_TreeMap_OnClick));
             }
 
             if (FileObject.IsAnyItemMarked)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_BatchProcessing_UnMarkGlobally, "CmdRemoveSelectionPath", Menu_BatchProcessing_UnMarkGlobally_OnClick));
             }
 
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_TreeMap_OnClick));
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Cut, "CmdCutPath", Menu_ShellCut_TreeMap_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Copy, "CmdCopyPath", Menu_ShellCopy_TreeMap_OnClick));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Cut, "CmdCutPath", Menu_ShellCut_TreeMap_OnClick));
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_TreeMap_OnClick, fileObject != null && !fileObject.IsVolumeOrSubRoot && !fileObject.IsRoot));
+            contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Delete, "CmdDeletePath", Menu_ShellDelete_TreeMap_OnClick, fileObject != null && !fileObject.IsVolumeOrSubRoot && !fileObject.IsRoot));
             if (fileObject?.IsRenameAllowed == true)
             {
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_TreeMap_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Rename, "RenamePath", Menu_Edit_Rename_TreeMap_OnClick));
             }
 
             if (fileObject?.IsPropertiesAllowed == true)
             {
                 contextMenu.Items.Add(new Separator());
-                contextMenu.Items.Add(CreateMenuItem(Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_TreeMap_OnClick));
+                contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Edit_Properties, "PropertiesPath", Menu_Edit_Properties_TreeMap_OnClick));
             }
 
             return contextMenu;
@@ -1662,7 +1662,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                     }
                     catch
                     {
-                        MessageBoxEx.Show(Resources.NewFolderDialog_Error_Msg, Resources.NewFolderDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBoxEx.Show(Properties.Resources.NewFolderDialog_Error_Msg, Properties.Resources.NewFolderDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -1685,7 +1685,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                     }
                     catch
                     {
-                        MessageBoxEx.Show(Resources.RenameDialog_Error_Msg, Resources.RenameDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBoxEx.Show(Properties.Resources.RenameDialog_Error_Msg, Properties.Resources.RenameDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -1711,16 +1711,16 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 // others.
                 if (fileObjects.Count == 1)
                 {
-                    string msg = string.Format(Resources.DeleteFileOneFile_Msg, fileObjects[0]);
-                    if (MessageBoxEx.Show(msg, Resources.DeleteFileOneFile_Msg_Title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+                    string msg = string.Format(Properties.Resources.DeleteFileOneFile_Msg, fileObjects[0]);
+                    if (MessageBoxEx.Show(msg, Properties.Resources.DeleteFileOneFile_Msg_Title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                     {
                         return;
                     }
                 }
                 else if (fileObjects.Count == 2)
                 {
-                    string msg = string.Format(Resources.DeleteMoreThanOneFile2_Msg, fileObjects[0]);
-                    string title = string.Format(Resources.DeleteMoreThanOneFile2_Msg_Title, fileObjects.Count);
+                    string msg = string.Format(Properties.Resources.DeleteMoreThanOneFile2_Msg, fileObjects[0]);
+                    string title = string.Format(Properties.Resources.DeleteMoreThanOneFile2_Msg_Title, fileObjects.Count);
                     if (MessageBoxEx.Show(msg, title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                     {
                         return;
@@ -1728,8 +1728,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 }
                 else if (fileObjects.Count > 2)
                 {
-                    string msg = string.Format(Resources.DeleteMoreThanOneFileN_Msg, fileObjects[0], fileObjects.Count - 1);
-                    string title = string.Format(Resources.DeleteMoreThanOneFileN_Msg_Title, fileObjects.Count);
+                    string msg = string.Format(Properties.Resources.DeleteMoreThanOneFileN_Msg, fileObjects[0], fileObjects.Count - 1);
+                    string title = string.Format(Properties.Resources.DeleteMoreThanOneFileN_Msg_Title, fileObjects.Count);
                     if (MessageBoxEx.Show(msg, title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                     {
                         return;

@@ -287,7 +287,7 @@ namespace MelsaRa.DiskStat.FileSystem.Database
             // A new transaction is started only when the commit succeeds.
             if (Commit())
             {
-                _ = BeginTransaction();
+                BeginTransaction();
             }
         }
 

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using MelsaRa.DiskStat.LibEngine.Configuration;
 using MelsaRa.DiskStat.WinApp.Logic;
-using MelsaRa.DiskStat.WinApp.Main.Content;
+using MelsaRa.DiskStat.WinApp.Main;
 using MelsaRa.DiskStat.WinApp.Properties;
 using MelsaRa.Shared.Lib.UI.Converter;
 using MelsaRa.Shared.Lib.UI.Support;

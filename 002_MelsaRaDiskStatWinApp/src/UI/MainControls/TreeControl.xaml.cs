@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using MelsaRa.DiskStat.WinApp.Logic;
 using MelsaRa.DiskStat.WinApp.Main;
-using MelsaRa.DiskStat.WinApp.Main.Content;
 
 namespace MelsaRa.DiskStat.WinApp.UI.MainControls
 {

@@ -1,7 +1,6 @@
 using MelsaRa.DiskStat.LibEngine.GlobalVariables;
 using MelsaRa.DiskStat.LibEngine.SysProcess;
 using MelsaRa.DiskStat.WinApp.Main;
-using MelsaRa.DiskStat.WinApp.Main.Content;
 using MelsaRa.DiskStat.WinApp.UI.Controls;
 using MelsaRa.DiskStat.WinApp.ViewModels;
 using MelsaRa.DiskStat.WinApp.ViewModels.Main.CommandHandling.ApplicationTaskHandling;
