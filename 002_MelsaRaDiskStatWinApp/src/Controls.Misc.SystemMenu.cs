@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using MelsaRa.DiskStat.LibEngine.Native;
+using MelsaRa.DiskStat.WinApp.Support;
 
 namespace MelsaRa.DiskStat.WinApp
 {

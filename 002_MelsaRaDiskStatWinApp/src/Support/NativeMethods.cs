@@ -6,7 +6,7 @@ namespace MelsaRa.DiskStat.WinApp.Support
     #region NativeMethods
 
     /// <summary>
-    /// Win32 imports used to find Notepad's edit control and set its text.
+    /// Win32 imports used to find Notepad's edit control and set its text, and to show a window's system menu.
     /// </summary>
     internal class NativeMethods
     {
@@ -18,6 +18,15 @@ namespace MelsaRa.DiskStat.WinApp.Support
 
         [DllImport("user32.dll")]
         internal static extern bool DestroyIcon(IntPtr handle);
+
+        [DllImport("user32.dll")]
+        internal static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
+
+        [DllImport("user32.dll")]
+        internal static extern int TrackPopupMenuEx(IntPtr hMenu, uint uFlags, int x, int y, IntPtr hWnd, IntPtr lptpm);
+
+        [DllImport("user32.dll")]
+        internal static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
     }
 
     #endregion NativeMethods
