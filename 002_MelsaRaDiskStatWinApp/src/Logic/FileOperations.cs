@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MelsaRa.DiskStat.WinApp.Logic;
 using MelsaRa.Shared.Lib.UI.Dialogs;
-using MelsaRa.DiskStat.WinApp.UI.Dialogs;
 using MelsaRa.DiskStat.WinApp.Logic.Miscellaneous;
 using System.Timers;
 

@@ -2,7 +2,6 @@ using MelsaRa.DiskStat.FileSystem;
 using MelsaRa.DiskStat.LibEngine.Configuration;
 using MelsaRa.DiskStat.LibUI.UIElements;
 using MelsaRa.DiskStat.WinApp.Licensing;
-using MelsaRa.DiskStat.WinApp.Logic.Source;
 using MelsaRa.License.SharedLib;
 using MelsaRa.Shared.Lib.Base.Logging;
 using MelsaRa.Shared.Lib.UI.Support;

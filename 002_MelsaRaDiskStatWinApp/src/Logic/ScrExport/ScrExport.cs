@@ -1,7 +1,6 @@
 using MelsaRa.DiskStat.WinApp.Support;
 using MelsaRa.DiskStat.WinApp.UI;
 using MelsaRa.DiskStat.WinApp.UI.Controls;
-using MelsaRa.DiskStat.WinApp.UI.Dialogs;
 using MelsaRa.Shared.Lib.UI.Dialogs;
 using System;
 using System.Linq;

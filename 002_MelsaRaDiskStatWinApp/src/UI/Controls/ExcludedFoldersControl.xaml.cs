@@ -1,5 +1,4 @@
 using MelsaRa.DiskStat.LibEngine.Configuration;
-using MelsaRa.DiskStat.LibEngine.Extensions;
 using MelsaRa.DiskStat.LibUI.UIElements;
 using MelsaRa.DiskStat.WinApp.Properties;
 using MelsaRa.DiskStat.WinApp.ViewModels;
@@ -9,8 +8,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using MelsaRa.DiskStat.LibEngine.Enums;
-using static MelsaRa.DiskStat.LibEngine.GlobalVariables.AppVariables;
 
 namespace MelsaRa.DiskStat.WinApp.UI.Controls
 {
@@ -61,7 +58,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         _ = UserSettings?.ExcludedFileObjects?.Remove(oldFolder);
 
       // After removing from list and new folder is not found than now add new folder
-      _ = UserSettings?.ExcludedFileObjects?.Add(Path.Combine(newFolder, "*"));
+      UserSettings?.ExcludedFileObjects?.Add(Path.Combine(newFolder, "*"));
 
       // Rebuilds the grid from the settings list, since the list is edited directly rather than
       // through the view model.
@@ -102,8 +99,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
     public void Update()
     {
-      ExcludedFolderList_ViewModel.InitListView(uiDataGrid: DataGrid,
-                                                excludedFileObjects: UserSettings?.ExcludedFileObjects);
+      ExcludedFolderList_ViewModel.InitListView(dataGrid: DataGrid,
+                                                excludedFiles: UserSettings?.ExcludedFileObjects);
       UpdateFoldersButtons();
     }
 

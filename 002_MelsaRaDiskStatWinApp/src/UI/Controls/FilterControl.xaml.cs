@@ -1,6 +1,5 @@
 using MelsaRa.DiskStat.LibEngine.Configuration;
 using MelsaRa.DiskStat.LibEngine.DataStructures;
-using MelsaRa.DiskStat.WinApp.Config;
 using MelsaRa.DiskStat.WinApp.Main;
 using MelsaRa.DiskStat.WinApp.Properties;
 using MelsaRa.DiskStat.WinApp.ViewModels;

@@ -1,8 +1,6 @@
 using MelsaRa.DiskStat.LibEngine.Configuration;
 using MelsaRa.DiskStat.WinApp.Logic.Navigation;
 using MelsaRa.DiskStat.WinApp.Support;
-using DiskStatFS.FileSystems;
-using MelsaRa.Management.EnvironmentFactory.BL.MelsaRa.Diagnostics;
 using System;
 using System.Windows;
 using System.Windows.Controls;

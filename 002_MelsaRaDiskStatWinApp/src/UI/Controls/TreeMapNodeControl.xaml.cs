@@ -1,12 +1,11 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Input;
 using System.Windows.Media;
 using MelsaRa.DiskStat.LibEngine.Configuration;
 using MelsaRa.DiskStat.WinApp.Logic;
-using MelsaRa.DiskStat.WinApp.Main;
+using static MelsaRa.DiskStat.WinApp.Main.Content;
 using MelsaRa.DiskStat.WinApp.Properties;
 using MelsaRa.Shared.Lib.UI.Converter;
 using MelsaRa.Shared.Lib.UI.Support;

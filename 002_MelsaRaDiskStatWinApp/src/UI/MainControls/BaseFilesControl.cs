@@ -14,7 +14,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
     /// <summary>
     /// Base of the list views: the derived control assigns its grid (and, where it has one, the
     /// mark-all header checkbox) after InitializeComponent. A DataContext change calls
-    /// UpdateDataContext, so each view refreshes its items from the new FileObject.
+    /// UpdateDataContext while the view is shown; a hidden tab is refreshed by Content when it is
+    /// selected.
     /// </summary>
     public class BaseFilesControl : UserControl
     {
@@ -30,7 +31,13 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
 
         public BaseFilesControl()
         {
-            DataContextChanged += (sender, e) => UpdateDataContext();
+            DataContextChanged += (sender, e) =>
+            {
+                if (IsVisible)
+                {
+                    UpdateDataContext();
+                }
+            };
         }
 
         /// <summary>

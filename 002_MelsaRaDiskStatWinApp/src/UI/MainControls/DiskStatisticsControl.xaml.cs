@@ -1,7 +1,4 @@
 using MelsaRa.DiskStat.FileSystem;
-using MelsaRa.DiskStat.Shared.Config;
-using MelsaRa.DiskStat.WinApp.UI.Lib;
-using MelsaRa.DiskStat.WinApp.UI.Lib.Config;
 using System.Windows;
 using System.Windows.Controls;
 

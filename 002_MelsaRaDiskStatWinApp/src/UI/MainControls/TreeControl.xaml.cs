@@ -4,6 +4,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using MelsaRa.DiskStat.WinApp.Logic;
 using MelsaRa.DiskStat.WinApp.Main;
+using static MelsaRa.DiskStat.WinApp.Main.Content;
 
 namespace MelsaRa.DiskStat.WinApp.UI.MainControls
 {

@@ -1,9 +1,7 @@
-using MelsaRa.DiskStat.LibEngine.GlobalVariables;
-using MelsaRa.DiskStat.LibEngine.SysProcess;
 using MelsaRa.DiskStat.WinApp.Main;
+using static MelsaRa.DiskStat.WinApp.Main.Content;
 using MelsaRa.DiskStat.WinApp.UI.Controls;
 using MelsaRa.DiskStat.WinApp.ViewModels;
-using MelsaRa.DiskStat.WinApp.ViewModels.Main.CommandHandling.ApplicationTaskHandling;
 using MelsaRa.Shared.Lib.UI;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -40,7 +38,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
     /// Right-click on a row is handed to the main content with the row menu type; nothing happens
     /// when there is no main window.
     /// </summary>
-    private void DataGridRow_MouseRightButtonUp(object sender, MouseButtonEventArgs e) => MainWindow.ThisMainWindow?.DiskStatContent.DataGridRow_MouseRightButtonUp(sortKeepingDataGrid: SortKeepingDataGrid, contextMenuType: ContextMenuType.DataGridRow, sender: sender, e: e);
+    private void DataGridRow_MouseRightButtonUp(object sender, MouseButtonEventArgs e) => MainWindow.ThisMainWindow?.DiskStatContent.DataGridRow_MouseRightButtonUp(dataGrid: SortKeepingDataGrid, contextMenuType: ContextMenuType.DataGridRow, sender: sender, e: e);
 
     public override void UpdateDataContext()
     {

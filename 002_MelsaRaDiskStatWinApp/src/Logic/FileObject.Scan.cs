@@ -1,0 +1,410 @@
+using MelsaRa.DiskStat.FileSystem;
+using MelsaRa.DiskStat.LibEngine.Configuration;
+using MelsaRa.Shared.Lib.Base.FileEx;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using static MelsaRa.Shared.Lib.Base.Logging.Internals;
+
+namespace MelsaRa.DiskStat.WinApp.Logic
+{
+    public partial class FileObject
+    {
+        #region Analysis data
+
+        private long? _size, _sizeOnDisk;
+        private long _fileCount;
+
+        /// <summary>
+        /// Set when a scan went through the folder, also one that was cancelled.
+        /// </summary>
+        private bool _hasData;
+
+        /// <summary>
+        /// Set when a scan of the node (or of a node above it) completed.
+        /// </summary>
+        private bool _analyzed;
+
+        /// <summary>
+        /// Sizes of a folder are known once it was scanned (null before); a group sums its items.
+        /// </summary>
+        public long? Size => IsFile ? ((AbstractFile)AbstractObject).Size : IsGroup ? Sum(p => p.Size) : _size;
+        public long? SizeOnDisk => IsFile ? ((AbstractFile)AbstractObject).SizeOnDisk : IsGroup ? Sum(p => p.SizeOnDisk) : _sizeOnDisk;
+
+        /// <summary>
+        /// Files below the node; 1 for a file.
+        /// </summary>
+        public long FileCount => IsFile ? 1 : IsGroup ? ChildList.Sum(p => p.FileCount) : _fileCount;
+
+        private long? Sum(Func<FileObject, long?> value)
+        {
+            long? sum = null;
+            foreach (var child in ChildList)
+            {
+                var childValue = value(child);
+                if (childValue.HasValue) sum = (sum ?? 0) + childValue;
+            }
+
+            return sum;
+        }
+
+        public bool IsFolderAnalyzed => _analyzed;
+        public bool HasFolderAnalysisData => IsGroup ? ChildList.Any(p => p.HasFolderAnalysisData) : _hasData;
+
+        /// <summary>
+        /// Clears the analysis of the node and of everything listed below it; the listings stay.
+        /// </summary>
+        public void ResetAll()
+        {
+            foreach (var fileObject in Descendants().Concat(new[] { this }).Where(p => !p.IsFile))
+            {
+                fileObject._size = fileObject._sizeOnDisk = null;
+                fileObject._fileCount = 0;
+                fileObject._hasData = fileObject._analyzed = false;
+                fileObject.RaiseTotals();
+            }
+
+            for (var group = Parent; group != null; group = group.Parent) group.RaiseTotals();
+        }
+
+        private void RaiseTotals()
+        {
+            RaisePropertyChanged(nameof(Size));
+            RaisePropertyChanged(nameof(SizeOnDisk));
+            RaisePropertyChanged(nameof(FileCount));
+            RaisePropertyChanged(nameof(PercentageOfUsedSpace));
+            RaisePropertyChanged(nameof(IsFolderAnalyzed));
+            RaisePropertyChanged(nameof(HasFolderAnalysisData));
+        }
+
+        /// <summary>
+        /// Adds a change of this node's totals to the folders above it that have totals.
+        /// </summary>
+        private void AdjustAncestors(long size, long sizeOnDisk, long fileCount)
+        {
+            if (size == 0 && sizeOnDisk == 0 && fileCount == 0) return;
+
+            for (var folder = Parent; folder != null; folder = folder.Parent)
+            {
+                if (!folder.IsGroup)
+                {
+                    if (folder._size == null) continue;
+                    folder._size += size;
+                    folder._sizeOnDisk += sizeOnDisk;
+                    folder._fileCount += fileCount;
+                }
+
+                folder.RaiseTotals();
+            }
+        }
+
+        /// <summary>
+        /// Excluded in the user settings; a folder is matched with a trailing separator, so
+        /// "C:\Windows\*" excludes C:\Windows itself.
+        /// </summary>
+        private bool IsExcluded => AppConfig.UserSettings.ExcludedFileObjects?.Exists(IsFile ? FullName : FileOps.AddMissingDirectorySeperator(FullName)) == true;
+
+        /// <summary>
+        /// Junctions, links and mount points are not followed (they would count data twice or
+        /// loop); folders of the cloud folders are.
+        /// </summary>
+        private bool IsSkippedReparsePoint => AbstractObject is AbstractFile { IsReparsePoint: true } && !AppConfig.UserSettings.CloudFolders.IsCloudObject(FullName, true);
+
+        #endregion
+
+        #region Scan
+
+        /// <summary>
+        /// Set up by MainWindow before each StartScan; a scan keeps the token and progress that
+        /// were set when it was started.
+        /// </summary>
+        public static class ScanProgressState
+        {
+            public enum StateType
+            {
+                Started,
+                Cancelled,
+                Finished,
+            }
+
+            public static CancellationTokenSource CancellationToken { get; set; }
+            public static IProgress<StateType> Progress { get; set; }
+        }
+
+        private sealed class ScanJob
+        {
+            public FileObject FileObject;
+            public CancellationToken Token;
+            public IProgress<ScanProgressState.StateType> Progress;
+        }
+
+        /// <summary>
+        /// Scans run one after the other on one background thread; the running one stays first in
+        /// the queue.
+        /// </summary>
+        private static readonly Queue<ScanJob> ScanQueue = new Queue<ScanJob>();
+        private static readonly object ScanLock = new object();
+        private bool _scanScheduled;
+
+        public static bool IsAnyScanRunningOrScheduled
+        {
+            get
+            {
+                lock (ScanLock) return ScanQueue.Count > 0;
+            }
+        }
+
+        /// <summary>
+        /// True while this node or a node above it is being scanned or waits for it.
+        /// </summary>
+        public bool IsScanRunningOrScheduled
+        {
+            get
+            {
+                for (var f = this; f != null; f = f.Parent)
+                {
+                    if (f._scanScheduled) return true;
+                }
+
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Queues a scan of the folder, volume, group or Computer; reports Started, then Finished
+        /// or Cancelled through ScanProgressState.Progress.
+        /// </summary>
+        public void StartScan()
+        {
+            if (IsFile) return;
+
+            var job = new ScanJob { FileObject = this, Token = ScanProgressState.CancellationToken?.Token ?? CancellationToken.None, Progress = ScanProgressState.Progress };
+            bool startThread;
+            lock (ScanLock)
+            {
+                ScanQueue.Enqueue(job);
+                startThread = ScanQueue.Count == 1;
+                _scanScheduled = true;
+            }
+
+            RaisePropertyChanged(nameof(IsScanRunningOrScheduled));
+            // Deep folder trees are scanned recursively, hence the larger stack.
+            if (startThread) new Thread(RunScans, 64 * 1024 * 1024) { IsBackground = true, Name = "Scan" }.Start();
+        }
+
+        private static void RunScans()
+        {
+            while (true)
+            {
+                ScanJob job;
+                lock (ScanLock) job = ScanQueue.Peek();
+
+                job.Progress?.Report(ScanProgressState.StateType.Started);
+                bool finished = false;
+                try
+                {
+                    job.FileObject.Scan(job.Token);
+                    finished = !job.Token.IsCancellationRequested;
+                }
+                catch (OperationCanceledException)
+                {
+                }
+                catch (Exception ex)
+                {
+                    Log?.Error("Scan " + job.FileObject.FullName, ex);
+                }
+
+                job.FileObject.OnScanFinished(finished);
+
+                bool more;
+                lock (ScanLock)
+                {
+                    ScanQueue.Dequeue();
+                    job.FileObject._scanScheduled = ScanQueue.Any(p => p.FileObject == job.FileObject);
+                    more = ScanQueue.Count > 0;
+                }
+
+                job.FileObject.RaisePropertyChanged(nameof(IsScanRunningOrScheduled));
+                job.Progress?.Report(finished ? ScanProgressState.StateType.Finished : ScanProgressState.StateType.Cancelled);
+                if (!more) return;
+            }
+        }
+
+        /// <summary>
+        /// Called on the scan thread when a scan of this node ended, before Finished or Cancelled
+        /// is reported.
+        /// </summary>
+        partial void OnScanFinished(bool finished);
+
+        private void Scan(CancellationToken token)
+        {
+            if (IsGroup)
+            {
+                _analyzed = false;
+                foreach (var child in ChildList.ToArray()) child.Scan(token);
+                _analyzed = true;
+                RaiseTotals();
+                return;
+            }
+
+            if (!CanList) return;
+
+            long size = _size ?? 0, sizeOnDisk = _sizeOnDisk ?? 0, fileCount = _fileCount;
+            try
+            {
+                ScanFolder(token);
+            }
+            finally
+            {
+                // Folders above a scanned folder follow its new totals.
+                AdjustAncestors((_size ?? 0) - size, (_sizeOnDisk ?? 0) - sizeOnDisk, _fileCount - fileCount);
+                if (IsVolume && AbstractObject.IsVirtual) VirtualFiles.ReleaseMemoryDatabase((AbstractVolume)AbstractObject);
+            }
+        }
+
+        /// <summary>
+        /// Lists the folder anew without excluded objects and totals it from its files and its
+        /// scanned subfolders. A cancelled scan leaves the totals found so far.
+        /// </summary>
+        private void ScanFolder(CancellationToken token)
+        {
+            token.ThrowIfCancellationRequested();
+
+            long size = 0, sizeOnDisk = 0, fileCount = 0;
+            bool completed = false;
+            _hasData = true;
+            _analyzed = false;
+            try
+            {
+                foreach (var child in ListChildren(true))
+                {
+                    if (child.IsFile)
+                    {
+                        size += child.Size ?? 0;
+                        sizeOnDisk += child.SizeOnDisk ?? 0;
+                        fileCount++;
+                    }
+                    else if (!child.IsSkippedReparsePoint)
+                    {
+                        try
+                        {
+                            child.ScanFolder(token);
+                        }
+                        finally
+                        {
+                            size += child._size ?? 0;
+                            sizeOnDisk += child._sizeOnDisk ?? 0;
+                            fileCount += child._fileCount;
+                        }
+                    }
+                }
+
+                completed = true;
+            }
+            finally
+            {
+                _size = size;
+                _sizeOnDisk = sizeOnDisk;
+                _fileCount = fileCount;
+                _analyzed = completed;
+                RaiseTotals();
+                foreach (var child in ChildList) child.RaisePropertyChanged(nameof(PercentageOfUsedSpace));
+            }
+        }
+
+        #endregion
+
+        #region Changes on disk
+
+        private FileSystemWatcher Watcher;
+        private static string PendingSelectionPath;
+        private static Action<FileObject> PendingSelectionCallback;
+
+        /// <summary>
+        /// Keeps the listed folders of a drive on disk in step with files and folders created,
+        /// deleted and renamed, for example by the file operations.
+        /// </summary>
+        private void StartWatcher()
+        {
+            if (!IsVolume || !IsOnDisk || !((AbstractVolume)AbstractObject).IsReady) return;
+
+            try
+            {
+                Watcher = new FileSystemWatcher(FullName) { IncludeSubdirectories = true, NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName };
+                Watcher.Created += (sender, e) => OnUIAsync(() => AddCreated(e.FullPath));
+                Watcher.Deleted += (sender, e) => OnUIAsync(() => RemoveDeleted(e.FullPath));
+                Watcher.Renamed += (sender, e) => OnUIAsync(() => Rename(e.OldFullPath, e.FullPath));
+                Watcher.EnableRaisingEvents = true;
+            }
+            catch (Exception ex)
+            {
+                Log?.Debug("FileSystemWatcher {0}: {1}", FullName, ex.Message);
+                Watcher?.Dispose();
+                Watcher = null;
+            }
+        }
+
+        /// <summary>
+        /// Calls selectFolder with the node of the folder as soon as the tree has it: right away
+        /// when its parent folder is listed, else when the drive reports the folder.
+        /// </summary>
+        public static void RegisterFolderForSelectionWhenCreated(string path, Action<FileObject> selectFolder)
+        {
+            PendingSelectionPath = path;
+            PendingSelectionCallback = selectFolder;
+            AllDrives.FirstOrDefault(p => p.IsOnDisk && p.IsWithinPath(path))?.AddCreated(path);
+        }
+
+        private bool IsWithinPath(string path) => path.StartsWith(FileOps.AddMissingDirectorySeperator(FullName), StringComparison.OrdinalIgnoreCase);
+
+        private void AddCreated(string fullPath)
+        {
+            var created = Find(fullPath);
+            var parent = created == null ? Find(FileOps.GetParent(fullPath)) : null;
+            if (parent?._children != null && !parent.IsFile)
+            {
+                created = FileObjectCollection.CreateNewFileObjectFromPath(fullPath, parent);
+                if (created == null || created.IsExcluded) return;
+
+                created.Marked = parent.Marked == true;
+                parent.AddChild(created);
+                if (created.IsFile) created.AdjustAncestors(created.Size ?? 0, created.SizeOnDisk ?? 0, 1);
+            }
+
+            if (created != null && PendingSelectionPath != null && string.Equals(FileOps.RemoveLastDirectorySeperator(PendingSelectionPath), FileOps.RemoveLastDirectorySeperator(fullPath), StringComparison.OrdinalIgnoreCase))
+            {
+                var selectFolder = PendingSelectionCallback;
+                PendingSelectionPath = null;
+                PendingSelectionCallback = null;
+                selectFolder?.Invoke(created);
+            }
+        }
+
+        private void RemoveDeleted(string fullPath)
+        {
+            var deleted = Find(fullPath);
+            if (deleted == null || deleted == this || !deleted.IsAttached) return;
+
+            deleted.Parent.RemoveChild(deleted);
+            deleted.AdjustAncestors(-(deleted.Size ?? 0), -(deleted.SizeOnDisk ?? 0), -deleted.FileCount);
+        }
+
+        private void Rename(string oldPath, string newPath)
+        {
+            var renamed = Find(oldPath);
+            if (renamed == null || renamed == this)
+            {
+                AddCreated(newPath);
+                return;
+            }
+
+            renamed.AbstractObject.Name = System.IO.Path.GetFileName(newPath);
+            renamed._iconPath = null;
+            renamed.RaisePropertyChanged(string.Empty);
+        }
+
+        #endregion
+    }
+}
