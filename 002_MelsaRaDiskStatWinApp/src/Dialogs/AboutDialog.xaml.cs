@@ -45,7 +45,7 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
 
         private void Init_About(OOLicenseResult licenseResult)
         {
-            Version.Text = Config.Product.VersionString;
+            Version.Text = Shared.Lib.Base.Config.Product.VersionString;
 
             UpdateSysInfoInAbout();
 
@@ -73,7 +73,7 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
 
         private void UpdateSysInfoInAbout()
         {
-            string.Format(CultureInfo.InvariantCulture, Resources.SysInfo_WindowsVersion, SystemInfo.Major, SystemInfo.Minor, SystemInfo.Build);
+            string.Format(CultureInfo.InvariantCulture, Properties.Resources.SysInfo_WindowsVersion, SystemInfo.Major, SystemInfo.Minor, SystemInfo.Build);
 
             WindowsVersion_Edition.Text = SystemInfo.ProductName;
 
@@ -103,18 +103,18 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
 
             // Any architecture other than X86 shows the x64 text.
             WindowsVersion_SystemType.Text = string.Format(CultureInfo.InvariantCulture, "{0}, {1}",
-                SystemInfo.Is64BitOperatingSystem ? Resources.SystemInfo_OS_64bit : Resources.SystemInfo_OS_32bit,
-                SystemInfo.GetProcessorArchitecture == System.Reflection.ProcessorArchitecture.X86 ? Resources.SystemInfo_PROC_x86 : Resources.SystemInfo_PROC_x64);
+                SystemInfo.Is64BitOperatingSystem ? Properties.Resources.SystemInfo_OS_64bit : Properties.Resources.SystemInfo_OS_32bit,
+                SystemInfo.GetProcessorArchitecture == System.Reflection.ProcessorArchitecture.X86 ? Properties.Resources.SystemInfo_PROC_x86 : Properties.Resources.SystemInfo_PROC_x64);
         }
 
 
         private void About_LicenseRevoke_Click(object sender, RoutedEventArgs e)
         {
             // Any answer other than Yes returns before logging or revoking.
-            if (MessageBoxEx.Show(Resources.About_LicenseRevoke_Msg_Text, Resources.About_LicenseRevoke_Msg_Title, MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes) 
+            if (MessageBoxEx.Show(Properties.Resources.About_LicenseRevoke_Msg_Text, Properties.Resources.About_LicenseRevoke_Msg_Title, MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes) 
                 return;
             // Only the last four characters reach the log: "ABCD-1234" becomes "*****1234".
-            Internals.Log?.Warning(Resources.About_LicenseRevoke_Msg_Log, MaskSerial(About_LicenseNumber.Text));
+            Internals.Log?.Warning(Properties.Resources.About_LicenseRevoke_Msg_Log, MaskSerial(About_LicenseNumber.Text));
 
             // If the callback throws, the cursor is still restored, but ShowRegWizard stays false
             // and the dialog stays open.
@@ -161,7 +161,7 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
                 About_LicenseType_Label.Visibility = Visibility.Visible;
 
                 // Subscription wins over trial. Anything else shows the "none" text.
-                About_LicenseType.Text = licenseResult.IsSubscription ? Resources.About_LicenseType_Subscription : licenseResult.IsTrial ? Resources.About_LicenseType_Trial : Resources.About_LicenseType_None;
+                About_LicenseType.Text = licenseResult.IsSubscription ? Properties.Resources.About_LicenseType_Subscription : licenseResult.IsTrial ? Properties.Resources.About_LicenseType_Trial : Properties.Resources.About_LicenseType_None;
             }
 
             // End time
@@ -192,7 +192,7 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
                 About_LicenseNumber_Label.Visibility = Visibility.Visible;
                 About_LicenseNumber_Panel.Visibility = Visibility.Visible;
 
-                Title = Resources.ApplicationName;
+                Title = Properties.Resources.ApplicationName;
             }
 
             // Serial

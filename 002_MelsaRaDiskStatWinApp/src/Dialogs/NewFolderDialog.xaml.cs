@@ -52,7 +52,7 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
             this.PathForNewFolder = pathForNewFolder;
             this.NewFolderDialog_ChangeIntoCreatedFolder.IsChecked = changeIntoCreatedFolder;
             // The resource string needs a {0} placeholder for the forbidden characters.
-            this.NewFolderDialog_Info.Text = string.Format(Resources.NewFolderDialog_Info, ValidPaths.ForbiddenCharacters);
+            this.NewFolderDialog_Info.Text = string.Format(Properties.Resources.NewFolderDialog_Info, ValidPaths.ForbiddenCharacters);
 
             CenteredWindow.Set(this);
 

@@ -59,20 +59,20 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
             // Final-state texts come from the database dump resources, whichever operation runs.
             if (progressState.State == ProgressState.StateType.Finished)
             {
-                SetText(Resources.Database_DumpToFile_Finished);
+                SetText(Properties.Resources.Database_DumpToFile_Finished);
 
                 // On success the bar stays visible and full; on failure or cancel it is hidden.
                 Stop(false);
             }
             else if (progressState.State == ProgressState.StateType.Failed)
             {
-                SetText(Resources.Database_DumpToFile_Failed);
+                SetText(Properties.Resources.Database_DumpToFile_Failed);
 
                 Stop(true);
             }
             else if (progressState.State == ProgressState.StateType.Cancelled)
             {
-                SetText(Resources.Database_DumpToFile_Finished_Cancelled);
+                SetText(Properties.Resources.Database_DumpToFile_Finished_Cancelled);
 
                 Stop(true);
             }

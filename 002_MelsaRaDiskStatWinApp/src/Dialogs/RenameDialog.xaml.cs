@@ -62,12 +62,12 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
             // When this is null, IsFolder and IsFile are false, so UpdateNewRenamePath never
             // enables OK.
             this.FileObjectToRename = fileObjectToRename;
-            this.Title = this.IsFolder ? Resources.RenameDialog_Folder_Title : Resources.RenameDialog_File_Title;
+            this.Title = this.IsFolder ? Properties.Resources.RenameDialog_Folder_Title : Properties.Resources.RenameDialog_File_Title;
 
             this.RenameDialog_TextBox.Text = this.FileObjectToRename?.Name;
             // Prefill the current name with the caret at its end.
             this.RenameDialog_TextBox.CaretIndex = this.FileObjectToRename?.Name?.Length ?? 0;
-            this.RenameDialog_Info.Text = this.IsFolder ? string.Format(Resources.RenameDialog_Folder_Info, ValidPaths.ForbiddenCharacters) : string.Format(Resources.RenameDialog_File_Info, ValidPaths.ForbiddenCharacters);
+            this.RenameDialog_Info.Text = this.IsFolder ? string.Format(Properties.Resources.RenameDialog_Folder_Info, ValidPaths.ForbiddenCharacters) : string.Format(Properties.Resources.RenameDialog_File_Info, ValidPaths.ForbiddenCharacters);
 
             CenteredWindow.Set(this);
 
@@ -85,7 +85,7 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             // Check if the extension was changed
-            if (((this.FileObjectToRename?.Extension != Path.GetExtension(this.NewName)) && this.IsFile) && (MessageBoxEx.Show(Resources.RenameDialog_ExtensionChanged_Text, Resources.RenameDialog_ExtensionChanged_Title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.No))
+            if (((this.FileObjectToRename?.Extension != Path.GetExtension(this.NewName)) && this.IsFile) && (MessageBoxEx.Show(Properties.Resources.RenameDialog_ExtensionChanged_Text, Properties.Resources.RenameDialog_ExtensionChanged_Title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.No))
             {
                 // A No answer keeps the dialog open for editing, and DialogResult stays unset.
                 // Only files are asked about, and the extension comparison is case-sensitive.

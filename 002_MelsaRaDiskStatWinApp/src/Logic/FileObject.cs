@@ -116,12 +116,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
             foreach (var group in new[] { _localDrives, _networkDrives, _loadedDrives, _diskImageDrives, _computer, _root }) group.RaiseTotals();
 
-            if (selectedGone || selectedFolder == null || selectedFolder.IsFile || selectedFolder.IsVolumeOrSubRoot || selectedFolder.IsRoot || !selectedFolder.IsWithin(_root)) return selectedGone;
+            if (selectedGone || selectedFolder == null || !selectedFolder.CanList || !selectedFolder.IsWithin(_root)) return selectedGone;
 
             // F5 on a folder deleted meanwhile takes it out of the tree.
-            if (!selectedFolder.AbstractObject.IsVirtual && !selectedFolder.AbstractObject.IsDiskImage && !Directory.Exists(FileOps.PrependMaxPathPrefix(selectedFolder.FullPath)))
+            if (!selectedFolder.IsVolume && !selectedFolder.AbstractObject.IsVirtual && !selectedFolder.AbstractObject.IsDiskImage && !Directory.Exists(FileOps.PrependMaxPathPrefix(selectedFolder.FullPath)))
             {
-                selectedFolder.Parent.RemoveChild(selectedFolder);
+                if (selectedFolder.IsAttached) selectedFolder.Parent.RemoveChild(selectedFolder);
                 selectedFolder.AdjustAncestors(-(selectedFolder.Size ?? 0), -(selectedFolder.SizeOnDisk ?? 0), -selectedFolder.FileCount);
                 return true;
             }
@@ -432,7 +432,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private volatile FileObjectCollection _children;
         private FileObjectCollection _subFolders;
-        private readonly object ListLock = new object();
+        private static readonly object ListLock = new object();
 
         /// <summary>
         /// Set while the node is in its parent's Children, so that its mark counts there.
@@ -511,8 +511,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 return _children.ToList();
             }
 
-            OnUI(() => items = Merge(items));
-            return items;
+            return Merge(items);
         }
 
         private List<FileObject> Merge(List<FileObject> items)
@@ -543,9 +542,16 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 }
             }
 
-            foreach (var gone in current.Values) RemoveChild(gone, false);
-            foreach (var item in result.Where(p => !p.IsAttached)) AddChild(item, false);
-            CountMarks();
+            if (current.Count > 0 || result.Any(p => !p.IsAttached))
+            {
+                OnUI(() =>
+                {
+                    foreach (var gone in current.Values.Where(p => p.IsAttached)) RemoveChild(gone, false);
+                    foreach (var item in result.Where(p => !p.IsAttached)) AddChild(item, false);
+                    CountMarks();
+                });
+            }
+
             return result;
         }
 

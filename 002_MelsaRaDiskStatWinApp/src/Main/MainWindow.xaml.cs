@@ -364,7 +364,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
             catch (Exception ex)
             {
                 // Any exception counts as a failed check and is logged only at debug level.
-                Logging.Internals.Log?.Debug(ex);
+                Internals.Log?.Debug(ex);
 
                 if (shutDownApp)
                 {
@@ -407,7 +407,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
             }
             catch (Exception ex)
             {
-                Logging.Internals.Log?.Debug(ex);
+                Internals.Log?.Debug(ex);
 
                 return false;
             }

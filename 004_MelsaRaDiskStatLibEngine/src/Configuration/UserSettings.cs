@@ -3,6 +3,7 @@ using MelsaRa.DiskStat.LibEngine.Engine;
 using MelsaRa.Shared.Lib.Base.Logging;
 
 using System;
+using System.Xml.Serialization;
 
 namespace MelsaRa.DiskStat.LibEngine.Configuration
 {
@@ -38,6 +39,7 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
         public bool LoadedDrivesEnabled { get; set; } = true;
         public bool LoadedDrivesAutomaticLoadEnabled { get; set; }
         public bool LoadedDrivesAutomaticSaveEnabled { get; set; }
+        [XmlIgnore]
         public bool LoadVirtualDrivesByUser { get; set; }
         public bool LogEnabled { get; set; }
         public LogLevel LogLevel { get; set; } = LogLevel.Info;

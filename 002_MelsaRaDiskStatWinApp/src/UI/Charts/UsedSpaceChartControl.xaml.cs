@@ -96,6 +96,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
             double maxY = 0;
             foreach (var overallUsedSpaceStat in usedSpaceStats)
             {
+                size = 0;
                 foreach (var stat in overallUsedSpaceStat.FileCategoryStatsList)
                 {
                     size += stat.SizeOnDisk;

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using MelsaRa.Shared.Lib.UI.Support;
 
 namespace MelsaRa.DiskStat.WinApp.UI.Controls
 {
@@ -27,11 +28,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
         #region Dependency Properties
         /// <summary>
-        /// The registered name must stay "FileName" because the TextBlock binding path and the
-        /// wrapper both resolve it. With no default, the value is null and the text shows empty.
+        /// With no default, the value is null and the text shows empty.
         /// </summary>
         public static readonly DependencyProperty FileNameProperty =
-            DependencyProperty.Register("FileName", typeof(string), typeof(FileNameControl));
+            DependencyProperty.Register("FileName", typeof(string), typeof(FileNameControl), new PropertyMetadata(OnFileNameChanged));
         #endregion
 
         #region Public interface
@@ -57,6 +57,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         */
         void UpdateFileName()
         {
+            // Matches of the current filter's pattern are highlighted.
+            TextBlockHelper.SetFormattedText(TextBlock, FileObject.CurrentFilter?.HighlightTextWithPattern(FileName) ?? FileName);
         }
         #endregion
     }
