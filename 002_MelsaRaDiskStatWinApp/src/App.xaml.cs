@@ -82,6 +82,7 @@ namespace MelsaRa.DiskStat.WinApp
 			asUI.ParseParameters(e.Args);
 			// Kept so Restart can pass the same arguments again.
 			Args = e.Args;
+			AppConfig.StartInBackground = asUI.Param.StartInBackground;
 			FileSystem.Config.DatabasePath = AppConfig.StartupPath;
 
 			// language settings
@@ -97,7 +98,7 @@ namespace MelsaRa.DiskStat.WinApp
 			// Shown only after the EULA check, so the topmost splash cannot cover the dialog.
 			ShowSplashScreen();
 
-			Logging.Log?.Info(global::MelsaRa.DiskStat.WinApp.Properties.Resources.Log_AppStart, "Contoso DiskStat", Product.VersionString);
+			Logging.Log?.Info(global::MelsaRa.DiskStat.WinApp.Properties.Resources.Log_AppStart, Product.VersionString);
 
 			// now for the MainWindow
 			wnd = new MainWindow();
@@ -110,7 +111,8 @@ namespace MelsaRa.DiskStat.WinApp
 		/// </summary>
 		private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
 		{
-			var msg = string.Format(global::MelsaRa.DiskStat.WinApp.Properties.Resources.Main_UnhandledException, e.Exception.Message, e.Exception.HResult);
+			var msg = string.Format(global::MelsaRa.DiskStat.WinApp.Properties.Resources.Main_UnhandledException, e.Exception.Message, e.Exception.HResult,
+				e.Exception.GetType(), e.Exception.StackTrace, Product.VersionStringComplete, SystemInfo.ProductName, SystemInfo.Build);
 			Logging.Log?.Error(msg, e.Exception);
 			var capt = $"{Product.ProductName} {Product.VersionStringComplete}";
 			MessageBox.Show(msg, capt, MessageBoxButton.OK, MessageBoxImage.Error);

@@ -176,9 +176,6 @@ namespace MelsaRa.DiskStat.WinApp.Dialogs
                 LanguageChanged = true;
             }
 
-            // Invoked after every field has been written to the clone.
-            SettingsUpdatedCallback?.Invoke();
-
             UpdatingSettings = false;
         }
 

@@ -33,6 +33,7 @@ namespace MelsaRa.DiskStat.WinApp.Helpers
 
         private const uint SHGFI_ICON = 0x100;
         private const uint SHGFI_USEFILEATTRIBUTES = 0x10;
+        private const uint SHGFI_TYPENAME = 0x400;
         private const uint SHGFI_LINKOVERLAY = 0x8000;
         private const uint FILE_ATTRIBUTE_NORMAL = 0x80;
         private const uint SIID_DESKTOPPC = 94;
@@ -56,6 +57,17 @@ namespace MelsaRa.DiskStat.WinApp.Helpers
         public static Icon GetFolderIcon(string name, IconSize size, bool linkOverlay)
         {
             return GetIcon(name, 0, size, linkOverlay);
+        }
+
+        /// <summary>
+        /// The type name the shell registers for the extension (no file is read); the extension
+        /// when there is none.
+        /// </summary>
+        public static string GetTypeName(string extension)
+        {
+            var info = new SHFILEINFO();
+            SHGetFileInfo("file" + extension, FILE_ATTRIBUTE_NORMAL, ref info, (uint)Marshal.SizeOf(info), SHGFI_TYPENAME | SHGFI_USEFILEATTRIBUTES);
+            return string.IsNullOrEmpty(info.szTypeName) ? extension : info.szTypeName;
         }
 
         public static Icon GetComputerIcon()

@@ -394,8 +394,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private void Rename(string oldPath, string newPath)
         {
             var renamed = Find(oldPath);
-            if (renamed == null || renamed == this)
+            // A move to another folder of the drive (a paste after cut, a delete into the Recycle
+            // Bin) is reported as a rename too.
+            if (renamed == null || renamed == this || !string.Equals(FileOps.GetParent(oldPath), FileOps.GetParent(newPath), StringComparison.OrdinalIgnoreCase))
             {
+                RemoveDeleted(oldPath);
                 AddCreated(newPath);
                 return;
             }

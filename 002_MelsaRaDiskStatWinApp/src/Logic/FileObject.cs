@@ -13,7 +13,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
@@ -297,34 +296,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             {
                 if (IsVolume) return Resources.Drive;
                 if (!IsFile) return Resources.Folder;
-                return string.IsNullOrEmpty(Extension) ? Resources.Extension_None : FileTypeNames.GetOrAdd(Extension, GetShellTypeName);
+                return string.IsNullOrEmpty(Extension) ? Resources.Extension_None : FileTypeNames.GetOrAdd(Extension, IconReader.GetTypeName);
             }
-        }
-
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-        private struct SHFILEINFO
-        {
-            public IntPtr hIcon;
-            public int iIcon;
-            public uint dwAttributes;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
-            public string szDisplayName;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
-            public string szTypeName;
-        }
-
-        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
-
-        /// <summary>
-        /// The type name the shell registers for the extension (SHGFI_TYPENAME with
-        /// SHGFI_USEFILEATTRIBUTES, so no file is read); the extension when there is none.
-        /// </summary>
-        private static string GetShellTypeName(string extension)
-        {
-            var info = new SHFILEINFO();
-            SHGetFileInfo("file" + extension, 0x80, ref info, (uint)Marshal.SizeOf(info), 0x400 | 0x10);
-            return string.IsNullOrEmpty(info.szTypeName) ? extension : info.szTypeName;
         }
 
         private static readonly ConcurrentDictionary<string, ImageSource> FileIcons = new ConcurrentDictionary<string, ImageSource>(StringComparer.OrdinalIgnoreCase);
@@ -410,6 +383,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         public long DriveUsedSpace => IsGroup ? ChildList.Sum(p => p.DriveUsedSpace) : AbstractRootVolume?.UsedSpace ?? 0;
         public long DriveTotalSize => IsGroup ? ChildList.Sum(p => p.DriveTotalSize) : AbstractRootVolume?.TotalSize ?? 0;
+        public long DriveFreeSpace => DriveTotalSize - DriveUsedSpace;
+
+        /// <summary>
+        /// Used share of the total size in whole percent, shown in the disk statistics.
+        /// </summary>
+        public long DriveUsedPercentage => DriveTotalSize > 0 ? 100 * DriveUsedSpace / DriveTotalSize : 0;
 
         /// <summary>
         /// Share of the size on disk in the parent's (UserSettings.ShowPercentageOfUsedSpaceRelativeToParent)

@@ -31,7 +31,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
         /// Checked/Unchecked and mark-all menu handlers ignore the events raised by that refresh
         /// instead of re-marking every row.
         /// </summary>
-        private bool IsDataGridMarkAllHeadersUpdating;
+        public bool IsDataGridMarkAllHeadersUpdating { get; private set; }
 
         public enum ContextMenuType
         {
@@ -358,6 +358,9 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 // selected through the tab selection handler.
                 switch (SelectedTab)
                 {
+                    case FolderNavigation.TabItemType.Files:
+                        FileListControl.UpdateDataContext();
+                        break;
                     case FolderNavigation.TabItemType.FilteredFiles:
                         FilteredListControl.UpdateDataContext();
                         break;
@@ -756,6 +759,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 {
                     FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
                     MarkAll(topMostControl, true);
+                    MainWindow.ThisMainWindow?.UpdateStatusBar();
                 }
             }
         }
@@ -768,6 +772,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 {
                     FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
                     MarkAll(topMostControl, false);
+                    MainWindow.ThisMainWindow?.UpdateStatusBar();
                 }
             }
         }
@@ -1659,7 +1664,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                     }
                     catch
                     {
-                        MessageBoxEx.Show(Properties.Resources.NewFolderDialog_Error_Msg, Properties.Resources.NewFolderDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBoxEx.Show(string.Format(Properties.Resources.NewFolderDialog_Error_Msg, newFolderDialog.NewFolderPath), Properties.Resources.NewFolderDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -1682,7 +1687,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                     }
                     catch
                     {
-                        MessageBoxEx.Show(Properties.Resources.RenameDialog_Error_Msg, Properties.Resources.RenameDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBoxEx.Show(string.Format(Properties.Resources.RenameDialog_Error_Msg, renameDialog.NewNamePath), Properties.Resources.RenameDialog_Error_Title, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -1704,8 +1709,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
             if (AppConfig.UserSettings.AskBeforeDeletion)
             {
                 // The prompt text differs for one, two and more items; for more than two it names
-                // the first and counts the rest, for example five items read as the first plus 4
-                // others.
+                // the first two and counts the rest, for example five items read as the first, the
+                // second and 3 others.
                 if (fileObjects.Count == 1)
                 {
                     string msg = string.Format(Properties.Resources.DeleteFileOneFile_Msg, fileObjects[0]);
@@ -1716,7 +1721,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 }
                 else if (fileObjects.Count == 2)
                 {
-                    string msg = string.Format(Properties.Resources.DeleteMoreThanOneFile2_Msg, fileObjects[0]);
+                    string msg = string.Format(Properties.Resources.DeleteMoreThanOneFile2_Msg, fileObjects.Count, fileObjects[0], fileObjects[1]);
                     string title = string.Format(Properties.Resources.DeleteMoreThanOneFile2_Msg_Title, fileObjects.Count);
                     if (MessageBoxEx.Show(msg, title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                     {
@@ -1725,7 +1730,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 }
                 else if (fileObjects.Count > 2)
                 {
-                    string msg = string.Format(Properties.Resources.DeleteMoreThanOneFileN_Msg, fileObjects[0], fileObjects.Count - 1);
+                    string msg = string.Format(Properties.Resources.DeleteMoreThanOneFileN_Msg, fileObjects.Count, fileObjects[0], fileObjects[1], fileObjects.Count - 2);
                     string title = string.Format(Properties.Resources.DeleteMoreThanOneFileN_Msg_Title, fileObjects.Count);
                     if (MessageBoxEx.Show(msg, title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                     {

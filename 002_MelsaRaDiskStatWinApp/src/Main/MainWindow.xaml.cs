@@ -187,6 +187,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
             DiskStatNavigation.Init();
             DiskStatContent.UpdateItemSource();
             DiskStatContent.UpdateTreeView();
+
+            // Started with /BACKGROUND: the window stays hidden until a second start shows it.
+            if (AppConfig.StartInBackground)
+            {
+                ShowWindow(false);
+            }
         }
 
         private void DriveSelectedCallback(AbstractVolume drive)
@@ -490,6 +496,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
         {
             // Shown only when online checks are enabled and an update was found.
             MainWindow_StatusBar_UpdateAvailable.IsUpdateAvailable = AppConfig.Settings.UpdateCheck.DoCheckOnline && AppConfig.Settings.UpdateCheck.IsUpdateAvailable;
+            MainWindow_StatusBar_UpdateAvailable.Visibility = MainWindow_StatusBar_UpdateAvailable.IsUpdateAvailable == true ? Visibility.Visible : Visibility.Collapsed;
         }
 
         // Events

@@ -63,9 +63,9 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
       get { return FileCategory?.Files == null ? "" : String.Join(", ", FileCategory.Files); }
       set
       {
-        // Expects one entry per line; commas are not separators here. Null text clears the list, a
-        // list that is null stays null, and empty lines are dropped.
-        if (value != null && FileCategory?.Files != null)
+        // Expects one entry per line; commas are not separators here. Null text clears the list and
+        // empty lines are dropped.
+        if (value != null && FileCategory != null)
         {
           string[] files = value.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
           FileCategory.Files = new System.Collections.Generic.List<string>();
@@ -85,7 +85,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
       get { return FileCategory?.Paths == null ? "" : String.Join(", ", FileCategory.Paths); }
       set
       {
-        if (value != null && FileCategory?.Paths != null)
+        if (value != null && FileCategory != null)
         {
           string[] paths = value.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
           FileCategory.Paths = new System.Collections.Generic.List<string>();

@@ -191,7 +191,7 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
 
         /// <summary>
         /// Sets a public property by name through reflection; returns false when no such property
-        /// exists.
+        /// exists or it already holds an equal value.
         /// </summary>
         public static bool UpdateSetting(object value, object target, string propertyName)
         {
@@ -205,7 +205,7 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
             }
 
             PropertyInfo? prop = target.GetType().GetProperty(propertyName);
-            if (prop is PropertyInfo && prop?.GetValue(target) != value)
+            if (prop is PropertyInfo && !Equals(prop.GetValue(target), value))
             {
                 prop?.SetValue(target, value);
                 return true;

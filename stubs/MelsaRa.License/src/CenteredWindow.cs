@@ -1,24 +1,10 @@
-// Stand-in for the registration wizard's window helper: centres a dialog over the window that opens it.
-using System.Linq;
+// Stand-in for the registration wizard's window helper: hands on to the shared library's CenteredWindow.
 using System.Windows;
 
 namespace MelsaRa.License.RegWizardLib.UIElements
 {
     public static class CenteredWindow
     {
-        public static void Set(Window window)
-        {
-            var app = Application.Current;
-            var owner = app?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive && w != window) ?? app?.MainWindow;
-            if (owner != null && owner != window && owner.IsVisible)
-            {
-                window.Owner = owner;
-                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            }
-            else
-            {
-                window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            }
-        }
+        public static void Set(Window window) => MelsaRa.Shared.Lib.UI.Support.CenteredWindow.Set(window);
     }
 }

@@ -12,6 +12,9 @@ namespace MelsaRa.DiskStat.WinApp.Logic.ScrExport
     {
         public static void ExportMarkedFiles()
         {
+            // The export dialog asks first; only its OK goes on to the file dialog.
+            if (new Dialogs.ScrExportDialog().ShowDialog() != true) return;
+
             Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog
             {
                 Title = Properties.Resources.ScrExport_FileDialog_Title,

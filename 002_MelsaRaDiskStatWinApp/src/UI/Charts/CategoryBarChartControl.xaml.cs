@@ -45,6 +45,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 return;
 
             var stats = ((FileObject)DataContext).FileCategoryStats;
+            ScanProgressControl.HasData = ((FileObject)DataContext).HasFolderAnalysisData;
+            ScanProgressControl.DataCount = stats?.Count ?? 0;
             if (stats == null || stats.Count == 0)
             {
                 CategoryChart.Visibility = Visibility.Hidden;

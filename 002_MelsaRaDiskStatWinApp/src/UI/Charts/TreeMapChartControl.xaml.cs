@@ -23,12 +23,17 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 return;
 
             var file = DataContext as FileObject;
+            ScanProgressControl.HasData = file?.HasTreeMap == true;
+            ScanProgressControl.DataCount = file?.ChildrenCount ?? 0;
             // The flag guards against a second refresh starting while one is running, such as a
             // theme change arriving mid-update.
             if (file != null && file.HasTreeMap && !file.IsTreeMapProcessing)
             {
                 file.IsTreeMapProcessing = true;
 
+                // Set here, as this runs from the DataContextChanged of this control before the
+                // node inherits the new folder.
+                TreeMapNodeControl.DataContext = file;
                 TreeMapNodeControl.Update();
 
                 // Cleared only on a normal return; an exception from Update leaves the flag set

@@ -65,6 +65,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 return;
             }
 
+            ScanProgressControl.HasData = usedSpaceStats.Count > 0;
+            ScanProgressControl.DataCount = usedSpaceStats.Count;
+
             var totalSize = fileObject.DriveTotalSize;
             var usedSpace = fileObject.DriveUsedSpace;
 
@@ -293,8 +296,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
             if (!capacityReached)
             {
                 var maxExtrapolatedValue = DateTime.Now.AddDays(extraPolatedDays);
-                annotationText = String.Format(Properties.Resources.UsedSpaceChartControl_CapacityLimitInTheFuture_Text, maxExtrapolatedValue.ToString("D"),
-                    extraPolatedDays);
+                annotationText = String.Format(Properties.Resources.UsedSpaceChartControl_CapacityLimitInTheFuture_Text, extraPolatedDays,
+                    DateTime.Now.ToString("D"), maxExtrapolatedValue.ToString("D"));
             }
 
             var result = new AreaSeries

@@ -67,8 +67,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
     {
       var percent = (long)value;
       // Zero or negative values show the "less than 1" text rather than "0", since a nonempty item
-      // can round down to zero.
-      return percent <= 0 ? Resources.DiskUsageControl_PercentUsed_Less1 : string.Format(Resources.DiskUsageControl_PercentUsed, percent);
+      // can round down to zero. DiskUsageControl_PercentUsed holds no placeholder (it heads the
+      // column), so the percent is written here.
+      return percent <= 0 ? Resources.DiskUsageControl_PercentUsed_Less1 : $"{percent}%";
     }
 
     /// <summary>

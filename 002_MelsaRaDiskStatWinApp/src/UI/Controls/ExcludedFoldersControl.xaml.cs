@@ -81,7 +81,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
       // The prompt names the count when more than one row is selected; anything but Yes cancels.
       if (MessageBoxEx.Show(
           messageBoxText: DataGrid.SelectedItems.Count == 1
-                      ? Properties.Resources.ExcludedFoldersControl_Remove_1Item_Msg
+                      ? string.Format(Properties.Resources.ExcludedFoldersControl_Remove_1Item_Msg, " " + ((ExcludedFolderViewModel)DataGrid.SelectedItem).ExcludedFolder)
                       : string.Format(format: Properties.Resources.ExcludedFoldersControl_Remove_nItems_Msg, DataGrid.SelectedItems.Count),
           caption: Properties.Resources.ExcludedFoldersControl_Remove_Items_Title,
           MessageBoxButton.YesNo,

@@ -90,7 +90,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         private void Remove_Click(object sender, RoutedEventArgs e)
         {
             // Ask for confirmation to remove
-            if (MessageBoxEx.Show(DataGrid.SelectedItems.Count == 1 ? Properties.Resources.FileGroupsControl_Remove_1Item_Msg : 
+            if (MessageBoxEx.Show(DataGrid.SelectedItems.Count == 1 ? string.Format(Properties.Resources.FileGroupsControl_Remove_1Item_Msg, ((FileCategoryVM)DataGrid.SelectedItem).Name) : 
                                 string.Format(Properties.Resources.FileGroupsControl_Remove_nItems_Msg, DataGrid.SelectedItems.Count),
                                 Properties.Resources.FileGroupsControl_Remove_Items_Title,
                                 MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)

@@ -38,7 +38,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
         public FileNameControl()
         {
-            // Loads the XAML that creates the TextBlock and its binding.
+            // Loads the XAML that creates the TextBlock.
             InitializeComponent();
         }
         #endregion

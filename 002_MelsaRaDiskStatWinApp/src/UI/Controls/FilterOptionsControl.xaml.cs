@@ -30,6 +30,25 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         public FilterOptionsControl()
         {
             InitializeComponent();
+
+            // Item n holds enum value n in its Tag (UpdateComboBoxes selects by that index, the
+            // TagConverter binding writes the Tag back); the size texts take their bounds in KB.
+            foreach (string text in new[] { Properties.Resources.FilterOptionsControl_DateModified_None, Properties.Resources.FilterOptionsControl_DateModified_Today,
+                Properties.Resources.FilterOptionsControl_DateModified_Yesterday, Properties.Resources.FilterOptionsControl_DateModified_ThisWeek,
+                Properties.Resources.FilterOptionsControl_DateModified_LastWeek, Properties.Resources.FilterOptionsControl_DateModified_ThisMonth,
+                Properties.Resources.FilterOptionsControl_DateModified_LastMonth, Properties.Resources.FilterOptionsControl_DateModified_ThisYear,
+                Properties.Resources.FilterOptionsControl_DateModified_LastYear })
+            {
+                FilterOptionsControl_DateModified.Items.Add(new ComboBoxItem { Content = text, Tag = (FilterDateModifiedEnum)FilterOptionsControl_DateModified.Items.Count });
+            }
+
+            foreach (string text in new[] { Properties.Resources.FilterOptionsControl_Size_None, Properties.Resources.FilterOptionsControl_Size_Empty,
+                string.Format(Properties.Resources.FilterOptionsControl_Size_Tiny, 0, 32), string.Format(Properties.Resources.FilterOptionsControl_Size_Small, 1024),
+                string.Format(Properties.Resources.FilterOptionsControl_Size_Medium, 1024, 64 * 1024), string.Format(Properties.Resources.FilterOptionsControl_Size_Large, 64 * 1024),
+                string.Format(Properties.Resources.FilterOptionsControl_Size_XLarge, 256 * 1024, 2048 * 1024), string.Format(Properties.Resources.FilterOptionsControl_Size_XXLarge, 2048 * 1024) })
+            {
+                FilterOptionsControl_Size.Items.Add(new ComboBoxItem { Content = text, Tag = (FilterSizeEnum)FilterOptionsControl_Size.Items.Count });
+            }
         }
 
         private void OK_Click(object sender, RoutedEventArgs e)
@@ -191,11 +210,21 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
         private void CurrentFolder_Click(object sender, RoutedEventArgs e)
         {
+            if (FilterContext != null)
+            {
+                FilterContext.Scope = FilterScopeEnum.CurrentFolder;
+            }
+
             UpdateHint();
         }
 
         private void AllSubFolders_Click(object sender, RoutedEventArgs e)
         {
+            if (FilterContext != null)
+            {
+                FilterContext.Scope = FilterScopeEnum.AllSubFolders;
+            }
+
             UpdateHint();
         }
 

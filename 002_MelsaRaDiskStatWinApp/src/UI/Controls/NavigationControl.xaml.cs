@@ -299,6 +299,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             {
                 // Queued on the dispatcher, and skipped when no computer node exists yet.
                 FileObject.Computer?.ResetAll();
+                Main.MainWindow.ThisMainWindow?.UpdateStatistics();
             }));
         }
 
@@ -507,6 +508,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             if (settingsDialog.ShowDialog() == true && settingsDialog.UserSettings is not null)
             {
                 AppConfig.Settings.UserSettings = settingsDialog.UserSettings;
+                // Only now, with the new settings in force, may the main window refresh from them.
+                settingsDialog.SettingsUpdatedCallback?.Invoke();
                 // Saved before any restart below, so a language change survives the restart.
                 AppConfig.Save(true);
 

@@ -56,16 +56,12 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         }
 
         /// <summary>
-        /// 0 and 1 both use the singular text as it is. textN gets the formatted number as {0}.
+        /// 0 and 1 both use the singular text. The texts hold no placeholder, so the formatted
+        /// number follows the text.
         /// </summary>
         private string FormatDependingOnNumber(string text1, string textN, long number)
         {
-            if (number <= 1)
-            {
-                return text1;
-            }
-
-            return string.Format(textN, Converter.PrettyNumberConverter(number));
+            return $"{(number <= 1 ? text1 : textN)} {Converter.PrettyNumberConverter(number)}";
         }
 
         /// <summary>
@@ -124,16 +120,15 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
                     combination += (combination.Length > 0 ? Properties.Resources.StatusBar_ItemsMarked_Separator : "") + FormatDependingOnNumber(Properties.Resources.StatusBar_FilesMarked_1, Properties.Resources.StatusBar_FilesMarked_N, FileObject.MarkedFilesCount);
                 }
 
-                MarkedItemsText.Text = string.Format(Properties.Resources.StatusBar_ItemsMarked, combination);
+                MarkedItemsText.Text = $"{Properties.Resources.StatusBar_ItemsMarked} {combination}";
 
                 var size = (long)FileObject.MarkedFilesSize;
 
                 // A zero size hides both the size and its separator, so no lone separator is left.
                 if (size > 0)
                 {
-                    // When MarkedStatsOnlyMinimum is set, the size is shown inside the minimum
-                    // format text.
-                    MarkedSizeText.Text = FileObject.MarkedStatsOnlyMinimum ? string.Format(Properties.Resources.StatusBar_MinSelected, Converter.ConvertBytes((ulong)size)) : Converter.ConvertBytes((ulong)size);
+                    // When MarkedStatsOnlyMinimum is set, the size follows the minimum text.
+                    MarkedSizeText.Text = FileObject.MarkedStatsOnlyMinimum ? $"{Properties.Resources.StatusBar_MinSelected} {Converter.ConvertBytes((ulong)size)}" : Converter.ConvertBytes((ulong)size);
                     MarkedSizeText.Visibility = Visibility.Visible;
                     MarkedSizeSeparator.Visibility = Visibility.Visible;
                 }

@@ -84,6 +84,12 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             FileNameControl.FileName = fileObject.Name ?? string.Empty;
             SizeTextBlock.Text = Converter.ConvertBytes(fileObject.SizeOnDisk ?? 0);
 
+            // Cleared so that calling Update again rebuilds the grid instead of adding a second
+            // set of rows and columns.
+            Container.Children.Clear();
+            Container.RowDefinitions.Clear();
+            Container.ColumnDefinitions.Clear();
+
             // Unanalyzed folders show only their name and size, with no nested nodes.
             if (!fileObject.IsFolderAnalyzed)
             {
@@ -95,12 +101,6 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             {
                 return;
             }
-
-            // Cleared so that calling Update again rebuilds the grid instead of adding a second
-            // set of rows and columns.
-            Container.Children.Clear();
-            Container.RowDefinitions.Clear();
-            Container.ColumnDefinitions.Clear();
 
             var totalSize = fileObject.SizeOnDisk ?? 0;
             // Guards the division below against a zero total.
@@ -211,8 +211,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
                 return;
             }
 
-            // The selection only follows the click when the tree map already has a selected item.
-            if (Main.MainWindow.ThisMainWindow?.DiskStatContent.TreeMapControl.SelectedItem != null)
+            // The right-clicked node becomes the item the tree map menu acts on.
+            if (Main.MainWindow.ThisMainWindow?.DiskStatContent.TreeMapControl != null)
             {
                 Main.MainWindow.ThisMainWindow.DiskStatContent.TreeMapControl.SelectedItem = fileObject;
             }

@@ -52,6 +52,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             }
 
             var fileObject = (FileObject)DataContext;
+            ScanProgressControl.HasData = fileObject.HasFolderAnalysisData;
+            ScanProgressControl.DataCount = fileObject.LargestFolderStats.Count;
             // Sorts by the Size column, index 2, descending, and then by Name, index 1, ascending.
             // The indexes count the checkbox column, so reordering columns in the XAML shifts
             // them.

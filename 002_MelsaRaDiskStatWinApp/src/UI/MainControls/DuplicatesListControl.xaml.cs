@@ -39,6 +39,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             }
 
             var fileObject = (FileObject)DataContext;
+            ScanProgressControl.IsProcessing = fileObject.AnalyzeDuplicates;
+            ScanProgressControl.HasData = fileObject.Duplicates != null;
+            ScanProgressControl.DataCount = fileObject.Duplicates?.Count ?? 0;
             if (fileObject.HasFolderAnalysisData)
             {
                 // Sorts by column index 3, Size, descending; -1 means no second sort. With no

@@ -39,8 +39,12 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 return;
             }
 
-            // The header checkbox is bound to the current FileObject. Unlike the other views, this
-            // view assigns no MarkAllCheckBox or item source here.
+            // Listed by size on disk, then by name. The rows come first, so the header checkbox,
+            // bound to the current FileObject (no MarkAllCheckBox), marks no rows of the folder
+            // shown before.
+            SetItemSource(((FileObject)DataContext).Children,
+                4, System.ComponentModel.ListSortDirection.Descending,
+                2, System.ComponentModel.ListSortDirection.Ascending);
             DataGrid_MarkAllCheckBox.DataContext = DataContext;
         }
 

@@ -39,6 +39,11 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
         /// </summary>
         private void DiskStatFileTypeStats_MarkedHeader_Checked(object sender, RoutedEventArgs e)
         {
+            if (MainWindow.ThisMainWindow?.DiskStatContent.IsDataGridMarkAllHeadersUpdating == true)
+            {
+                return;
+            }
+
             var fileObject = (DataContext as FileObject);
             if (fileObject?.FileTypeStats != null)
             {
@@ -59,6 +64,11 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
 
         private void DiskStatFileTypeStats_MarkedHeader_Unchecked(object sender, RoutedEventArgs e)
         {
+            if (MainWindow.ThisMainWindow?.DiskStatContent.IsDataGridMarkAllHeadersUpdating == true)
+            {
+                return;
+            }
+
             var fileObject = (DataContext as FileObject);
             if (fileObject?.FileTypeStats != null)
             {
@@ -119,6 +129,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             }
 
             var fileObject = (FileObject)DataContext;
+            ScanProgressControl.HasData = fileObject.HasFolderAnalysisData;
+            ScanProgressControl.DataCount = fileObject.FileTypeStats.Count;
             // Sorts by Size, index 3, descending. Index 0 is the checkbox column, so adding or
             // moving columns changes this index.
             SetItemSource(fileObject.FileTypeStats, 3, System.ComponentModel.ListSortDirection.Descending, -1, System.ComponentModel.ListSortDirection.Ascending);

@@ -43,8 +43,12 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 return;
             }
 
+            var filteredFiles = ((FileObject)this.DataContext).FilteredFiles;
+            this.ScanProgressControl.HasData = filteredFiles != null;
+            this.ScanProgressControl.DataCount = filteredFiles?.Count ?? 0;
+
             // Sorts by column 0 ascending; -1 gives no second sort column.
-            this.SetItemSource(((FileObject)this.DataContext).FilteredFiles,
+            this.SetItemSource(filteredFiles,
                 0, System.ComponentModel.ListSortDirection.Ascending,
                 -1, System.ComponentModel.ListSortDirection.Ascending);
         }

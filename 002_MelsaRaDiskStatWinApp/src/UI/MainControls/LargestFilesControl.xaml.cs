@@ -82,6 +82,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 return;
             }
 
+            this.ScanProgressControl.HasData = ((FileObject)this.DataContext).HasFolderAnalysisData;
+            this.ScanProgressControl.DataCount = ((FileObject)this.DataContext).LargestFilesStats.Count;
+
             // Sorts by column 2 descending first, then column 3 ascending for ties.
             this.SetItemSource(((FileObject)this.DataContext).LargestFilesStats,
                 2, System.ComponentModel.ListSortDirection.Descending,

@@ -86,6 +86,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 return;
             }
 
+            this.ScanProgressControl.HasData = ((FileObject)this.DataContext).HasFolderAnalysisData;
+            this.ScanProgressControl.DataCount = ((FileObject)this.DataContext).LargestFolderStats.Count;
+
             // Sorts by column 2 descending, with column 5 ascending for ties.
             this.SetItemSource(((FileObject)this.DataContext).LargestFolderStats,
                 2, System.ComponentModel.ListSortDirection.Descending,

@@ -25,8 +25,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 var tvItem = TreeViewEx.ContainerFromItemRecursive(TreeViewControl.ItemContainerGenerator, SelectedItem);
                 // Writes only when the state differs; a null value collapses the item, since only
                 // true expands it. With no selection or no generated container, nothing happens.
+                // SetCurrentValue keeps the item's IsExpanded binding to the FileObject.
                 if (tvItem is not null && tvItem.IsExpanded != value)
-                    tvItem.IsExpanded = value == true;
+                    tvItem.SetCurrentValue(TreeViewItem.IsExpandedProperty, value == true);
             }
         }
 
@@ -110,7 +111,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                     if (subRoot.HasChildren && subRoot.Children?.Count > 0)
                     {
                         tvRoot.Visibility = Visibility.Visible;
-                        tvRoot.IsExpanded = true;
+                        tvRoot.SetCurrentValue(TreeViewItem.IsExpandedProperty, true);
                     }
                     else
                         tvRoot.Visibility = Visibility.Collapsed;
