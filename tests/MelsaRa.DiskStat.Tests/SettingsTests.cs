@@ -99,6 +99,7 @@ public class SettingsTests : IDisposable
 
         Assert.True(AppConfig.UpdateSetting(true, userSettings, nameof(UserSettings.ShowRemovableDrives)));
         Assert.True(userSettings.ShowRemovableDrives);
+        Assert.False(AppConfig.UpdateSetting(true, userSettings, nameof(UserSettings.ShowRemovableDrives)));
         Assert.False(AppConfig.UpdateSetting(true, userSettings, "NoSuchSetting"));
     }
 
