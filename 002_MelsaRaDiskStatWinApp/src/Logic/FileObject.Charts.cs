@@ -68,8 +68,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
                     if (analysis.HasFolderAnalysisData)
                     {
-                        var files = analysis.Descendants().Where(p => p.IsFile).Select(p => (p.FullName, p.SizeOnDisk ?? 0));
-                        result.Add(new UsedSpaceStats { CreationDate = date.Value, FileCategoryStatsList = CategoryTotals(files) });
+                        result.Add(new UsedSpaceStats { CreationDate = date.Value, FileCategoryStatsList = analysis.FileCategoryStats });
                     }
                     else if (saved != null)
                     {

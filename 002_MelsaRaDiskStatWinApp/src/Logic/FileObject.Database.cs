@@ -62,10 +62,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// With automatic saving, every volume or folder on disk that a finished scan analysed is
-        /// written to its own file in Config.DatabasePath.
+        /// Called on the scan thread when a scan of this node ended: with automatic saving, every
+        /// volume or folder on disk that a finished scan analysed is written to its own file in
+        /// Config.DatabasePath.
         /// </summary>
-        partial void OnScanFinished(bool finished)
+        private void OnScanFinished(bool finished)
         {
             var settings = AppConfig.UserSettings;
             if (!finished || !settings.LoadedDrivesEnabled || !settings.LoadedDrivesAutomaticSaveEnabled) return;
@@ -110,7 +111,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             while (stack.Count > 0 && !token.IsCancellationRequested)
             {
                 var folder = stack.Pop();
-                foreach (var child in folder.ChildList.ToArray())
+                foreach (var child in folder.ChildList)
                 {
                     if (child.IsFile)
                     {

@@ -146,7 +146,6 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         private static readonly Queue<ScanJob> ScanQueue = new Queue<ScanJob>();
         private static readonly object ScanLock = new object();
-        private bool _scanScheduled;
 
         public static bool IsAnyScanRunningOrScheduled
         {
@@ -163,12 +162,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             get
             {
-                for (var f = this; f != null; f = f.Parent)
-                {
-                    if (f._scanScheduled) return true;
-                }
-
-                return false;
+                lock (ScanLock) return ScanQueue.Any(p => IsWithin(p.FileObject));
             }
         }
 
@@ -186,7 +180,6 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             {
                 ScanQueue.Enqueue(job);
                 startThread = ScanQueue.Count == 1;
-                _scanScheduled = true;
             }
 
             RaisePropertyChanged(nameof(IsScanRunningOrScheduled));
@@ -222,7 +215,6 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 lock (ScanLock)
                 {
                     ScanQueue.Dequeue();
-                    job.FileObject._scanScheduled = ScanQueue.Any(p => p.FileObject == job.FileObject);
                     more = ScanQueue.Count > 0;
                 }
 
@@ -232,18 +224,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             }
         }
 
-        /// <summary>
-        /// Called on the scan thread when a scan of this node ended, before Finished or Cancelled
-        /// is reported.
-        /// </summary>
-        partial void OnScanFinished(bool finished);
-
         private void Scan(CancellationToken token)
         {
             if (IsGroup)
             {
                 _analyzed = false;
-                foreach (var child in ChildList.ToArray()) child.Scan(token);
+                foreach (var child in ChildList) child.Scan(token);
                 _analyzed = true;
                 RaiseTotals();
                 return;
@@ -260,7 +246,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             {
                 // Folders above a scanned folder follow its new totals.
                 AdjustAncestors((_size ?? 0) - size, (_sizeOnDisk ?? 0) - sizeOnDisk, _fileCount - fileCount);
-                if (IsVolume && AbstractObject.IsVirtual) VirtualFiles.ReleaseMemoryDatabase((AbstractVolume)AbstractObject);
+                if (AbstractObject.IsVirtual) VirtualFiles.ReleaseMemoryDatabase(AbstractRootVolume);
             }
         }
 

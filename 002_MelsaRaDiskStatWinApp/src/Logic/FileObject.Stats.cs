@@ -108,12 +108,18 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// After a change of the settings: categories and file types are counted anew when next read.
+        /// After a change of the settings: categories and file types of every node, and the totals
+        /// of saved analyses, are counted anew when next read.
         /// </summary>
         public void UpdateCategoryWithFileTypeVisibility()
         {
-            _fileTypeStats = null;
-            _fileCategoryStats = null;
+            foreach (var fileObject in Root.Descendants())
+            {
+                fileObject._fileTypeStats = null;
+                fileObject._fileCategoryStats = null;
+            }
+
+            SavedAnalysisTotals.Clear();
             RaisePropertyChanged(nameof(FileTypeStats));
             RaisePropertyChanged(nameof(FileCategoryStats));
         }

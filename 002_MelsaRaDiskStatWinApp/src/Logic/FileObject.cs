@@ -120,8 +120,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             // F5 on a folder deleted meanwhile takes it out of the tree.
             if (!selectedFolder.IsVolume && !selectedFolder.AbstractObject.IsVirtual && !selectedFolder.AbstractObject.IsDiskImage && !Directory.Exists(FileOps.PrependMaxPathPrefix(selectedFolder.FullPath)))
             {
-                if (selectedFolder.IsAttached) selectedFolder.Parent.RemoveChild(selectedFolder);
-                selectedFolder.AdjustAncestors(-(selectedFolder.Size ?? 0), -(selectedFolder.SizeOnDisk ?? 0), -selectedFolder.FileCount);
+                selectedFolder.GetVolume.RemoveDeleted(selectedFolder.FullPath);
                 return true;
             }
 
@@ -152,9 +151,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                     _subFolders = null;
                 }
 
-                _size = _sizeOnDisk = null;
-                _fileCount = 0;
-                _hasData = _analyzed = false;
+                ResetAll();
                 StartWatcher();
             }
 
@@ -192,7 +189,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             var target = FileOps.RemoveLastDirectorySeperator(path);
             if (string.IsNullOrEmpty(target)) return null;
-            if (!IsSubRoot && !IsRoot && string.Equals(FileOps.RemoveLastDirectorySeperator(FullName), target, StringComparison.OrdinalIgnoreCase)) return this;
+            if (!IsGroup && string.Equals(FileOps.RemoveLastDirectorySeperator(FullName), target, StringComparison.OrdinalIgnoreCase)) return this;
 
             foreach (var child in _children ?? Enumerable.Empty<FileObject>())
             {
@@ -472,25 +469,23 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             }
 
             var items = found.Where(p => !skipExcluded || !p.IsExcluded).ToList();
+            bool listed;
             lock (ListLock)
             {
-                if (_children == null)
+                listed = _children != null;
+                if (!listed)
                 {
                     foreach (var item in items) item.IsAttached = true;
                     _subFolders = new FileObjectCollection(items.Where(p => !p.IsFile));
                     _children = new FileObjectCollection(items);
                     CountMarks();
-                    items = null;
                 }
             }
 
-            if (items == null)
-            {
-                RaiseChildrenChanged();
-                return _children.ToList();
-            }
+            if (listed) return Merge(items);
 
-            return Merge(items);
+            RaiseChildrenChanged();
+            return items;
         }
 
         private List<FileObject> Merge(List<FileObject> items)

@@ -87,7 +87,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// <summary>
         /// Walks the tree from Root depth-first. With skipMarkedChildren, a marked folder is
         /// returned but not descended into, so its contents are not listed twice. For example, with
-        /// marked D:\A and marked D:\A\b.txt, only D:\A is returned.
+        /// marked D:\A and marked D:\A\b.txt, only D:\A is returned. A group of drives, marked once
+        /// all its drives are, is passed through to them.
         /// </summary>
         public static FileObjectCollection GetMarkedFiles(bool skipMarkedChildren = true)
         {
@@ -105,12 +106,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                         {
                             if (child.IsVolume || child.IsFolder)
                             {
-                                if (child.IsItemMarked)
+                                if (child.IsItemMarked && !child.IsSubRoot)
                                 {
                                     fileObjects.Add(child);
                                 }
 
-                                if (!child.IsItemMarked || !skipMarkedChildren)
+                                if (!child.IsItemMarked || child.IsSubRoot || !skipMarkedChildren)
                                 {
                                     disks.Push(child);
                                 }

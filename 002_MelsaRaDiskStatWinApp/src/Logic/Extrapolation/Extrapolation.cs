@@ -4,7 +4,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic.Extrapolation
     {
         /// <summary>
         /// The value at x of the least-squares line through the points of data, given as pairs
-        /// (x0, y0, x1, y1, ...); the mean of the y values when all x are equal.
+        /// (x0, y0, x1, y1, ...), of which not all x are equal.
         /// </summary>
         public static double calculateLinearRegression(double[] data, double x)
         {
@@ -19,10 +19,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic.Extrapolation
                 sumXY += xi * yi;
             }
 
-            double denominator = n * sumXX - sumX * sumX;
-            if (denominator == 0) return n == 0 ? 0 : sumY / n;
-
-            double slope = (n * sumXY - sumX * sumY) / denominator;
+            double slope = (n * sumXY - sumX * sumY) / (n * sumXX - sumX * sumX);
             return (sumY - slope * sumX) / n + slope * x;
         }
     }

@@ -59,7 +59,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic.Miscellaneous
         /// Path lists are separated by a null character and end with two; the marshaller adds the
         /// last one.
         /// </summary>
-        private static int Execute(uint operation, IEnumerable<string> paths, string targetPath, ushort flags)
+        private static void Execute(uint operation, IEnumerable<string> paths, string targetPath, ushort flags)
         {
             var fileOp = new SHFILEOPSTRUCT
             {
@@ -70,7 +70,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic.Miscellaneous
                 fFlags = flags
             };
 
-            return SHFileOperation(ref fileOp);
+            SHFileOperation(ref fileOp);
         }
     }
 }
