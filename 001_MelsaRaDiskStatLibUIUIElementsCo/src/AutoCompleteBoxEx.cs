@@ -57,7 +57,6 @@ public class AutoCompleteBoxEx : TextBox
     public void SetFocus()
     {
         Focus();
-        Keyboard.Focus(this);
         CaretIndex = Text.Length;
     }
 

@@ -22,9 +22,8 @@ namespace MelsaRa.Shared.Lib.Base.Support
         private bool IsInitialized;
 
         /// <summary>
-        /// With logToFile, lines are appended to the file at filePath, whose folder is created; a
-        /// file that cannot be opened leaves the file target off. Console and debug output are
-        /// further targets.
+        /// With logToFile, lines are appended to the file at filePath; a file that cannot be
+        /// opened leaves the file target off. Console and debug output are further targets.
         /// </summary>
         public void Initialize(string filePath, string name, LogLevel level, bool logToConsole, bool logToDebugOutput, bool logToFile)
         {
@@ -39,8 +38,6 @@ namespace MelsaRa.Shared.Lib.Base.Support
                 {
                     try
                     {
-                        var folder = Path.GetDirectoryName(filePath);
-                        if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
                         File = new StreamWriter(new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
                     }
                     catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException) { }

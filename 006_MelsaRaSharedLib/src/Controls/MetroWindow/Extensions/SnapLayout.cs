@@ -31,10 +31,10 @@ public static class SnapLayout
                 case NativeMethods.WM_NCHITTEST when IsOverMaximizeButton(window, lParam):
                     handled = true;
                     return new IntPtr(NativeMethods.HTMAXBUTTON);
-                case NativeMethods.WM_NCLBUTTONDOWN when wParam.ToInt32() == NativeMethods.HTMAXBUTTON:
+                case NativeMethods.WM_NCLBUTTONDOWN when wParam.ToInt32() == NativeMethods.HTMAXBUTTON && IsOverMaximizeButton(window, lParam):
                     handled = true;
                     break;
-                case NativeMethods.WM_NCLBUTTONUP when wParam.ToInt32() == NativeMethods.HTMAXBUTTON:
+                case NativeMethods.WM_NCLBUTTONUP when wParam.ToInt32() == NativeMethods.HTMAXBUTTON && IsOverMaximizeButton(window, lParam):
                     window.WindowState = window.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
                     handled = true;
                     break;
