@@ -36,12 +36,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// <summary>
         /// Files below the node; 1 for a file.
         /// </summary>
-        public long FileCount => IsFile ? 1 : IsGroup ? ChildList.Sum(p => p.FileCount) : _fileCount;
+        public long FileCount => IsFile ? 1 : IsGroup ? SummedChildren.Sum(p => p.FileCount) : _fileCount;
 
         private long? Sum(Func<FileObject, long?> value)
         {
             long? sum = null;
-            foreach (var child in ChildList)
+            foreach (var child in SummedChildren)
             {
                 var childValue = value(child);
                 if (childValue.HasValue) sum = (sum ?? 0) + childValue;
@@ -101,6 +101,21 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
+        /// Totals an analyzed folder anew from its items after it was listed again, and passes the
+        /// difference to the folders above it.
+        /// </summary>
+        private void TotalFromChildren(List<FileObject> children)
+        {
+            var counted = children.Where(p => !p.IsExcluded).ToList();
+            long size = counted.Sum(p => p.Size ?? 0), sizeOnDisk = counted.Sum(p => p.SizeOnDisk ?? 0), fileCount = counted.Sum(p => p.FileCount);
+            AdjustAncestors(size - (_size ?? 0), sizeOnDisk - (_sizeOnDisk ?? 0), fileCount - _fileCount);
+            _size = size;
+            _sizeOnDisk = sizeOnDisk;
+            _fileCount = fileCount;
+            RaiseTotals();
+        }
+
+        /// <summary>
         /// Excluded in the user settings; a folder is matched with a trailing separator, so
         /// "C:\Windows\*" excludes C:\Windows itself.
         /// </summary>
@@ -117,8 +132,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         #region Scan
 
         /// <summary>
-        /// Set up by MainWindow before each StartScan; a scan keeps the token and progress that
-        /// were set when it was started.
+        /// Set up by MainWindow before each StartScan; a scan keeps the progress that was set when
+        /// it was queued and takes the token that is set when it starts.
         /// </summary>
         public static class ScanProgressState
         {
@@ -136,7 +151,6 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private sealed class ScanJob
         {
             public FileObject FileObject;
-            public CancellationToken Token;
             public IProgress<ScanProgressState.StateType> Progress;
         }
 
@@ -174,7 +188,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             if (IsFile) return;
 
-            var job = new ScanJob { FileObject = this, Token = ScanProgressState.CancellationToken?.Token ?? CancellationToken.None, Progress = ScanProgressState.Progress };
+            var job = new ScanJob { FileObject = this, Progress = ScanProgressState.Progress };
             bool startThread;
             lock (ScanLock)
             {
@@ -194,12 +208,13 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 ScanJob job;
                 lock (ScanLock) job = ScanQueue.Peek();
 
+                var token = ScanProgressState.CancellationToken?.Token ?? CancellationToken.None;
                 job.Progress?.Report(ScanProgressState.StateType.Started);
                 bool finished = false;
                 try
                 {
-                    job.FileObject.Scan(job.Token);
-                    finished = !job.Token.IsCancellationRequested;
+                    job.FileObject.Scan(token);
+                    finished = !token.IsCancellationRequested;
                 }
                 catch (OperationCanceledException)
                 {
@@ -251,8 +266,9 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// Lists the folder anew without excluded objects and totals it from its files and its
-        /// scanned subfolders. A cancelled scan leaves the totals found so far.
+        /// Lists the folder anew and totals it from its files and its scanned subfolders; excluded
+        /// objects stay listed but are neither scanned nor counted. A cancelled scan leaves the
+        /// totals found so far.
         /// </summary>
         private void ScanFolder(CancellationToken token)
         {
@@ -264,7 +280,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             _analyzed = false;
             try
             {
-                foreach (var child in ListChildren(true))
+                foreach (var child in ListChildren().Where(p => !p.IsExcluded))
                 {
                     if (child.IsFile)
                     {
@@ -319,9 +335,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             try
             {
                 Watcher = new FileSystemWatcher(FullName) { IncludeSubdirectories = true, NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName };
-                Watcher.Created += (sender, e) => OnUIAsync(() => AddCreated(e.FullPath));
-                Watcher.Deleted += (sender, e) => OnUIAsync(() => RemoveDeleted(e.FullPath));
-                Watcher.Renamed += (sender, e) => OnUIAsync(() => Rename(e.OldFullPath, e.FullPath));
+                // The lists, menus and status bar follow each change.
+                Watcher.Created += (sender, e) => OnUIAsync(() => { AddCreated(e.FullPath); Main.MainWindow.ThisMainWindow?.UpdateStatistics(); });
+                Watcher.Deleted += (sender, e) => OnUIAsync(() => { RemoveDeleted(e.FullPath); Main.MainWindow.ThisMainWindow?.UpdateStatistics(); });
+                Watcher.Renamed += (sender, e) => OnUIAsync(() => { Rename(e.OldFullPath, e.FullPath); Main.MainWindow.ThisMainWindow?.UpdateStatistics(); });
                 Watcher.EnableRaisingEvents = true;
             }
             catch (Exception ex)

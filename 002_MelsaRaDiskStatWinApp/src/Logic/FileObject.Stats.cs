@@ -108,20 +108,20 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// After a change of the settings: categories and file types of every node, and the totals
-        /// of saved analyses, are counted anew when next read.
+        /// After a change of the settings: categories of every node, and the totals of saved
+        /// analyses, are counted anew when next read, and the shown statistics follow. The file
+        /// types do not depend on the settings and keep their rows and marks.
         /// </summary>
         public void UpdateCategoryWithFileTypeVisibility()
         {
             foreach (var fileObject in Root.Descendants())
             {
-                fileObject._fileTypeStats = null;
                 fileObject._fileCategoryStats = null;
             }
 
             SavedAnalysisTotals.Clear();
-            RaisePropertyChanged(nameof(FileTypeStats));
             RaisePropertyChanged(nameof(FileCategoryStats));
+            MainWindow.ThisMainWindow?.UpdateStatistics();
         }
 
         #endregion

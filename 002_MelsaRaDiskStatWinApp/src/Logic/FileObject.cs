@@ -124,7 +124,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 return true;
             }
 
-            if (selectedFolder._children != null) selectedFolder.ListChildren(selectedFolder._hasData);
+            if (selectedFolder._children == null) return false;
+
+            var children = selectedFolder.ListChildren();
+            if (selectedFolder._hasData) selectedFolder.TotalFromChildren(children);
             return false;
         }
 
@@ -378,8 +381,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// <summary>
         /// Used and total space of the volume, or of all volumes of a group.
         /// </summary>
-        public long DriveUsedSpace => IsGroup ? ChildList.Sum(p => p.DriveUsedSpace) : AbstractRootVolume?.UsedSpace ?? 0;
-        public long DriveTotalSize => IsGroup ? ChildList.Sum(p => p.DriveTotalSize) : AbstractRootVolume?.TotalSize ?? 0;
+        public long DriveUsedSpace => IsGroup ? SummedChildren.Sum(p => p.DriveUsedSpace) : AbstractRootVolume?.UsedSpace ?? 0;
+        public long DriveTotalSize => IsGroup ? SummedChildren.Sum(p => p.DriveTotalSize) : AbstractRootVolume?.TotalSize ?? 0;
         public long DriveFreeSpace => DriveTotalSize - DriveUsedSpace;
 
         /// <summary>
@@ -389,13 +392,14 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         /// <summary>
         /// Share of the size on disk in the parent's (UserSettings.ShowPercentageOfUsedSpaceRelativeToParent)
-        /// or in the drive's used space, in whole percent.
+        /// or in the drive's used space, in whole percent. A parent not analyzed counts what its
+        /// listed items have.
         /// </summary>
         public long PercentageOfUsedSpace
         {
             get
             {
-                long total = AppConfig.UserSettings.ShowPercentageOfUsedSpaceRelativeToParent ? Parent?.SizeOnDisk ?? 0 : DriveUsedSpace;
+                long total = AppConfig.UserSettings.ShowPercentageOfUsedSpaceRelativeToParent ? Parent?.SizeOnDisk ?? Parent?.ChildList.Sum(p => p.SizeOnDisk ?? 0) ?? 0 : DriveUsedSpace;
                 return total > 0 ? 100 * (SizeOnDisk ?? 0) / total : 0;
             }
         }
@@ -426,6 +430,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private IEnumerable<FileObject> ChildList => _children ?? Enumerable.Empty<FileObject>();
 
+        /// <summary>
+        /// The items a group totals; the Computer leaves out the loaded analyses and disk images,
+        /// which would count drives twice.
+        /// </summary>
+        private IEnumerable<FileObject> SummedChildren => this == _computer ? ChildList.Where(p => p != _loadedDrives && p != _diskImageDrives) : ChildList;
+
         private bool _isExpanded;
 
         /// <summary>
@@ -447,16 +457,15 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private void EnsureListed()
         {
-            if (_children == null && CanList) ListChildren(false);
+            if (_children == null && CanList) ListChildren();
         }
 
         /// <summary>
-        /// Lists the folder through FileObjectCollection.FindFiles, leaving out excluded objects
-        /// when asked. A folder listed before keeps the nodes of entries still there (with their
-        /// marks and analysis); files take their fresh sizes. Changes to a listed folder are made
-        /// on the UI thread.
+        /// Lists the folder through FileObjectCollection.FindFiles, excluded objects too. A folder
+        /// listed before keeps the nodes of entries still there (with their marks and analysis);
+        /// files take their fresh sizes. Changes to a listed folder are made on the UI thread.
         /// </summary>
-        private List<FileObject> ListChildren(bool skipExcluded)
+        private List<FileObject> ListChildren()
         {
             var found = new FileObjectCollection();
             try
@@ -468,7 +477,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 Log?.Debug("FindFiles {0}: {1}", FullName, ex.Message);
             }
 
-            var items = found.Where(p => !skipExcluded || !p.IsExcluded).ToList();
+            var items = found.ToList();
             bool listed;
             lock (ListLock)
             {
@@ -686,7 +695,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         public static int MarkedFilesCount => MarkedFileObjects.Count(p => p.IsFile);
         public static int MarkedFoldersCount => MarkedFileObjects.Count(p => !p.IsFile && !p.IsVolume);
         public static int MarkedVolumesCount => MarkedFileObjects.Count(p => p.IsVolume);
-        public static long MarkedFilesSize => MarkedFileObjects.Sum(p => p.Size ?? 0);
+        public static long MarkedFilesSize => MarkedFileObjects.Sum(p => p.Size ?? p.FilesBelow.Sum(f => f.Size ?? 0));
 
         /// <summary>
         /// Some marked folder or volume is not fully analyzed, so MarkedFilesSize is a minimum.

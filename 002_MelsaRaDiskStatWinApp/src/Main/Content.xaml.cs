@@ -115,6 +115,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
         /// </summary>
         private void SelectedFolderChanged()
         {
+            // The tabs' context follows the new folder before they are refreshed below.
+            TabControl_Content.GetBindingExpression(DataContextProperty)?.UpdateTarget();
             NavigateInSelectedFolder(SelectedFolder);
             UpdateSelectedFolder();
             UpdateDataGridMarkAllHeaders();
@@ -358,6 +360,9 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 // selected through the tab selection handler.
                 switch (SelectedTab)
                 {
+                    case FolderNavigation.TabItemType.Volume:
+                        VolumeListControl.UpdateDataContext();
+                        break;
                     case FolderNavigation.TabItemType.Files:
                         FileListControl.UpdateDataContext();
                         break;
@@ -981,7 +986,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
             }
         }
 
-        private void DataGrid_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
+        public void DataGrid_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
             if (sender is not DataGrid dataGrid)
             {

@@ -146,6 +146,11 @@ namespace MelsaRa.DiskStat.WinApp.Main
                     // moves to that parent. With no selected folder nothing is refreshed.
                     var parent = SelectedFolder.Parent;
                     bool ret = FileObject.RefreshDrives(SelectedFolder);
+                    // Groups hidden at start while empty show once a drive appears in them.
+                    foreach (var group in FileObject.Computer.SubFolders.Where(p => TreeViewHelper.ContainerFromItem(DiskStatContent.DiskStatTree.TreeViewControl, p)?.Visibility == Visibility.Collapsed))
+                    {
+                        DiskStatContent.DiskStatTree.ExpandSubRoot(group);
+                    }
 
                     if (parent != null && ret)
                     {

@@ -19,7 +19,21 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
     /// </summary>
     public class BaseFilesControl : UserControl
     {
-        protected SortKeepingDataGrid SortKeepingDataGrid { get; set; }
+        private SortKeepingDataGrid _sortKeepingDataGrid;
+
+        /// <summary>
+        /// Keys and the right-click menu of the grid itself are handed to Content, as in the tree.
+        /// </summary>
+        protected SortKeepingDataGrid SortKeepingDataGrid
+        {
+            get => _sortKeepingDataGrid;
+            set
+            {
+                _sortKeepingDataGrid = value;
+                value.PreviewKeyDown += (sender, e) => MainWindow.ThisMainWindow?.DiskStatContent.HandlePreviewKeyDown(SelectedItems, e);
+                value.MouseRightButtonUp += (sender, e) => MainWindow.ThisMainWindow?.DiskStatContent.DataGrid_MouseRightButtonUp(sender, e);
+            }
+        }
 
         protected CheckBox MarkAllCheckBox { get; set; }
 
@@ -80,7 +94,15 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 SortKeepingDataGrid.Sort(columnIndexFirst, sortDirectionFirst, columnIndexSecond, sortDirectionSecond);
             }
 
-            SortKeepingDataGrid.ItemsSource = fileObjectCollection == null ? null : GetFileObjectCollection(fileObjectCollection);
+            var itemsSource = fileObjectCollection == null ? null : GetFileObjectCollection(fileObjectCollection);
+            // The same collection again (a folder analyzed meanwhile) is sorted and filtered anew.
+            if (itemsSource != null && itemsSource == SortKeepingDataGrid.ItemsSource)
+            {
+                SortKeepingDataGrid.Items.Refresh();
+                return;
+            }
+
+            SortKeepingDataGrid.ItemsSource = itemsSource;
         }
 
         public void RefreshFilter()

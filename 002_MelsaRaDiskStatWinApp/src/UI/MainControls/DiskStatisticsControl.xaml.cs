@@ -28,6 +28,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             // only needs to reset DataContext.
             LargestFilesControl.UpdateDataContext();
             LargestFoldersControl.UpdateDataContext();
+            // The end of a scan is raised on the scanned folder only, not on a folder below it.
+            ScanProgressControl.GetBindingExpression(UI.Controls.ScanProgressControl.IsProcessingProperty)?.UpdateTarget();
 
             DiskStatFileCategoryStats.UpdateData();
             DiskStatUsedSpaceStats.UpdateData();

@@ -46,6 +46,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
       // leaves its previous context in place.
       if (this.DataContext == null || !(this.DataContext is FileObject))
         return;
+      // Filled like the other lists, only while shown, so a hidden volume list leaves the file
+      // list's sort and filter alone.
+      SetItemSource(((FileObject)DataContext).Children, 0, System.ComponentModel.ListSortDirection.Ascending, -1, System.ComponentModel.ListSortDirection.Ascending);
       this.DataGrid_MarkAllCheckBox.DataContext = this.DataContext;
     }
   }
