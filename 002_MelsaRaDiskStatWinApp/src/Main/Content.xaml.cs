@@ -1035,12 +1035,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
 
             // Marked is nullable: null shows both Select and Unselect, true shows only Unselect...
             // false shows only Select.
-            if (fileObject?.Marked != false)
+            if (fileObject?.Marked != true)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_SelectRange_OnClick));
             }
 
-            if (fileObject?.Marked != true)
+            if (fileObject?.Marked != false)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_UnselectRange_OnClick));
             }
@@ -1080,12 +1080,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
         private ContextMenu GetContextMenuForDataGridRow_FileTypeStats(FileObjectType item)
         {
             var contextMenu = new ContextMenu();
-            if (item?.Marked != false)
+            if (item?.Marked != true)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_SelectRange_OnClick));
             }
 
-            if (item?.Marked != true)
+            if (item?.Marked != false)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_UnselectRange_OnClick));
             }
@@ -1109,12 +1109,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
             contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, null, Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
 
-            if (fileObject?.Marked != false)
+            if (fileObject?.Marked != true)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, null, Menu_SelectRange_OnClick));
             }
 
-            if (fileObject?.Marked != true)
+            if (fileObject?.Marked != false)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, null, Menu_UnselectRange_OnClick));
             }
@@ -1152,12 +1152,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
             contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, null, Menu_Explore_OnClick));
             contextMenu.Items.Add(new Separator());
 
-            if (fileObject?.Marked != false)
+            if (fileObject?.Marked != true)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, null, Menu_SelectRange_OnClick));
             }
 
-            if (fileObject?.Marked != true)
+            if (fileObject?.Marked != false)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, null, Menu_UnselectRange_OnClick));
             }
@@ -1218,12 +1218,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
             }
 
             contextMenu.Items.Add(new Separator());
-            if (fileObject?.Marked != false)
+            if (fileObject?.Marked != true)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_Select_OnClick));
             }
 
-            if (fileObject?.Marked != true)
+            if (fileObject?.Marked != false)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_Unselect_OnClick));
             }
@@ -1265,12 +1265,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
             contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Explore, "ExplorerPath", Menu_Explore_TreeMap_OnClick));
             contextMenu.Items.Add(new Separator());
 
-            if (fileObject?.Marked != false)
+            if (fileObject?.Marked != true)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Select, "SelectPath", Menu_Select_TreeMap_OnClick));
             }
 
-            if (fileObject?.Marked != true)
+            if (fileObject?.Marked != false)
             {
                 contextMenu.Items.Add(CreateMenuItem(Properties.Resources.Menu_Unselect, "SelectPath", Menu_Unselect_TreeMap_OnClick));
             }

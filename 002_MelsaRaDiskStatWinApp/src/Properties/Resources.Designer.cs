@@ -460,7 +460,7 @@ namespace MelsaRa.DiskStat.WinApp.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Files.
+        ///   Looks up a localized string similar to Files ({0}).
         /// </summary>
         public static string CategoryBarChartControl_YAxis {
             get {
@@ -1664,7 +1664,7 @@ namespace MelsaRa.DiskStat.WinApp.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Virtual Disk Drives (*.vdlskdrv)|*.vdlskdrv|All Files (*.*)|*.*.
+        ///   Looks up a localized string similar to Virtual Disk Drives (*.{0})|*.{0}|All Files (*.*)|*.*.
         /// </summary>
         public static string MainWindow_LoadOneVirtualDrive_Filter {
             get {
@@ -3426,6 +3426,15 @@ namespace MelsaRa.DiskStat.WinApp.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to A new DiskStat version is available..
+        /// </summary>
+        public static string StatusBar_UpdateAvailable {
+            get {
+                return ResourceManager.GetString("StatusBar_UpdateAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Volume:.
         /// </summary>
         public static string StatusBar_VolumesMarked_1 {
@@ -3669,7 +3678,7 @@ namespace MelsaRa.DiskStat.WinApp.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Elements:.
+        ///   Looks up a localized string similar to Elements: {0}.
         /// </summary>
         public static string TreeMapNodeControl_Elements {
             get {
@@ -3717,7 +3726,7 @@ namespace MelsaRa.DiskStat.WinApp.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Capacity.
+        ///   Looks up a localized string similar to Capacity ({0}).
         /// </summary>
         public static string UsedSpaceChartControl_YAxis {
             get {

@@ -260,7 +260,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
             // The last entry is treated as the newest sample, so the stats are expected in
             // ascending CreationDate order.
             var start = usedSpaceStats[usedSpaceStats.Count - 1].CreationDate;
-            var startBacktracking = start.AddDays(-backtrackingDays);
+            var startBacktracking = start.AddDays(-(backtrackingDays - 1));
             for(var idx = 0; idx < backtrackingDays; ++idx)
             {
                 extrapolationData[2 * idx] = idx;
