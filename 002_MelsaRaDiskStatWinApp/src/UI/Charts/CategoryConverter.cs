@@ -1,5 +1,4 @@
 using MelsaRa.DiskStat.LibEngine.DataStructures;
-using MelsaRa.DiskStat.WinApp.Main;
 using MelsaRa.DiskStat.WinApp.Properties;
 using OxyPlot;
 using static MelsaRa.DiskStat.LibEngine.DataStructures.FileCategory;
@@ -12,7 +11,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
     public static class CategoryConverter
     {
         /// <summary>
-        /// One colour per category type, lightened in the dark theme; null without a category.
+        /// One colour per category type, the same in either theme; null without a category.
         /// </summary>
         public static OxyColor? CategoryColor(FileCategory category)
         {
@@ -33,8 +32,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 CategoryType.Custom => 0xFFE84393,
                 _ => 0xFFBDC3C7,
             };
-            var color = OxyColor.FromUInt32(argb);
-            return MainWindow.IsDarkMode ? OxyColor.Interpolate(color, OxyColors.White, 0.25) : color;
+            return OxyColor.FromUInt32(argb);
         }
 
         /// <summary>
