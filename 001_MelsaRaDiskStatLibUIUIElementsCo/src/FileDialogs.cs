@@ -12,7 +12,7 @@ public static class FileDialogs
     {
         var dialog = new OpenFileDialog
         {
-            InitialDirectory = initialDirectory ?? string.Empty,
+            InitialDirectory = initialDirectory,
             Title = title,
             Filter = filter,
             DefaultExt = defaultExt
@@ -27,8 +27,8 @@ public static class FileDialogs
     {
         var dialog = new SaveFileDialog
         {
-            FileName = fileName ?? string.Empty,
-            InitialDirectory = initialDirectory ?? string.Empty,
+            FileName = fileName,
+            InitialDirectory = initialDirectory,
             Title = title,
             Filter = filter,
             DefaultExt = defaultExt
@@ -42,7 +42,7 @@ public static class FileDialogs
     /// </summary>
     public static string BrowseForFolder(string selectedPath)
     {
-        using (var dialog = new System.Windows.Forms.FolderBrowserDialog { SelectedPath = selectedPath?.TrimEnd('*') ?? string.Empty })
+        using (var dialog = new System.Windows.Forms.FolderBrowserDialog { SelectedPath = selectedPath.TrimEnd('*') })
         {
             return dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ? dialog.SelectedPath : null;
         }

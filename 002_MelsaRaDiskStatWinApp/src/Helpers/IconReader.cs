@@ -11,11 +11,10 @@ namespace MelsaRa.DiskStat.WinApp.Helpers
     public static class IconReader
     {
         /// <summary>
-        /// The values are the SHGFI size flags.
+        /// The value is the SHGFI size flag.
         /// </summary>
         public enum IconSize : uint
         {
-            Large = 0x0,
             Small = 0x1
         }
 

@@ -46,24 +46,16 @@ namespace MelsaRa.DiskStat.WinApp.Main
         }
 
         /// <summary>
-        /// A list that does not hold nine numbers is ignored. A window saved minimized comes back
-        /// normal unless minimizeWindow asks for it minimized.
+        /// The list is the one GetPlacementList wrote. A window saved minimized comes back normal
+        /// unless minimizeWindow asks for it minimized.
         /// </summary>
         public static void SetPlacementList(IntPtr windowHandle, string placementList, bool minimizeWindow)
         {
             var values = placementList.Split(',');
             var numbers = new int[9];
-            if (values.Length != numbers.Length)
-            {
-                return;
-            }
-
             for (int i = 0; i < numbers.Length; i++)
             {
-                if (!int.TryParse(values[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out numbers[i]))
-                {
-                    return;
-                }
+                numbers[i] = int.Parse(values[i], NumberStyles.Integer, CultureInfo.InvariantCulture);
             }
 
             var wp = new WINDOWPLACEMENT

@@ -17,30 +17,21 @@ namespace MelsaRa.Shared.Lib.Base.Support
         private StreamWriter? File;
         private string Name = string.Empty;
         private LogLevel Level;
-        private bool ToConsole;
-        private bool ToDebugOutput;
         private bool IsInitialized;
 
         /// <summary>
-        /// With logToFile, lines are appended to the file at filePath; a file that cannot be
-        /// opened leaves the file target off. Console and debug output are further targets.
+        /// With logToFile, lines are appended to the file at filePath.
         /// </summary>
-        public void Initialize(string filePath, string name, LogLevel level, bool logToConsole, bool logToDebugOutput, bool logToFile)
+        public void Initialize(string filePath, string name, LogLevel level, bool logToFile)
         {
             lock (Lock)
             {
                 DeInitialize();
                 Name = name;
                 Level = level;
-                ToConsole = logToConsole;
-                ToDebugOutput = logToDebugOutput;
                 if (logToFile)
                 {
-                    try
-                    {
-                        File = new StreamWriter(new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
-                    }
-                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException) { }
+                    File = new StreamWriter(new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
                 }
                 IsInitialized = true;
             }
@@ -76,8 +67,6 @@ namespace MelsaRa.Shared.Lib.Base.Support
                 var text = args.Length > 0 ? string.Format(format, args) : format;
                 var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level,-7} {Name}: {text}";
                 File?.WriteLine(line);
-                if (ToConsole) Console.WriteLine(line);
-                if (ToDebugOutput) System.Diagnostics.Debug.WriteLine(line);
             }
         }
     }

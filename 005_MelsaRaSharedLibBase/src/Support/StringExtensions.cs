@@ -7,12 +7,10 @@ namespace MelsaRa.Shared.Lib.Base.Support
         /// <summary>
         /// Whole-text wildcard match ignoring case, as Windows compares paths: '*' stands for any
         /// run of characters, separators included, and '?' for exactly one. "C:\Windows\x.dll"
-        /// matches "?:\windows\*"; a null text or pattern matches nothing.
+        /// matches "?:\windows\*".
         /// </summary>
         public static bool IsMatch(this string text, string pattern)
         {
-            if (text == null || pattern == null) return false;
-
             int t = 0, p = 0, starP = -1, starT = 0;
             while (t < text.Length)
             {
@@ -47,6 +45,6 @@ namespace MelsaRa.Shared.Lib.Base.Support
         /// case: "report.txt" is found by "*.txt" and by "port".
         /// </summary>
         public static bool IsMatchOrContains(this string text, string pattern)
-            => text.IsMatch(pattern) || (text != null && pattern != null && text.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0);
+            => text.IsMatch(pattern) || text.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0;
     }
 }

@@ -8,14 +8,13 @@ public static class ProcessStart
 {
     /// <summary>
     /// Restarts the application: gives up the single-instance claim, starts the program again
-    /// with args (elevated when runAsAdministrator) and shuts this instance down.
+    /// with args and shuts this instance down.
     /// </summary>
-    public static void StartApp(bool runAsAdministrator, string[] args)
+    public static void StartApp(string[] args)
     {
-        var startInfo = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, string.Join(" ", (args ?? new string[0]).Select(Quote)))
+        var startInfo = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, string.Join(" ", args.Select(Quote)))
         {
-            UseShellExecute = true,
-            Verb = runAsAdministrator ? "runas" : string.Empty
+            UseShellExecute = true
         };
 
         SingleInstance.Current?.DeInitialize();

@@ -59,38 +59,25 @@ public static class SystemInfo
     }
 
     /// <summary>
-    /// Edition, e.g. "Windows 11 Pro". Windows 11 still names itself Windows 10 in the registry.
+    /// Edition as the registry names it, e.g. "Windows 10 Pro" (Windows 11 too names itself
+    /// Windows 10 there).
     /// </summary>
-    public static string ProductName
-    {
-        get
-        {
-            string name = CurrentVersionValue("ProductName") as string ?? string.Empty;
-            return IsWindows11 ? name.Replace("Windows 10", "Windows 11") : name;
-        }
-    }
+    public static string ProductName => CurrentVersionValue("ProductName") as string ?? string.Empty;
 
     public static bool IsWindows11 => Major == 10 && Build >= 22000;
 
     public static bool Is64BitOperatingSystem => Environment.Is64BitOperatingSystem;
 
     /// <summary>
-    /// Architecture of the processor as Windows runs it, whatever the process is; ARM64 gives Arm.
+    /// Architecture of the processor as Windows runs it, whatever the process is: X86 for an
+    /// x86 processor, None for any other.
     /// </summary>
     public static ProcessorArchitecture GetProcessorArchitecture
     {
         get
         {
             NativeMethods.GetNativeSystemInfo(out NativeMethods.SYSTEM_INFO info);
-            switch (info.wProcessorArchitecture)
-            {
-                case 0: return ProcessorArchitecture.X86;
-                case 5:
-                case 12: return ProcessorArchitecture.Arm;
-                case 6: return ProcessorArchitecture.IA64;
-                case 9: return ProcessorArchitecture.Amd64;
-                default: return ProcessorArchitecture.None;
-            }
+            return info.wProcessorArchitecture == 0 ? ProcessorArchitecture.X86 : ProcessorArchitecture.None;
         }
     }
 
