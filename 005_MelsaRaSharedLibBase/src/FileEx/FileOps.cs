@@ -34,11 +34,17 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
         /// </summary>
         public static string? GetParent(string? path)
         {
-            if (path == null) return null;
+            if (path == null)
+            {
+                return null;
+            }
             var trimmed = RemoveLastDirectorySeperator(path)!;
             var rootLength = RootLength(trimmed);
             var index = trimmed.LastIndexOfAny(Separators);
-            if (index < rootLength) return string.Empty;
+            if (index < rootLength)
+            {
+                return string.Empty;
+            }
             return trimmed.Substring(0, index == rootLength ? index + 1 : index);
         }
 
@@ -48,8 +54,14 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
         /// </summary>
         private static int RootLength(string path)
         {
-            if (path.Length >= 2 && path[1] == ':') return 2;
-            if (!path.StartsWith(@"\\")) return 0;
+            if (path.Length >= 2 && path[1] == ':')
+            {
+                return 2;
+            }
+            if (!path.StartsWith(@"\\"))
+            {
+                return 0;
+            }
             var server = path.IndexOf(Separator, 2);
             var share = server < 0 ? -1 : path.IndexOf(Separator, server + 1);
             return share < 0 ? path.Length : share;
@@ -62,7 +74,10 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
         /// </summary>
         public static string PathCombine(string path1, string path2)
         {
-            if (string.IsNullOrEmpty(path1)) return path2;
+            if (string.IsNullOrEmpty(path1))
+            {
+                return path2;
+            }
             path2 = path2.TrimStart(Separators);
             return EndsWithSeparator(path1) ? path1 + path2 : path1 + Separator + path2;
         }
@@ -74,7 +89,10 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
         /// </summary>
         public static string? PrependMaxPathPrefix(string? path)
         {
-            if (string.IsNullOrEmpty(path) || path!.StartsWith(MaxPathPrefix)) return path;
+            if (string.IsNullOrEmpty(path) || path!.StartsWith(MaxPathPrefix))
+            {
+                return path;
+            }
             return path.StartsWith(@"\\") ? MaxPathPrefix + "UNC" + path.Substring(1) : MaxPathPrefix + path;
         }
 
