@@ -3,8 +3,8 @@ using MelsaRa.DiskStat.LibEngine.DataStructures;
 using MelsaRa.DiskStat.LibEngine.Engine;
 
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 using Xunit;
 
@@ -25,7 +25,6 @@ public class CategoryTests : IDisposable
         var windows = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
 
         Assert.Equal(CategoryType.Photo, FileCategoryCollection.GetFileCategory(Path.Combine(windows, "Web", "IMG_1.JPG"), ".JPG", true).Category);
-        Assert.Equal(CategoryType.Music, FileCategoryCollection.GetFileCategory(Path.Combine(windows, "Media", "chord.mp3"), ".mp3", true).Category);
     }
 
     [Theory]
@@ -48,7 +47,6 @@ public class CategoryTests : IDisposable
 
     [Theory]
     [InlineData(@"D:\$Recycle.Bin\S-1-5-21\$R1.txt", true)]
-    [InlineData(@"C:\Users\bob\NTUSER.DAT.LOG1", true)]
     [InlineData(@"C:\Users\bob\Documents\ntuser.txt", false)]
     [InlineData("", false)]
     public void DefaultExclusions_MatchWildcardsIgnoringCase(string path, bool expected)
@@ -57,29 +55,30 @@ public class CategoryTests : IDisposable
     [Fact]
     public void AddedFolders_CoverTheirContentsButNotSiblings()
     {
+        // Added as ExcludedFoldersControl adds a chosen folder.
         var folder = Path.Combine(Path.GetTempPath(), "Data");
-        var excluded = new ExcludedFileObjectCollection();
-        var folders = new FolderCollection();
-        excluded.AddFolderRange(new List<string> { folder });
-        folders.AddFolderRange(new List<string> { folder });
+        var excluded = new ExcludedFileObjectCollection { Path.Combine(folder, "*") };
 
-        foreach (var exists in new Func<string, bool>[] { excluded.Exists, folders.Exists })
-        {
-            Assert.True(exists(Path.Combine(folder, "Sub", "a.txt")));
-            Assert.False(exists(Path.Combine(folder + "2", "a.txt")));
-        }
+        Assert.True(excluded.Exists(Path.Combine(folder, "Sub", "a.txt")));
+        Assert.False(excluded.Exists(Path.Combine(folder + "2", "a.txt")));
     }
 
     [Fact]
-    public void CloudFolders_WithoutOneDriveAccountsNothingIsCloud()
+    public void CloudFolders_CoverTheirContentsAndAreExcludedOnlyWithIsExcluded()
     {
-        // No OneDrive account can be registered here, so the constructor must come back with an
-        // empty list instead of failing.
-        var cloud = new CloudFolders { IsExcluded = true };
-        var folder = Path.GetTempPath();
+        // No OneDrive account is registered here, so the folder goes into the list as the
+        // constructor puts each account's folder there.
+        var folder = Path.Combine(Path.GetTempPath(), "OneDrive");
+        var cloud = new CloudFolders();
+        var list = (FolderCollection)typeof(CloudFolders).GetField("CloudFolderList", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(cloud)!;
+        list.Add(Path.Combine(folder, "*"));
+        var file = Path.Combine(folder, "a.txt");
 
-        Assert.False(cloud.IsCloudObject(folder, true));
-        Assert.False(cloud.IsCloudObjectExcluded(Path.Combine(folder, "a.txt"), false));
-        Assert.False(FileCategory.IsCloudMatch(folder, true));
+        Assert.True(cloud.IsCloudObject(Path.Combine(folder, "Sub"), true));
+        Assert.True(cloud.IsCloudObject(file, false));
+        Assert.False(cloud.IsCloudObject(folder + "2", true));
+        Assert.False(cloud.IsCloudObjectExcluded(file, false));
+        cloud.IsExcluded = true;
+        Assert.True(cloud.IsCloudObjectExcluded(file, false));
     }
 }

@@ -1,5 +1,6 @@
 using MelsaRa.DiskStat.FileSystem;
 using MelsaRa.DiskStat.FileSystem.Database;
+using MelsaRa.Shared.Lib.Base.FileEx;
 
 using System;
 using System.Collections.Generic;
@@ -11,8 +12,9 @@ using Xunit;
 
 namespace MelsaRa.DiskStat.Tests;
 
-// Reading folders back (ReadFolder, FindOneFile, MemoryDatabase) joins paths with a fixed '\' in
-// SQL and runs on Windows only, so the stored rows are checked here with plain SQL.
+// FileDatabase.ReadFolder and FindOneFile join paths with a fixed '\' in SQL and then look them up
+// with this system's separator, so they run on Windows only. For a volume named like "C:\" the '\'
+// joins of MemoryDatabase are only strings and run here.
 public class DatabaseTests : IDisposable
 {
     private readonly string Folder = Directory.CreateTempSubdirectory("diskstat-").FullName;
@@ -20,12 +22,13 @@ public class DatabaseTests : IDisposable
     public void Dispose() => Directory.Delete(Folder, true);
 
     /// <summary>
-    /// Saves the drive holding the temp folder with \Docs\Sub\a.txt below it.
+    /// Saves the volume, by default the drive holding the temp folder, with \Docs\Sub\a.txt below
+    /// it.
     /// </summary>
-    private (string path, AbstractVolume volume) SaveAnalysis(string name)
+    private (string path, AbstractVolume volume) SaveAnalysis(string name, AbstractVolume? volume = null)
     {
         var path = Path.Combine(Folder, name);
-        var volume = new AbstractVolume(null, new NativeDrive(new DriveInfo(Path.GetPathRoot(Folder)!))) { DateCreated = new DateTime(2024, 5, 6, 7, 8, 9) };
+        volume ??= new AbstractVolume(null, new NativeDrive(new DriveInfo(Path.GetPathRoot(Folder)!))) { DateCreated = new DateTime(2024, 5, 6, 7, 8, 9) };
         var docs = new AbstractFile(AbstractObjectType.Folder, volume) { Name = "Docs", FileAttributes = FileAttributes.Directory };
         var sub = new AbstractFile(AbstractObjectType.Folder, docs) { Name = "Sub", FileAttributes = FileAttributes.Directory };
         var file = new AbstractFile(AbstractObjectType.File, sub) { Name = "a.txt", Size = 1234, SizeOnDisk = 4096 };
@@ -71,6 +74,34 @@ public class DatabaseTests : IDisposable
         Assert.True(files.Read());
         Assert.Equal((3L, "a.txt", 1234L, 4096L), (files.GetInt64(0), files.GetString(1), files.GetInt64(2), files.GetInt64(3)));
         Assert.False(files.Read());
+    }
+
+    [Fact]
+    public void LoadedAnalysis_ReadsFoldersAndFilesBackFromTheVolumeRoot()
+    {
+        var (path, _) = SaveAnalysis("c.oods", new AbstractVolume(null, new VirtualDrive { Name = @"C:\" }));
+
+        var drive = VirtualDrives.LoadOneDrive(path);
+        using var database = new MemoryDatabase(new AbstractVolume(null, drive));
+        database.ReadToMemory();
+
+        // Walks the folders from the volume root as FileObject.ReadSavedTotals does.
+        var read = new List<string>();
+        var folders = new Stack<string>(new[] { FileOps.RemoveLastDirectorySeperator(drive.Name)! });
+        while (folders.Count > 0)
+        {
+            var folder = folders.Pop();
+            var folderID = database.ReadFolder(folder);
+            VirtualFile? entry;
+            for (int index = 0; (entry = database.ReadFile(folderID, index)) != null; index++)
+            {
+                var entryPath = folder + "\\" + entry.Name;
+                if (entry.IsDirectory) folders.Push(entryPath);
+                read.Add($"{entryPath}:{entry.SizeOnDisk}");
+            }
+        }
+
+        Assert.Equal(new[] { @"C:\Docs:0", @"C:\Docs\Sub:0", @"C:\Docs\Sub\a.txt:4096" }, read);
     }
 
     [Fact]

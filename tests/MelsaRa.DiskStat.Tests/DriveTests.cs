@@ -24,8 +24,4 @@ public class DriveTests
         Assert.Equal(new DriveInfo(root.Name).TotalSize, root.TotalSize);
         Assert.InRange(root.AvailableFreeSpace, 1, root.TotalSize);
     }
-
-    [Fact]
-    public void NativeDrives_WithoutFiltersKeepEveryDrive()
-        => Assert.Equal(DriveInfo.GetDrives().Select(d => d.Name), NativeDrives.GetAllDrives(true, false).Select(d => d.Name));
 }

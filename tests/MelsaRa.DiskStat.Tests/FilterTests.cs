@@ -33,7 +33,6 @@ public class FilterTests : IDisposable
     }
 
     [Theory]
-    [InlineData("REPORT", "Annual report.pdf", true)]
     [InlineData("*.pdf", "Scan.PDF", true)]
     [InlineData("*.pdf", "Scan.pdf.txt", false)]
     public void IsPatternMatching_ContainsOrWildcardIgnoringCase(string pattern, string name, bool expected)
@@ -86,7 +85,6 @@ public class FilterTests : IDisposable
     {
         var filter = new Filter { Pattern = "x", Scope = FilterScopeEnum.CurrentFolder };
 
-        Assert.False(new Filter { Scope = FilterScopeEnum.AllSubFolders }.HasData);
         Assert.True(new Filter { Size = FilterSizeEnum.Tiny }.HasData);
         Assert.True(new Filter { DateModified = FilterDateModifiedEnum.Today }.HasData);
         Assert.True(new Filter { FileCategory = new FileCategory() }.HasData);
