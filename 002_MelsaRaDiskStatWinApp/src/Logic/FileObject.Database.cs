@@ -25,8 +25,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get
             {
                 var parts = new[] { AbstractRootVolume.MachineName }.Concat(FullPath.Split(new[] { ':', '\\' }, StringSplitOptions.RemoveEmptyEntries));
-                var name = $"{string.Join(" ", parts)} {DateTime.Now:yyyy-MM-dd HH-mm-ss}.{FileSystem.Config.DatabaseFilenameExtension}";
-                return string.Concat(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
+                return $"{string.Join(" ", parts)} {DateTime.Now:yyyy-MM-dd HH-mm-ss}.{FileSystem.Config.DatabaseFilenameExtension}";
             }
         }
 

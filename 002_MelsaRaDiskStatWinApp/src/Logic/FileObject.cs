@@ -310,21 +310,14 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private ImageSource GetIcon()
         {
-            try
-            {
-                bool onDisk = !AbstractObject.IsVirtual && !AbstractObject.IsDiskImage;
-                if (IsRoot) return null;
-                if (IsComputer) return IconHelper.GetComputerIcon();
-                if (AbstractObject.IsNetworkDrives) return IconHelper.GetNetworkIcon();
-                if (IsSubRoot) return IconHelper.GetDrivesIcon();
-                if (IsVolume) return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultDriveIcon();
-                if (!IsFile) return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultFolderIcon();
-                return FileIcons.GetOrAdd(Extension, p => Freeze(IconHelper.FindIconForFilename(AbstractObject.Name, IconReader.IconSize.Small) ?? IconHelper.GetDefaultFileIcon()));
-            }
-            catch
-            {
-                return null;
-            }
+            bool onDisk = !AbstractObject.IsVirtual && !AbstractObject.IsDiskImage;
+            if (IsRoot) return null;
+            if (IsComputer) return IconHelper.GetComputerIcon();
+            if (AbstractObject.IsNetworkDrives) return IconHelper.GetNetworkIcon();
+            if (IsSubRoot) return IconHelper.GetDrivesIcon();
+            if (IsVolume) return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultDriveIcon();
+            if (!IsFile) return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultFolderIcon();
+            return FileIcons.GetOrAdd(Extension, p => Freeze(IconHelper.FindIconForFilename(AbstractObject.Name, IconReader.IconSize.Small) ?? IconHelper.GetDefaultFileIcon()));
         }
 
         private static ImageSource Freeze(ImageSource imageSource)
@@ -383,12 +376,6 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         public long DriveUsedSpace => IsGroup ? SummedChildren.Sum(p => p.DriveUsedSpace) : AbstractRootVolume?.UsedSpace ?? 0;
         public long DriveTotalSize => IsGroup ? SummedChildren.Sum(p => p.DriveTotalSize) : AbstractRootVolume?.TotalSize ?? 0;
-        public long DriveFreeSpace => DriveTotalSize - DriveUsedSpace;
-
-        /// <summary>
-        /// Used share of the total size in whole percent, shown in the disk statistics.
-        /// </summary>
-        public long DriveUsedPercentage => DriveTotalSize > 0 ? 100 * DriveUsedSpace / DriveTotalSize : 0;
 
         /// <summary>
         /// Share of the size on disk in the parent's (UserSettings.ShowPercentageOfUsedSpaceRelativeToParent)
