@@ -64,7 +64,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 {
                     var saved = analysis.AbstractObject.IsVirtual ? (AbstractVolume)analysis.AbstractObject : null;
                     var date = saved == null ? DateTime.Now : saved.DateCreated;
-                    if (date == null) continue;
+                    if (date == null)
+                    {
+                        continue;
+                    }
 
                     if (analysis.HasFolderAnalysisData)
                     {
@@ -78,12 +81,19 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                             SavedAnalysisTotals[key] = totals = Task.Run(() => ReadSavedTotals(saved));
                             totals.ContinueWith(t =>
                             {
-                                if (t.IsFaulted) Log?.Error("UsedSpaceStats " + saved.DatabasePath, t.Exception);
+                                if (t.IsFaulted)
+                                {
+                                    Log?.Error("UsedSpaceStats " + saved.DatabasePath, t.Exception);
+                                }
+
                                 OnUIAsync(() => Main.MainWindow.ThisMainWindow?.UpdateStatistics());
                             });
                         }
 
-                        if (totals.Status == TaskStatus.RanToCompletion) result.Add(new UsedSpaceStats { CreationDate = date.Value, FileCategoryStatsList = totals.Result });
+                        if (totals.Status == TaskStatus.RanToCompletion)
+                        {
+                            result.Add(new UsedSpaceStats { CreationDate = date.Value, FileCategoryStatsList = totals.Result });
+                        }
                     }
                 }
 
@@ -96,7 +106,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         private static bool IsSameVolume(AbstractVolume a, AbstractVolume b)
         {
-            if (!string.IsNullOrEmpty(a.SerialNo) || !string.IsNullOrEmpty(b.SerialNo)) return string.Equals(a.SerialNo, b.SerialNo, StringComparison.OrdinalIgnoreCase);
+            if (!string.IsNullOrEmpty(a.SerialNo) || !string.IsNullOrEmpty(b.SerialNo))
+            {
+                return string.Equals(a.SerialNo, b.SerialNo, StringComparison.OrdinalIgnoreCase);
+            }
+
             return string.Equals(a.Name, b.Name, StringComparison.OrdinalIgnoreCase) && string.Equals(a.MachineName, b.MachineName, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -106,7 +120,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             foreach (var (path, sizeOnDisk) in files)
             {
                 var key = (FileCategoryCollection.GetFileCategory(path, System.IO.Path.GetExtension(path), true), FileCategory.IsCloudMatch(path, false));
-                if (!totals.TryGetValue(key, out var stats)) totals.Add(key, stats = new FileCategoryStats { Category = key.Item1, IsCloud = key.Item2 });
+                if (!totals.TryGetValue(key, out var stats))
+                {
+                    totals.Add(key, stats = new FileCategoryStats { Category = key.Item1, IsCloud = key.Item2 });
+                }
+
                 stats.SizeOnDisk += sizeOnDisk;
                 stats.Count++;
             }
@@ -136,8 +154,14 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 for (int index = 0; (entry = database.ReadFile(folderID, index)) != null; index++)
                 {
                     var path = folder + "\\" + entry.Name;
-                    if (entry.IsDirectory) folders.Push(path);
-                    else yield return (path, entry.SizeOnDisk);
+                    if (entry.IsDirectory)
+                    {
+                        folders.Push(path);
+                    }
+                    else
+                    {
+                        yield return (path, entry.SizeOnDisk);
+                    }
                 }
             }
         }

@@ -68,7 +68,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private void OnScanFinished(bool finished)
         {
             var settings = AppConfig.UserSettings;
-            if (!finished || !settings.LoadedDrivesEnabled || !settings.LoadedDrivesAutomaticSaveEnabled) return;
+            if (!finished || !settings.LoadedDrivesEnabled || !settings.LoadedDrivesAutomaticSaveEnabled)
+            {
+                return;
+            }
 
             foreach (var fileObject in (IsGroup ? AllDrives.Where(p => p.IsWithin(this)) : new[] { this }).Where(p => p.IsOnDisk && p.IsFolderAnalyzed))
             {
@@ -94,16 +97,30 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             var volume = AbstractRootVolume;
             // A loaded analysis keeps the time it was made.
-            if (!volume.IsVirtual || volume.DateCreated == null) volume.DateCreated = DateTime.Now;
-            if (File.Exists(path)) File.Delete(path);
+            if (!volume.IsVirtual || volume.DateCreated == null)
+            {
+                volume.DateCreated = DateTime.Now;
+            }
+
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
 
             long total = FileCount, written = 0;
             using var database = new FileDatabase(path);
             database.BeginTransaction();
             database.InsertVolume(volume);
             var chain = new List<AbstractObject>();
-            for (var o = AbstractObject; o != null; o = o.Parent) chain.Insert(0, o);
-            foreach (var folder in chain) database.InsertFolder(folder);
+            for (var o = AbstractObject; o != null; o = o.Parent)
+            {
+                chain.Insert(0, o);
+            }
+
+            foreach (var folder in chain)
+            {
+                database.InsertFolder(folder);
+            }
 
             var stack = new Stack<FileObject>();
             stack.Push(this);
@@ -115,12 +132,18 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                     if (child.IsFile)
                     {
                         database.InsertFile((AbstractFile)child.AbstractObject, folder.AbstractObject);
-                        if (++written % 1000 == 0) progress?.Report(new ProgressDialog.ProgressState { MaxValue = total, CurrentValue = written });
+                        if (++written % 1000 == 0)
+                        {
+                            progress?.Report(new ProgressDialog.ProgressState { MaxValue = total, CurrentValue = written });
+                        }
                     }
                     else
                     {
                         database.InsertFolder(child.AbstractObject);
-                        if (!child.IsSkippedReparsePoint) stack.Push(child);
+                        if (!child.IsSkippedReparsePoint)
+                        {
+                            stack.Push(child);
+                        }
                     }
                 }
             }

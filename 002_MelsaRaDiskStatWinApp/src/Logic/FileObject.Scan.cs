@@ -44,7 +44,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             foreach (var child in SummedChildren)
             {
                 var childValue = value(child);
-                if (childValue.HasValue) sum = (sum ?? 0) + childValue;
+                if (childValue.HasValue)
+                {
+                    sum = (sum ?? 0) + childValue;
+                }
             }
 
             return sum;
@@ -66,7 +69,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 fileObject.RaiseTotals();
             }
 
-            for (var group = Parent; group != null; group = group.Parent) group.RaiseTotals();
+            for (var group = Parent; group != null; group = group.Parent)
+            {
+                group.RaiseTotals();
+            }
         }
 
         private void RaiseTotals()
@@ -84,13 +90,20 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         private void AdjustAncestors(long size, long sizeOnDisk, long fileCount)
         {
-            if (size == 0 && sizeOnDisk == 0 && fileCount == 0) return;
+            if (size == 0 && sizeOnDisk == 0 && fileCount == 0)
+            {
+                return;
+            }
 
             for (var folder = Parent; folder != null; folder = folder.Parent)
             {
                 if (!folder.IsGroup)
                 {
-                    if (folder._size == null) continue;
+                    if (folder._size == null)
+                    {
+                        continue;
+                    }
+
                     folder._size += size;
                     folder._sizeOnDisk += sizeOnDisk;
                     folder._fileCount += fileCount;
@@ -165,7 +178,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             get
             {
-                lock (ScanLock) return ScanQueue.Count > 0;
+                lock (ScanLock)
+                {
+                    return ScanQueue.Count > 0;
+                }
             }
         }
 
@@ -176,7 +192,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             get
             {
-                lock (ScanLock) return ScanQueue.Any(p => IsWithin(p.FileObject));
+                lock (ScanLock)
+                {
+                    return ScanQueue.Any(p => IsWithin(p.FileObject));
+                }
             }
         }
 
@@ -186,7 +205,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         public void StartScan()
         {
-            if (IsFile) return;
+            if (IsFile)
+            {
+                return;
+            }
 
             var job = new ScanJob { FileObject = this, Progress = ScanProgressState.Progress };
             bool startThread;
@@ -198,7 +220,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
             RaisePropertyChanged(nameof(IsScanRunningOrScheduled));
             // Deep folder trees are scanned recursively, hence the larger stack.
-            if (startThread) new Thread(RunScans, 64 * 1024 * 1024) { IsBackground = true, Name = "Scan" }.Start();
+            if (startThread)
+            {
+                new Thread(RunScans, 64 * 1024 * 1024) { IsBackground = true, Name = "Scan" }.Start();
+            }
         }
 
         private static void RunScans()
@@ -206,7 +231,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             while (true)
             {
                 ScanJob job;
-                lock (ScanLock) job = ScanQueue.Peek();
+                lock (ScanLock)
+                {
+                    job = ScanQueue.Peek();
+                }
 
                 var token = ScanProgressState.CancellationToken?.Token ?? CancellationToken.None;
                 job.Progress?.Report(ScanProgressState.StateType.Started);
@@ -235,7 +263,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
                 job.FileObject.RaisePropertyChanged(nameof(IsScanRunningOrScheduled));
                 job.Progress?.Report(finished ? ScanProgressState.StateType.Finished : ScanProgressState.StateType.Cancelled);
-                if (!more) return;
+                if (!more)
+                {
+                    return;
+                }
             }
         }
 
@@ -244,13 +275,20 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             if (IsGroup)
             {
                 _analyzed = false;
-                foreach (var child in ChildList) child.Scan(token);
+                foreach (var child in ChildList)
+                {
+                    child.Scan(token);
+                }
+
                 _analyzed = true;
                 RaiseTotals();
                 return;
             }
 
-            if (!CanList) return;
+            if (!CanList)
+            {
+                return;
+            }
 
             long size = _size ?? 0, sizeOnDisk = _sizeOnDisk ?? 0, fileCount = _fileCount;
             try
@@ -261,7 +299,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             {
                 // Folders above a scanned folder follow its new totals.
                 AdjustAncestors((_size ?? 0) - size, (_sizeOnDisk ?? 0) - sizeOnDisk, _fileCount - fileCount);
-                if (AbstractObject.IsVirtual) VirtualFiles.ReleaseMemoryDatabase(AbstractRootVolume);
+                if (AbstractObject.IsVirtual)
+                {
+                    VirtualFiles.ReleaseMemoryDatabase(AbstractRootVolume);
+                }
             }
         }
 
@@ -312,7 +353,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 _fileCount = fileCount;
                 _analyzed = completed;
                 RaiseTotals();
-                foreach (var child in ChildList) child.RaisePropertyChanged(nameof(PercentageOfUsedSpace));
+                foreach (var child in ChildList)
+                {
+                    child.RaisePropertyChanged(nameof(PercentageOfUsedSpace));
+                }
             }
         }
 
@@ -330,15 +374,30 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         private void StartWatcher()
         {
-            if (!IsVolume || !IsOnDisk || !((AbstractVolume)AbstractObject).IsReady) return;
+            if (!IsVolume || !IsOnDisk || !((AbstractVolume)AbstractObject).IsReady)
+            {
+                return;
+            }
 
             try
             {
                 Watcher = new FileSystemWatcher(FullName) { IncludeSubdirectories = true, NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName };
                 // The lists, menus and status bar follow each change.
-                Watcher.Created += (sender, e) => OnUIAsync(() => { AddCreated(e.FullPath); Main.MainWindow.ThisMainWindow?.UpdateStatistics(); });
-                Watcher.Deleted += (sender, e) => OnUIAsync(() => { RemoveDeleted(e.FullPath); Main.MainWindow.ThisMainWindow?.UpdateStatistics(); });
-                Watcher.Renamed += (sender, e) => OnUIAsync(() => { Rename(e.OldFullPath, e.FullPath); Main.MainWindow.ThisMainWindow?.UpdateStatistics(); });
+                Watcher.Created += (sender, e) => OnUIAsync(() =>
+                {
+                    AddCreated(e.FullPath);
+                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
+                });
+                Watcher.Deleted += (sender, e) => OnUIAsync(() =>
+                {
+                    RemoveDeleted(e.FullPath);
+                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
+                });
+                Watcher.Renamed += (sender, e) => OnUIAsync(() =>
+                {
+                    Rename(e.OldFullPath, e.FullPath);
+                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
+                });
                 Watcher.EnableRaisingEvents = true;
             }
             catch (Exception ex)
@@ -369,11 +428,17 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             if (parent?._children != null && !parent.IsFile)
             {
                 created = FileObjectCollection.CreateNewFileObjectFromPath(fullPath, parent);
-                if (created == null || created.IsExcluded) return;
+                if (created == null || created.IsExcluded)
+                {
+                    return;
+                }
 
                 created.Marked = parent.Marked == true;
                 parent.AddChild(created);
-                if (created.IsFile) created.AdjustAncestors(created.Size ?? 0, created.SizeOnDisk ?? 0, 1);
+                if (created.IsFile)
+                {
+                    created.AdjustAncestors(created.Size ?? 0, created.SizeOnDisk ?? 0, 1);
+                }
             }
 
             if (created != null && PendingSelectionPath != null && string.Equals(FileOps.RemoveLastDirectorySeperator(PendingSelectionPath), FileOps.RemoveLastDirectorySeperator(fullPath), StringComparison.OrdinalIgnoreCase))
@@ -388,7 +453,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private void RemoveDeleted(string fullPath)
         {
             var deleted = Find(fullPath);
-            if (deleted == null || deleted == this || !deleted.IsAttached) return;
+            if (deleted == null || deleted == this || !deleted.IsAttached)
+            {
+                return;
+            }
 
             deleted.Parent.RemoveChild(deleted);
             deleted.AdjustAncestors(-(deleted.Size ?? 0), -(deleted.SizeOnDisk ?? 0), -deleted.FileCount);

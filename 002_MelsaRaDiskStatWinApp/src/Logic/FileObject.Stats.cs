@@ -35,7 +35,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private void CheckStats()
         {
             var key = (Size, SizeOnDisk, FileCount, ChildrenCount, _analyzed);
-            if (key.Equals(_statsKey)) return;
+            if (key.Equals(_statsKey))
+            {
+                return;
+            }
 
             _statsKey = key;
             _largestFilesStats = _largestFolderStats = null;
@@ -151,7 +154,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get => DuplicatesSearchNode == this;
             set
             {
-                if (!value || IsFile || DuplicatesSearchNode != null) return;
+                if (!value || IsFile || DuplicatesSearchNode != null)
+                {
+                    return;
+                }
 
                 DuplicatesSearchNode = this;
                 var control = MainWindow.ThisMainWindow?.DiskStatContent.DuplicatesListControl.ScanProgressControl;
@@ -209,7 +215,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             long minimum = AppConfig.UserSettings.MinimumFileSizeForDuplicateCheckInBytes;
             var groups = new List<List<FileObject>>();
-            if (minimum < 0) return groups;
+            if (minimum < 0)
+            {
+                return groups;
+            }
 
             var sameSizes = FilesBelow.Where(p => p.IsOnDisk && p.Size > 0 && p.Size >= minimum && p.AbstractObject is AbstractFile { IsHidden: false, IsAvailableOnlineOnly: false })
                 .GroupBy(p => p.Size.Value).Where(g => g.Skip(1).Any()).ToList();
@@ -221,7 +230,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 var sameContent = sameSize.Key <= DuplicateBlockSize ? sameStart
                     : sameStart.SelectMany(g => g.GroupBy(p => ContentHash(p, long.MaxValue, progress)).Where(h => h.Key != null && h.Skip(1).Any()));
                 groups.AddRange(sameContent.Select(g => g.OrderBy(p => ((AbstractFile)p.AbstractObject).CreationTime).ThenBy(p => p.FullPath, StringComparer.OrdinalIgnoreCase).ToList()).ToList());
-                if (progress.IsCancelled) return null;
+                if (progress.IsCancelled)
+                {
+                    return null;
+                }
 
                 done += sameSize.LongCount();
                 progress.SetCurrentValue(done);
@@ -245,7 +257,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                     int read;
                     while (length > 0 && (read = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, length))) > 0)
                     {
-                        if (progress.IsCancelled) return null;
+                        if (progress.IsCancelled)
+                        {
+                            return null;
+                        }
 
                         sha.TransformBlock(buffer, 0, read, null, 0);
                         length -= read;
@@ -278,7 +293,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             {
                 for (var folder = Parent; folder != null; folder = folder.Parent)
                 {
-                    if (folder._duplicateGroups != null && folder._duplicateGroups.TryGetValue(this, out var group)) return group;
+                    if (folder._duplicateGroups != null && folder._duplicateGroups.TryGetValue(this, out var group))
+                    {
+                        return group;
+                    }
                 }
 
                 return null;
@@ -299,10 +317,20 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             foreach (var group in (_duplicates ?? new FileObjectCollection()).Select(p => _duplicateGroups[p]))
             {
-                if (originals.HasValue) group[0].Marked = originals;
-                if (!duplicates.HasValue) continue;
+                if (originals.HasValue)
+                {
+                    group[0].Marked = originals;
+                }
 
-                foreach (var duplicate in group.Skip(1)) duplicate.Marked = duplicates;
+                if (!duplicates.HasValue)
+                {
+                    continue;
+                }
+
+                foreach (var duplicate in group.Skip(1))
+                {
+                    duplicate.Marked = duplicates;
+                }
             }
 
             MainWindow.ThisMainWindow?.UpdateStatusBar();
@@ -326,7 +354,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         public bool SetFilter(Filter filter)
         {
-            if (CurrentFilter?.Equals(filter) == true && CurrentFilterFolder == this) return false;
+            if (CurrentFilter?.Equals(filter) == true && CurrentFilterFolder == this)
+            {
+                return false;
+            }
 
             CurrentFilter = (Filter)filter?.Clone();
             CurrentFilterFolder = this;

@@ -32,12 +32,59 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private static FileObject _root, _computer, _localDrives, _networkDrives, _loadedDrives, _diskImageDrives;
 
-        public static FileObject Root { get { EnsureTree(); return _root; } }
-        public static FileObject Computer { get { EnsureTree(); return _computer; } }
-        public static FileObject LocalDrives { get { EnsureTree(); return _localDrives; } }
-        public static FileObject NetworkDrives { get { EnsureTree(); return _networkDrives; } }
-        public static FileObject LoadedDrives { get { EnsureTree(); return _loadedDrives; } }
-        public static FileObject DiskImageDrives { get { EnsureTree(); return _diskImageDrives; } }
+        public static FileObject Root
+        {
+            get
+            {
+                EnsureTree();
+                return _root;
+            }
+        }
+
+        public static FileObject Computer
+        {
+            get
+            {
+                EnsureTree();
+                return _computer;
+            }
+        }
+
+        public static FileObject LocalDrives
+        {
+            get
+            {
+                EnsureTree();
+                return _localDrives;
+            }
+        }
+
+        public static FileObject NetworkDrives
+        {
+            get
+            {
+                EnsureTree();
+                return _networkDrives;
+            }
+        }
+
+        public static FileObject LoadedDrives
+        {
+            get
+            {
+                EnsureTree();
+                return _loadedDrives;
+            }
+        }
+
+        public static FileObject DiskImageDrives
+        {
+            get
+            {
+                EnsureTree();
+                return _diskImageDrives;
+            }
+        }
 
         /// <summary>
         /// The volumes of all groups, in tree order.
@@ -46,7 +93,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private static void EnsureTree()
         {
-            if (_root != null) return;
+            if (_root != null)
+            {
+                return;
+            }
 
             _root = Group(AbstractObjectType.Root, string.Empty, null);
             _computer = Group(AbstractObjectType.Computer, Resources.Computer, _root);
@@ -102,7 +152,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                     }
 
                     wanted.Remove(same);
-                    if (!volume.IsVirtual && !volume.IsDiskImage) drive.UpdateVolume(same);
+                    if (!volume.IsVirtual && !volume.IsDiskImage)
+                    {
+                        drive.UpdateVolume(same);
+                    }
                 }
 
                 foreach (var volume in wanted)
@@ -113,9 +166,15 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 }
             }
 
-            foreach (var group in new[] { _localDrives, _networkDrives, _loadedDrives, _diskImageDrives, _computer, _root }) group.RaiseTotals();
+            foreach (var group in new[] { _localDrives, _networkDrives, _loadedDrives, _diskImageDrives, _computer, _root })
+            {
+                group.RaiseTotals();
+            }
 
-            if (selectedGone || selectedFolder == null || !selectedFolder.CanList || !selectedFolder.IsWithin(_root)) return selectedGone;
+            if (selectedGone || selectedFolder == null || !selectedFolder.CanList || !selectedFolder.IsWithin(_root))
+            {
+                return selectedGone;
+            }
 
             // F5 on a folder deleted meanwhile takes it out of the tree.
             if (!selectedFolder.IsVolume && !selectedFolder.AbstractObject.IsVirtual && !selectedFolder.AbstractObject.IsDiskImage && !Directory.Exists(FileOps.PrependMaxPathPrefix(selectedFolder.FullPath)))
@@ -124,10 +183,17 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 return true;
             }
 
-            if (selectedFolder._children == null) return false;
+            if (selectedFolder._children == null)
+            {
+                return false;
+            }
 
             var children = selectedFolder.ListChildren();
-            if (selectedFolder._hasData) selectedFolder.TotalFromChildren(children);
+            if (selectedFolder._hasData)
+            {
+                selectedFolder.TotalFromChildren(children);
+            }
+
             return false;
         }
 
@@ -149,7 +215,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 Watcher = null;
                 if (_children != null)
                 {
-                    foreach (var child in _children.ToArray()) RemoveChild(child);
+                    foreach (var child in _children.ToArray())
+                    {
+                        RemoveChild(child);
+                    }
+
                     _children = null;
                     _subFolders = null;
                 }
@@ -167,13 +237,27 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         public void RemoveVolume()
         {
-            if (!IsVolume) return;
+            if (!IsVolume)
+            {
+                return;
+            }
 
             Watcher?.Dispose();
             Watcher = null;
-            if (IsAttached) Parent.RemoveChild(this);
-            if (AbstractObject.IsVirtual) VirtualFiles.ReleaseMemoryDatabase((AbstractVolume)AbstractObject);
-            for (var group = Parent; group != null; group = group.Parent) group.RaiseTotals();
+            if (IsAttached)
+            {
+                Parent.RemoveChild(this);
+            }
+
+            if (AbstractObject.IsVirtual)
+            {
+                VirtualFiles.ReleaseMemoryDatabase((AbstractVolume)AbstractObject);
+            }
+
+            for (var group = Parent; group != null; group = group.Parent)
+            {
+                group.RaiseTotals();
+            }
         }
 
         /// <summary>
@@ -181,7 +265,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         public static void RefreshView()
         {
-            foreach (var fileObject in Root.Descendants()) fileObject.RaisePropertyChanged(nameof(PercentageOfUsedSpace));
+            foreach (var fileObject in Root.Descendants())
+            {
+                fileObject.RaisePropertyChanged(nameof(PercentageOfUsedSpace));
+            }
         }
 
         /// <summary>
@@ -191,21 +278,39 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         public FileObject Find(string path)
         {
             var target = FileOps.RemoveLastDirectorySeperator(path);
-            if (string.IsNullOrEmpty(target)) return null;
-            if (!IsGroup && string.Equals(FileOps.RemoveLastDirectorySeperator(FullName), target, StringComparison.OrdinalIgnoreCase)) return this;
+            if (string.IsNullOrEmpty(target))
+            {
+                return null;
+            }
+
+            if (!IsGroup && string.Equals(FileOps.RemoveLastDirectorySeperator(FullName), target, StringComparison.OrdinalIgnoreCase))
+            {
+                return this;
+            }
 
             foreach (var child in _children ?? Enumerable.Empty<FileObject>())
             {
                 if (child.IsSubRoot)
                 {
                     var found = child.Find(path);
-                    if (found != null) return found;
+                    if (found != null)
+                    {
+                        return found;
+                    }
+
                     continue;
                 }
 
                 var childPath = FileOps.RemoveLastDirectorySeperator(child.FullName);
-                if (string.Equals(childPath, target, StringComparison.OrdinalIgnoreCase)) return child;
-                if (!child.IsFile && target.StartsWith(childPath + "\\", StringComparison.OrdinalIgnoreCase)) return child.Find(path);
+                if (string.Equals(childPath, target, StringComparison.OrdinalIgnoreCase))
+                {
+                    return child;
+                }
+
+                if (!child.IsFile && target.StartsWith(childPath + "\\", StringComparison.OrdinalIgnoreCase))
+                {
+                    return child.Find(path);
+                }
             }
 
             return null;
@@ -221,7 +326,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             while (stack.Count > 0)
             {
                 var children = stack.Pop()._children;
-                if (children == null) continue;
+                if (children == null)
+                {
+                    continue;
+                }
+
                 foreach (var child in children)
                 {
                     yield return child;
@@ -234,7 +343,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             for (var f = this; f != null; f = f.Parent)
             {
-                if (f == ancestor) return true;
+                if (f == ancestor)
+                {
+                    return true;
+                }
             }
 
             return false;
@@ -260,7 +372,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             get
             {
-                if (!(AbstractObject is AbstractVolume volume)) return AbstractObject.Name;
+                if (!(AbstractObject is AbstractVolume volume))
+                {
+                    return AbstractObject.Name;
+                }
 
                 var drive = FileOps.RemoveLastDirectorySeperator(volume.Name);
                 var name = string.IsNullOrEmpty(volume.VolumeLabel) ? drive : $"{volume.VolumeLabel} ({drive})";
@@ -294,8 +409,16 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             get
             {
-                if (IsVolume) return Resources.Drive;
-                if (!IsFile) return Resources.Folder;
+                if (IsVolume)
+                {
+                    return Resources.Drive;
+                }
+
+                if (!IsFile)
+                {
+                    return Resources.Folder;
+                }
+
                 return string.IsNullOrEmpty(Extension) ? Resources.Extension_None : FileTypeNames.GetOrAdd(Extension, IconReader.GetTypeName);
             }
         }
@@ -311,18 +434,46 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private ImageSource GetIcon()
         {
             bool onDisk = !AbstractObject.IsVirtual && !AbstractObject.IsDiskImage;
-            if (IsRoot) return null;
-            if (IsComputer) return IconHelper.GetComputerIcon();
-            if (AbstractObject.IsNetworkDrives) return IconHelper.GetNetworkIcon();
-            if (IsSubRoot) return IconHelper.GetDrivesIcon();
-            if (IsVolume) return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultDriveIcon();
-            if (!IsFile) return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultFolderIcon();
+            if (IsRoot)
+            {
+                return null;
+            }
+
+            if (IsComputer)
+            {
+                return IconHelper.GetComputerIcon();
+            }
+
+            if (AbstractObject.IsNetworkDrives)
+            {
+                return IconHelper.GetNetworkIcon();
+            }
+
+            if (IsSubRoot)
+            {
+                return IconHelper.GetDrivesIcon();
+            }
+
+            if (IsVolume)
+            {
+                return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultDriveIcon();
+            }
+
+            if (!IsFile)
+            {
+                return (onDisk ? IconHelper.FindIconForFolder(FullName, IconReader.IconSize.Small, false) : null) ?? IconHelper.GetDefaultFolderIcon();
+            }
+
             return FileIcons.GetOrAdd(Extension, p => Freeze(IconHelper.FindIconForFilename(AbstractObject.Name, IconReader.IconSize.Small) ?? IconHelper.GetDefaultFileIcon()));
         }
 
         private static ImageSource Freeze(ImageSource imageSource)
         {
-            if (imageSource?.CanFreeze == true) imageSource.Freeze();
+            if (imageSource?.CanFreeze == true)
+            {
+                imageSource.Freeze();
+            }
+
             return imageSource;
         }
 
@@ -354,7 +505,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get
             {
                 var f = this;
-                while (f != null && !f.IsVolume) f = f.Parent;
+                while (f != null && !f.IsVolume)
+                {
+                    f = f.Parent;
+                }
+
                 return f;
             }
         }
@@ -364,7 +519,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get
             {
                 var f = this;
-                while (f != null && !f.IsVolumeOrSubRoot) f = f.Parent;
+                while (f != null && !f.IsVolumeOrSubRoot)
+                {
+                    f = f.Parent;
+                }
+
                 return f;
             }
         }
@@ -409,8 +568,24 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// <summary>
         /// Lists the folder on first read; null for files and for drives not ready.
         /// </summary>
-        public FileObjectCollection Children { get { EnsureListed(); return _children; } }
-        public FileObjectCollection SubFolders { get { EnsureListed(); return _subFolders; } }
+        public FileObjectCollection Children
+        {
+            get
+            {
+                EnsureListed();
+                return _children;
+            }
+        }
+
+        public FileObjectCollection SubFolders
+        {
+            get
+            {
+                EnsureListed();
+                return _subFolders;
+            }
+        }
+
         public bool HasChildren => _children?.Count > 0;
         public bool HasSubFolders => _subFolders?.Count > 0;
         public int ChildrenCount => _children?.Count ?? 0;
@@ -433,10 +608,17 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get => _isExpanded;
             set
             {
-                if (_isExpanded == value) return;
+                if (_isExpanded == value)
+                {
+                    return;
+                }
+
                 _isExpanded = value;
                 RaisePropertyChanged(nameof(IsExpanded));
-                if (value) EnsureListed();
+                if (value)
+                {
+                    EnsureListed();
+                }
             }
         }
 
@@ -444,7 +626,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private void EnsureListed()
         {
-            if (_children == null && CanList) ListChildren();
+            if (_children == null && CanList)
+            {
+                ListChildren();
+            }
         }
 
         /// <summary>
@@ -471,14 +656,21 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 listed = _children != null;
                 if (!listed)
                 {
-                    foreach (var item in items) item.IsAttached = true;
+                    foreach (var item in items)
+                    {
+                        item.IsAttached = true;
+                    }
+
                     _subFolders = new FileObjectCollection(items.Where(p => !p.IsFile));
                     _children = new FileObjectCollection(items);
                     CountMarks();
                 }
             }
 
-            if (listed) return Merge(items);
+            if (listed)
+            {
+                return Merge(items);
+            }
 
             RaiseChildrenChanged();
             return items;
@@ -489,7 +681,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             var current = new Dictionary<string, FileObject>(StringComparer.OrdinalIgnoreCase);
             foreach (var child in _children)
             {
-                if (!current.ContainsKey(child.AbstractObject.Name)) current.Add(child.AbstractObject.Name, child);
+                if (!current.ContainsKey(child.AbstractObject.Name))
+                {
+                    current.Add(child.AbstractObject.Name, child);
+                }
             }
 
             var result = new List<FileObject>(items.Count);
@@ -516,8 +711,16 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             {
                 OnUI(() =>
                 {
-                    foreach (var gone in current.Values.Where(p => p.IsAttached)) RemoveChild(gone, false);
-                    foreach (var item in result.Where(p => !p.IsAttached)) AddChild(item, false);
+                    foreach (var gone in current.Values.Where(p => p.IsAttached))
+                    {
+                        RemoveChild(gone, false);
+                    }
+
+                    foreach (var item in result.Where(p => !p.IsAttached))
+                    {
+                        AddChild(item, false);
+                    }
+
                     CountMarks();
                 });
             }
@@ -528,9 +731,17 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private void AddChild(FileObject child, bool countMarks = true)
         {
             _children.Add(child);
-            if (!child.IsFile) _subFolders.Add(child);
+            if (!child.IsFile)
+            {
+                _subFolders.Add(child);
+            }
+
             child.IsAttached = true;
-            if (countMarks) CountMarks();
+            if (countMarks)
+            {
+                CountMarks();
+            }
+
             RaiseChildrenChanged();
         }
 
@@ -539,7 +750,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             _children.Remove(child);
             _subFolders?.Remove(child);
             child.IsAttached = false;
-            if (countMarks) CountMarks();
+            if (countMarks)
+            {
+                CountMarks();
+            }
+
             RaiseChildrenChanged();
         }
 
@@ -556,15 +771,27 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private static void OnUI(Action action)
         {
             var dispatcher = Application.Current?.Dispatcher;
-            if (dispatcher == null || dispatcher.CheckAccess()) action();
-            else dispatcher.Invoke(action);
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                dispatcher.Invoke(action);
+            }
         }
 
         private static void OnUIAsync(Action action)
         {
             var dispatcher = Application.Current?.Dispatcher;
-            if (dispatcher == null) action();
-            else dispatcher.BeginInvoke(DispatcherPriority.Background, action);
+            if (dispatcher == null)
+            {
+                action();
+            }
+            else
+            {
+                dispatcher.BeginInvoke(DispatcherPriority.Background, action);
+            }
         }
 
         #endregion
@@ -591,7 +818,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get => _marked;
             set
             {
-                if (value == _marked) return;
+                if (value == _marked)
+                {
+                    return;
+                }
 
                 var old = _marked;
                 var stack = new Stack<FileObject>();
@@ -602,16 +832,25 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                     node._marked = value;
                     node.RaisePropertyChanged(nameof(Marked));
                     var children = node._children?.ToArray();
-                    if (value == null || children == null) continue;
+                    if (value == null || children == null)
+                    {
+                        continue;
+                    }
 
                     node._markedChildren = value == true ? children.Length : 0;
                     node._partialChildren = 0;
                     // Items already in this state have everything below them in it too.
-                    foreach (var child in children.Where(p => p._marked != value)) stack.Push(child);
+                    foreach (var child in children.Where(p => p._marked != value))
+                    {
+                        stack.Push(child);
+                    }
                 }
 
                 Interlocked.Increment(ref MarkVersion);
-                if (IsAttached) Parent?.ChildMarkChanged(old, value);
+                if (IsAttached)
+                {
+                    Parent?.ChildMarkChanged(old, value);
+                }
             }
         }
 
@@ -626,26 +865,49 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private void ChildMarkChanged(bool? oldValue, bool? newValue)
         {
-            if (oldValue == true) _markedChildren--;
-            else if (oldValue == null) _partialChildren--;
-            if (newValue == true) _markedChildren++;
-            else if (newValue == null) _partialChildren++;
+            if (oldValue == true)
+            {
+                _markedChildren--;
+            }
+            else if (oldValue == null)
+            {
+                _partialChildren--;
+            }
+
+            if (newValue == true)
+            {
+                _markedChildren++;
+            }
+            else if (newValue == null)
+            {
+                _partialChildren++;
+            }
+
             UpdateMarkFromChildren();
         }
 
         private void UpdateMarkFromChildren()
         {
             int count = _children?.Count ?? 0;
-            if (count == 0) return;
+            if (count == 0)
+            {
+                return;
+            }
 
             bool? state = _markedChildren == count ? true : _markedChildren == 0 && _partialChildren == 0 ? false : (bool?)null;
-            if (state == _marked) return;
+            if (state == _marked)
+            {
+                return;
+            }
 
             var old = _marked;
             _marked = state;
             Interlocked.Increment(ref MarkVersion);
             RaisePropertyChanged(nameof(Marked));
-            if (IsAttached) Parent?.ChildMarkChanged(old, state);
+            if (IsAttached)
+            {
+                Parent?.ChildMarkChanged(old, state);
+            }
         }
 
         /// <summary>
@@ -657,7 +919,10 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             get
             {
                 int version = MarkVersion;
-                if (_markedFileObjects != null && version == MarkedVersion) return _markedFileObjects;
+                if (_markedFileObjects != null && version == MarkedVersion)
+                {
+                    return _markedFileObjects;
+                }
 
                 var marked = new FileObjectCollection();
                 var stack = new Stack<FileObject>();
@@ -666,9 +931,19 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 {
                     foreach (var child in stack.Pop().ChildList)
                     {
-                        if (child._marked == false) continue;
-                        if (child._marked == true && !child.IsGroup) marked.Add(child);
-                        else stack.Push(child);
+                        if (child._marked == false)
+                        {
+                            continue;
+                        }
+
+                        if (child._marked == true && !child.IsGroup)
+                        {
+                            marked.Add(child);
+                        }
+                        else
+                        {
+                            stack.Push(child);
+                        }
                     }
                 }
 
