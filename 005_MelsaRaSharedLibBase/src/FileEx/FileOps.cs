@@ -38,6 +38,7 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
             {
                 return null;
             }
+
             var trimmed = RemoveLastDirectorySeperator(path)!;
             var rootLength = RootLength(trimmed);
             var index = trimmed.LastIndexOfAny(Separators);
@@ -45,6 +46,7 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
             {
                 return string.Empty;
             }
+
             return trimmed.Substring(0, index == rootLength ? index + 1 : index);
         }
 
@@ -58,10 +60,12 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
             {
                 return 2;
             }
+
             if (!path.StartsWith(@"\\"))
             {
                 return 0;
             }
+
             var server = path.IndexOf(Separator, 2);
             var share = server < 0 ? -1 : path.IndexOf(Separator, server + 1);
             return share < 0 ? path.Length : share;
@@ -78,6 +82,7 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
             {
                 return path2;
             }
+
             path2 = path2.TrimStart(Separators);
             return EndsWithSeparator(path1) ? path1 + path2 : path1 + Separator + path2;
         }
@@ -93,6 +98,7 @@ namespace MelsaRa.Shared.Lib.Base.FileEx
             {
                 return path;
             }
+
             return path.StartsWith(@"\\") ? MaxPathPrefix + "UNC" + path.Substring(1) : MaxPathPrefix + path;
         }
 
