@@ -1375,7 +1375,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
             }
             else if (e.Key == Key.F2)
             {
-                Shell_Rename(fileObjects?[0]);
+                Shell_Rename(fileObjects?.FirstOrDefault());
                 e.Handled = true;
             }
             else if (e.Key == Key.F5)
