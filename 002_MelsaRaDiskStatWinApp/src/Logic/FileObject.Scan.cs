@@ -382,22 +382,9 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             try
             {
                 Watcher = new FileSystemWatcher(FullName) { IncludeSubdirectories = true, NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName };
-                // The lists, menus and status bar follow each change.
-                Watcher.Created += (sender, e) => OnUIAsync(() =>
-                {
-                    AddCreated(e.FullPath);
-                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
-                });
-                Watcher.Deleted += (sender, e) => OnUIAsync(() =>
-                {
-                    RemoveDeleted(e.FullPath);
-                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
-                });
-                Watcher.Renamed += (sender, e) => OnUIAsync(() =>
-                {
-                    Rename(e.OldFullPath, e.FullPath);
-                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
-                });
+                Watcher.Created += (sender, e) => OnDiskChange(() => AddCreated(e.FullPath));
+                Watcher.Deleted += (sender, e) => OnDiskChange(() => RemoveDeleted(e.FullPath));
+                Watcher.Renamed += (sender, e) => OnDiskChange(() => Rename(e.OldFullPath, e.FullPath));
                 Watcher.EnableRaisingEvents = true;
             }
             catch (Exception ex)
@@ -406,6 +393,19 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 Watcher?.Dispose();
                 Watcher = null;
             }
+        }
+
+        /// <summary>
+        /// Applies a change reported by the watcher on the UI thread; the lists, menus and status
+        /// bar follow it.
+        /// </summary>
+        private static void OnDiskChange(Action change)
+        {
+            OnUIAsync(() =>
+            {
+                change();
+                Main.MainWindow.ThisMainWindow?.UpdateStatistics();
+            });
         }
 
         /// <summary>
