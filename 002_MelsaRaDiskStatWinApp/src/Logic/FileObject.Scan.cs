@@ -119,8 +119,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         private void TotalFromChildren(List<FileObject> children)
         {
-            var counted = children.Where(p => !p.IsExcluded).ToList();
-            long size = counted.Sum(p => p.Size ?? 0), sizeOnDisk = counted.Sum(p => p.SizeOnDisk ?? 0), fileCount = counted.Sum(p => p.FileCount);
+            long size = children.Sum(p => p.Size ?? 0), sizeOnDisk = children.Sum(p => p.SizeOnDisk ?? 0), fileCount = children.Sum(p => p.FileCount);
             AdjustAncestors(size - (_size ?? 0), sizeOnDisk - (_sizeOnDisk ?? 0), fileCount - _fileCount);
             _size = size;
             _sizeOnDisk = sizeOnDisk;
@@ -129,8 +128,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// Excluded in the user settings; a folder is matched with a trailing separator, so
-        /// "C:\Windows\*" excludes C:\Windows itself.
+        /// Excluded from the duplicate search in the user settings; a folder is matched with a
+        /// trailing separator, so "C:\Windows\*" excludes C:\Windows itself.
         /// </summary>
         private bool IsExcluded => AppConfig.UserSettings.ExcludedFileObjects?.Exists(IsFile ? FullName : FileOps.AddMissingDirectorySeperator(FullName)) == true;
 
@@ -307,9 +306,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// Lists the folder anew and totals it from its files and its scanned subfolders; excluded
-        /// objects stay listed but are neither scanned nor counted. A cancelled scan leaves the
-        /// totals found so far.
+        /// Lists the folder anew and totals it from its files and its scanned subfolders. A
+        /// cancelled scan leaves the totals found so far.
         /// </summary>
         private void ScanFolder(CancellationToken token)
         {
@@ -321,7 +319,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             _analyzed = false;
             try
             {
-                foreach (var child in ListChildren().Where(p => !p.IsExcluded))
+                foreach (var child in ListChildren())
                 {
                     if (child.IsFile)
                     {
@@ -428,7 +426,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             if (parent?._children != null && !parent.IsFile)
             {
                 created = FileObjectCollection.CreateNewFileObjectFromPath(fullPath, parent);
-                if (created == null || created.IsExcluded)
+                if (created == null)
                 {
                     return;
                 }

@@ -206,10 +206,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         /// <summary>
         /// Groups of files with the same content, null when cancelled. Checked are files on disk
-        /// that are not hidden, not only online and at least UserSettings.MinimumFileSizeForDuplicateCheckInBytes
-        /// (-1 checks none); empty files are not compared. Files of equal size are compared by a
-        /// hash of their first block, and those still alike by a hash of their whole content. The
-        /// oldest file (by creation time) of a group is the original.
+        /// that are not hidden, not only online, not in UserSettings.ExcludedFileObjects and at
+        /// least UserSettings.MinimumFileSizeForDuplicateCheckInBytes (-1 checks none); empty
+        /// files are not compared. Files of equal size are compared by a hash of their first
+        /// block, and those still alike by a hash of their whole content. The oldest file (by
+        /// creation time) of a group is the original.
         /// </summary>
         private List<List<FileObject>> FindDuplicates(ProgressState progress)
         {
@@ -220,7 +221,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 return groups;
             }
 
-            var sameSizes = FilesBelow.Where(p => p.IsOnDisk && p.Size > 0 && p.Size >= minimum && p.AbstractObject is AbstractFile { IsHidden: false, IsAvailableOnlineOnly: false })
+            var sameSizes = FilesBelow.Where(p => p.IsOnDisk && p.Size > 0 && p.Size >= minimum && p.AbstractObject is AbstractFile { IsHidden: false, IsAvailableOnlineOnly: false } && !p.IsExcluded)
                 .GroupBy(p => p.Size.Value).Where(g => g.Skip(1).Any()).ToList();
             progress.SetMaxValue(sameSizes.Sum(g => g.LongCount()));
             long done = 0;
