@@ -365,6 +365,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private FileSystemWatcher Watcher;
         private static string PendingSelectionPath;
         private static Action<FileObject> PendingSelectionCallback;
+        private static bool IsViewsRefreshQueued;
 
         /// <summary>
         /// Keeps the listed folders of a drive on disk in step with files and folders created,
@@ -394,17 +395,33 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// Applies a change reported by the watcher on the UI thread; the lists, menus and status
-        /// bar follow it.
+        /// Applies a change reported by the watcher on the UI thread; the tree and the lists follow
+        /// it. The views are refreshed only when the change is shown in them (see IsShownInViews),
+        /// and once for a burst: one refresh waits behind the pending changes.
         /// </summary>
-        private static void OnDiskChange(Action change)
+        private static void OnDiskChange(Func<bool> change)
         {
             OnUIAsync(() =>
             {
-                change();
-                Main.MainWindow.ThisMainWindow?.UpdateStatistics();
+                if (!change() || IsViewsRefreshQueued)
+                {
+                    return;
+                }
+
+                IsViewsRefreshQueued = true;
+                OnUIAsync(() =>
+                {
+                    IsViewsRefreshQueued = false;
+                    Main.MainWindow.ThisMainWindow?.UpdateStatistics();
+                });
             });
         }
+
+        /// <summary>
+        /// The item is marked (as is every item in a marked folder), its folder is marked, or it
+        /// lies directly in the selected folder.
+        /// </summary>
+        private static bool IsShownInViews(FileObject item) => item.Marked == true || item.Parent?.Marked == true || item.Parent == Main.MainWindow.ThisMainWindow?.SelectedFolder;
 
         /// <summary>
         /// Calls selectFolder with the node of the folder as soon as the tree has it: right away
@@ -419,16 +436,21 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
         private bool IsWithinPath(string path) => path.StartsWith(FileOps.AddMissingDirectorySeperator(FullName), StringComparison.OrdinalIgnoreCase);
 
-        private void AddCreated(string fullPath)
+        /// <summary>
+        /// This handler, RemoveDeleted and Rename return true when they changed the tree at an
+        /// item that IsShownInViews.
+        /// </summary>
+        private bool AddCreated(string fullPath)
         {
             var created = Find(fullPath);
             var parent = created == null ? Find(FileOps.GetParent(fullPath)) : null;
+            bool shown = false;
             if (parent?._children != null && !parent.IsFile)
             {
                 created = FileObjectCollection.CreateNewFileObjectFromPath(fullPath, parent);
                 if (created == null)
                 {
-                    return;
+                    return false;
                 }
 
                 created.Marked = parent.Marked == true;
@@ -437,6 +459,8 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 {
                     created.AdjustAncestors(created.Size ?? 0, created.SizeOnDisk ?? 0, 1);
                 }
+
+                shown = IsShownInViews(created);
             }
 
             if (created != null && PendingSelectionPath != null && string.Equals(FileOps.RemoveLastDirectorySeperator(PendingSelectionPath), FileOps.RemoveLastDirectorySeperator(fullPath), StringComparison.OrdinalIgnoreCase))
@@ -446,35 +470,37 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 PendingSelectionCallback = null;
                 selectFolder?.Invoke(created);
             }
+
+            return shown;
         }
 
-        private void RemoveDeleted(string fullPath)
+        private bool RemoveDeleted(string fullPath)
         {
             var deleted = Find(fullPath);
             if (deleted == null || deleted == this || !deleted.IsAttached)
             {
-                return;
+                return false;
             }
 
             deleted.Parent.RemoveChild(deleted);
             deleted.AdjustAncestors(-(deleted.Size ?? 0), -(deleted.SizeOnDisk ?? 0), -deleted.FileCount);
+            return IsShownInViews(deleted);
         }
 
-        private void Rename(string oldPath, string newPath)
+        private bool Rename(string oldPath, string newPath)
         {
             var renamed = Find(oldPath);
             // A move to another folder of the drive (a paste after cut, a delete into the Recycle
             // Bin) is reported as a rename too.
             if (renamed == null || renamed == this || !string.Equals(FileOps.GetParent(oldPath), FileOps.GetParent(newPath), StringComparison.OrdinalIgnoreCase))
             {
-                RemoveDeleted(oldPath);
-                AddCreated(newPath);
-                return;
+                return RemoveDeleted(oldPath) | AddCreated(newPath);
             }
 
             renamed.AbstractObject.Name = System.IO.Path.GetFileName(newPath);
             renamed._iconPath = null;
             renamed.RaisePropertyChanged(string.Empty);
+            return IsShownInViews(renamed);
         }
 
         #endregion
