@@ -95,11 +95,11 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             }
 
             var itemsSource = fileObjectCollection == null ? null : GetFileObjectCollection(fileObjectCollection);
-            // The same collection again (a folder analyzed meanwhile) is sorted and filtered anew.
+            // The same collection again (a folder analyzed meanwhile, or one another list showed
+            // meanwhile) is set anew, so that this grid's own sort and filter apply to it again.
             if (itemsSource != null && itemsSource == SortKeepingDataGrid.ItemsSource)
             {
-                SortKeepingDataGrid.Items.Refresh();
-                return;
+                SortKeepingDataGrid.ItemsSource = null;
             }
 
             SortKeepingDataGrid.ItemsSource = itemsSource;
