@@ -185,10 +185,11 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             base.OnPreviewKeyDown(e);
 
             // For letter and digit keys the virtual key code equals the uppercase character.
-            // Matching below ignores case.
+            // Matching below ignores case. Only these keys (D0 to D9 and A to Z follow each other
+            // in Key) start a search, and only without Ctrl or Alt, which make them shortcuts.
             var searchChar = (char) KeyInterop.VirtualKeyFromKey(e.Key);
 
-            if (char.IsLetterOrDigit(searchChar))
+            if (e.Key >= Key.D0 && e.Key <= Key.Z && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Alt)) == 0)
             {
                 // A new search starts after the selected row, so pressing the same letter again
                 // moves on to the next match.
