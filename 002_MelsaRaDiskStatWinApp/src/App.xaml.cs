@@ -57,7 +57,7 @@ namespace MelsaRa.DiskStat.WinApp
 			if (AppConfig.UserSettings.LogEnabled)
 			{
 				Logging.Log = new Log();
-				Logging.Log?.Initialize(AppConfig.LoggingFilenamePath, "OODSUI", AppConfig.UserSettings.LogLevel, true);
+				Logging.Log?.Initialize(AppConfig.LoggingFilenamePath, "OODSUI", AppConfig.UserSettings.LogLevel, false, false, true);
 			}
 
 			if (!NetVersion.CheckDotNetVersion(NetVersion.ReleaseVersion.DotNet48orLater))
@@ -144,7 +144,7 @@ namespace MelsaRa.DiskStat.WinApp
 
 		public void Restart()
 		{
-			ProcessStart.StartApp(Args);
+			ProcessStart.StartApp(false, Args);
 		}
 
 		static bool EULA_Init()

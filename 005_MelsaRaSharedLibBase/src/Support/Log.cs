@@ -17,18 +17,23 @@ namespace MelsaRa.Shared.Lib.Base.Support
         private StreamWriter? File;
         private string Name = string.Empty;
         private LogLevel Level;
+        private bool ToConsole;
+        private bool ToDebugOutput;
         private bool IsInitialized;
 
         /// <summary>
-        /// With logToFile, lines are appended to the file at filePath.
+        /// With logToFile, lines are appended to the file at filePath. Console and debug output
+        /// are further targets.
         /// </summary>
-        public void Initialize(string filePath, string name, LogLevel level, bool logToFile)
+        public void Initialize(string filePath, string name, LogLevel level, bool logToConsole, bool logToDebugOutput, bool logToFile)
         {
             lock (Lock)
             {
                 DeInitialize();
                 Name = name;
                 Level = level;
+                ToConsole = logToConsole;
+                ToDebugOutput = logToDebugOutput;
                 if (logToFile)
                 {
                     File = new StreamWriter(new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
@@ -67,6 +72,8 @@ namespace MelsaRa.Shared.Lib.Base.Support
                 var text = args.Length > 0 ? string.Format(format, args) : format;
                 var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level,-7} {Name}: {text}";
                 File?.WriteLine(line);
+                if (ToConsole) Console.WriteLine(line);
+                if (ToDebugOutput) System.Diagnostics.Debug.WriteLine(line);
             }
         }
     }

@@ -8,13 +8,14 @@ public static class ProcessStart
 {
     /// <summary>
     /// Restarts the application: gives up the single-instance claim, starts the program again
-    /// with args and shuts this instance down.
+    /// with args (elevated when runAsAdministrator) and shuts this instance down.
     /// </summary>
-    public static void StartApp(string[] args)
+    public static void StartApp(bool runAsAdministrator, string[] args)
     {
         var startInfo = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, string.Join(" ", args.Select(Quote)))
         {
-            UseShellExecute = true
+            UseShellExecute = true,
+            Verb = runAsAdministrator ? "runas" : string.Empty
         };
 
         SingleInstance.Current?.DeInitialize();
