@@ -418,10 +418,16 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         }
 
         /// <summary>
-        /// The item is marked (as is every item in a marked folder), its folder is marked, or it
-        /// lies directly in the selected folder.
+        /// The item is marked (as is every item in a marked folder), its folder is marked, it lies
+        /// directly in the selected folder, or the menus and keys act on it: a selected row of the
+        /// shown list, the tree's selected item or the tree map's selected node.
         /// </summary>
-        private static bool IsShownInViews(FileObject item) => item.Marked == true || item.Parent?.Marked == true || item.Parent == Main.MainWindow.ThisMainWindow?.SelectedFolder;
+        private static bool IsShownInViews(FileObject item)
+        {
+            var content = Main.MainWindow.ThisMainWindow?.DiskStatContent;
+            return item.Marked == true || item.Parent?.Marked == true || item.Parent == Main.MainWindow.ThisMainWindow?.SelectedFolder
+                || content?.SelectedDataGrid?.SelectedItems.Contains(item) == true || content?.DiskStatTree.SelectedItem == item || content?.TreeMapControl.SelectedItem == item;
+        }
 
         /// <summary>
         /// Calls selectFolder with the node of the folder as soon as the tree has it: right away
@@ -482,9 +488,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 return false;
             }
 
+            // Asked before the removal, after which the tree selects the item's folder instead.
+            bool shown = IsShownInViews(deleted);
             deleted.Parent.RemoveChild(deleted);
             deleted.AdjustAncestors(-(deleted.Size ?? 0), -(deleted.SizeOnDisk ?? 0), -deleted.FileCount);
-            return IsShownInViews(deleted);
+            return shown;
         }
 
         private bool Rename(string oldPath, string newPath)
