@@ -23,18 +23,24 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         /// </summary>
         private const int LargestStatsCount = 1000;
 
-        private (long?, long?, long, int, bool) _statsKey;
+        private (long?, long?, long, int, bool, int) _statsKey;
         private FileObjectCollection _largestFilesStats, _largestFolderStats;
         private FileObjectTypeCollection _fileTypeStats;
         private List<FileCategoryStats> _fileCategoryStats;
 
         /// <summary>
+        /// Changed with every item added below the node or removed from below it.
+        /// </summary>
+        private int _changesBelow;
+
+        /// <summary>
         /// The lists below are computed from the listed tree on first read and kept (so rows keep
-        /// their marks and the grids their sort) until the node's totals or listing change.
+        /// their marks and the grids their sort) until the node's totals or listing change, or an
+        /// item below it is added or removed.
         /// </summary>
         private void CheckStats()
         {
-            var key = (Size, SizeOnDisk, FileCount, ChildrenCount, _analyzed);
+            var key = (Size, SizeOnDisk, FileCount, ChildrenCount, _analyzed, _changesBelow);
             if (key.Equals(_statsKey))
             {
                 return;

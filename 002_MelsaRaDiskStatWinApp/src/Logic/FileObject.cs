@@ -761,6 +761,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         private void RaiseChildrenChanged()
         {
             Interlocked.Increment(ref MarkVersion);
+            for (var node = this; node != null; node = node.Parent)
+            {
+                Interlocked.Increment(ref node._changesBelow);
+            }
+
             RaisePropertyChanged(nameof(Children));
             RaisePropertyChanged(nameof(SubFolders));
             RaisePropertyChanged(nameof(HasChildren));
