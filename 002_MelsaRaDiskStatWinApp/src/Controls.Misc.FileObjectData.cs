@@ -21,8 +21,7 @@ namespace MelsaRa.DiskStat.WinApp
     public long ExtensionsFileCount { get; set; }
     /// <summary>
     /// Shared by every instance and keyed by the extension string with the default, case-sensitive
-    /// comparer. A count can go below zero, since unmarking an extension not yet in the map stores
-    /// -1.
+    /// comparer.
     /// </summary>
     public static Dictionary<string, long> MarkedCountByExtension = new Dictionary<string, long>();
 
@@ -80,12 +79,18 @@ namespace MelsaRa.DiskStat.WinApp
       get { return _Marked; }
       set
       {
-        // The shared count moves by +1 for true and by -1 for false or null, and only when the
-        // value changes.
+        // The shared count moves by +1 when the value becomes true and by -1 when it leaves true;
+        // a change between false and null leaves it.
         if (value != _Marked)
         {
+          bool wasMarked = _Marked == true;
           _Marked = value;
           this.RaisePropertyChanged("Marked");
+          if ((value == true) == wasMarked)
+          {
+            return;
+          }
+
           if (MarkedCountByExtension.ContainsKey(this.Extension))
           {
             MarkedCountByExtension[this.Extension] = MarkedCountByExtension[this.Extension] + (value == true ? 1 : -1);

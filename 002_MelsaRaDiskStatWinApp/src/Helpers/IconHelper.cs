@@ -88,20 +88,28 @@ namespace MelsaRa.DiskStat.WinApp.Helpers
         }
 
         /// <summary>
-        /// Int32Rect.Empty takes the whole icon, and FromEmptyOptions keeps its native size.
+        /// Int32Rect.Empty takes the whole icon, and FromEmptyOptions keeps its native size. Each
+        /// caller hands in a cloned icon of its own, which is disposed once the image source holds
+        /// a copy of its bitmap.
         /// </summary>
         private static ImageSource ToImageSource(this Icon icon)
         {
-            return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, System.Windows.Int32Rect.Empty,
-                System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            using (icon)
+            {
+                return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, System.Windows.Int32Rect.Empty,
+                    System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            }
         }
 
         public static ImageSource ToImageSource(this System.Drawing.Bitmap bitmap)
         {
             IntPtr icon = bitmap.GetHicon();
 
-            return Imaging.CreateBitmapSourceFromHIcon(icon, System.Windows.Int32Rect.Empty,
+            ImageSource imageSource = Imaging.CreateBitmapSourceFromHIcon(icon, System.Windows.Int32Rect.Empty,
                 System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            // GetHicon makes a native icon that only DestroyIcon releases.
+            DefaultIcons.DestroyIcon(icon);
+            return imageSource;
         }
     }
 }

@@ -67,9 +67,9 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 {
                     // In logarithmic mode a value of 1 gives Log 1 = 0, so the division yields
                     // infinity or NaN. For example, a max of 1000 and a value of 10 gives
-                    // 100*ln10/ln1000 ≈ 33.3%.
+                    // 100*ln10/ln1000 ≈ 33.3%. A current value of 0 counts as 1, so it gives 0%.
                     var maxValue = Logarithmic ? Math.Log(ProgressMaxValue) : (double)ProgressMaxValue;
-                    var value = Logarithmic ? Math.Log(ProgressCurrentValue) : (double)ProgressCurrentValue;
+                    var value = Logarithmic ? Math.Log(Math.Max(ProgressCurrentValue, 1)) : (double)ProgressCurrentValue;
                     if (Invert)
                     {
                         // Inverted progress counts down. For example, a max of 200 and a value of

@@ -8,7 +8,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
         /// <summary>
         /// SetLastError lets callers read the Win32 error after a false return.
         /// </summary>
-        [DllImport("kernel32", EntryPoint = "MoveFile", SetLastError = true)]
+        [DllImport("kernel32", EntryPoint = "MoveFile", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern bool MoveFile(string lpExistingFileName, string lpNewFileName);
     }
 }

@@ -36,35 +36,32 @@ namespace MelsaRa.DiskStat.WinApp.Support
                 // The notice is appended before Notepad starts, so the text sent in one message
                 // already includes it.
                 if (addCopyrightNotice && text.Length > 0) text += CopyrightNotice;
-                Process.Start("notepad.exe");
-                Process[] processArray = null;
-                // Polls every 500 ms until any process named notepad exists. There is no timeout,
-                // so if none ever appears this loop does not end.
-                while (processArray == null || processArray.Length == 0)
+                using (Process notepad = Process.Start("notepad.exe"))
                 {
-                    processArray = Process.GetProcessesByName("notepad");
-                    Thread.Sleep(500);
-                }
-
-                // The loop above only exits with at least one process, so this return is not
-                // reached from here.
-                if (processArray.Length == 0)
-                    return;
-
-                if (processArray[0] != null)
-                {
-                    // Notepad's edit control has a different window class on Windows 11, so the
-                    // class name is chosen per OS.
-                    var editWindowsName = SystemInfo.IsWindows11 ? "RichEditD2DPT" : "Edit";
-                    // Takes the first notepad process found, which may be an instance that was
-                    // already open rather than the one just started.
-                    var ptr1 = NativeMethods.FindWindowEx(processArray[0].MainWindowHandle, new IntPtr(0), editWindowsName, null);
-                    if (ptr1 != IntPtr.Zero)
+                    if (notepad != null)
                     {
-                        const int WM_SETTEXT = 0x000C;
-                        // WM_SETTEXT replaces the whole content of the edit control. If the
-                        // control was not found, nothing is sent and no error is logged.
-                        NativeMethods.SendMessage(ptr1, WM_SETTEXT, 0, text);
+                        // Polls every 500 ms until the started notepad shows its main window, so
+                        // the text goes to this instance and never to one that was already open.
+                        // There is no timeout; if the started process exits, MainWindowHandle
+                        // throws and the error is logged below.
+                        while (notepad.MainWindowHandle == IntPtr.Zero)
+                        {
+                            Thread.Sleep(500);
+                            notepad.Refresh();
+                        }
+
+                        // Notepad's edit control has a different window class on Windows 11, so the
+                        // class name is chosen per OS.
+                        var editWindowsName = SystemInfo.IsWindows11 ? "RichEditD2DPT" : "Edit";
+                        var ptr1 = NativeMethods.FindWindowEx(notepad.MainWindowHandle, new IntPtr(0), editWindowsName, null);
+                        if (ptr1 != IntPtr.Zero)
+                        {
+                            const int WM_SETTEXT = 0x000C;
+                            // WM_SETTEXT replaces the whole content of the edit control of the new,
+                            // empty window. If the control was not found, nothing is sent and no
+                            // error is logged.
+                            NativeMethods.SendMessage(ptr1, WM_SETTEXT, 0, text);
+                        }
                     }
                 }
             }

@@ -52,7 +52,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
     /// Letters, digits, commas, spaces and line breaks. Empty text never matches, because + needs
     /// at least one character.
     /// </summary>
-    private static readonly Regex _regex = new Regex("^[0-9a-zA-Z,\r\n ]+$", RegexOptions.Multiline);
+    private static readonly Regex _regex = new Regex("^[0-9a-zA-Z,\r\n ]+$");
     /// <summary>
     /// One entry per line, the form the Files and Paths setters split on.
     /// </summary>
@@ -71,7 +71,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
           FileCategory.Files = new System.Collections.Generic.List<string>();
           foreach (var item in files)
           {
-            if (!string.IsNullOrEmpty(item) && !FileCategory.Files.Contains(item.ToUpperInvariant()))
+            if (!string.IsNullOrEmpty(item) && !FileCategory.Files.Contains(item, StringComparer.InvariantCultureIgnoreCase))
               FileCategory.Files.Add(item);
           }
         }
@@ -91,7 +91,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
           FileCategory.Paths = new System.Collections.Generic.List<string>();
           foreach (var item in paths)
           {
-            if (!string.IsNullOrEmpty(item) && !FileCategory.Paths.Contains(item.ToUpperInvariant()))
+            if (!string.IsNullOrEmpty(item) && !FileCategory.Paths.Contains(item, StringComparer.InvariantCultureIgnoreCase))
               FileCategory.Paths.Add(item);
           }
         }
@@ -116,7 +116,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
             FileCategory.Extensions = new System.Collections.Generic.List<string>();
             foreach (var item in extensions)
             {
-              if (!string.IsNullOrEmpty(item) && !FileCategory.Extensions.Contains(item.ToUpperInvariant()))
+              if (!string.IsNullOrEmpty(item) && !FileCategory.Extensions.Contains(item, StringComparer.InvariantCultureIgnoreCase))
                 FileCategory.Extensions.Add(item);
             }
           }

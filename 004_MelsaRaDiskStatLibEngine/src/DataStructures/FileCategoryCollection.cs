@@ -82,8 +82,9 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
             {
                 return -1;
             }
-            // Matches by Name, not by reference or Category; returns -1 for null or no match.
-            return this.FindIndex(p => p.Name == fileCategory.Name);
+            // Matches by Category and Name, not by reference (the built-in categories share an
+            // empty Name); returns -1 for null or no match.
+            return this.FindIndex(p => p.Category == fileCategory.Category && p.Name == fileCategory.Name);
         }
 
         public FileCategory GetItem(int index)

@@ -41,14 +41,12 @@ namespace MelsaRa.DiskStat.WinApp.Logic.ScrExport
         {
             try
             {
-                String txtClp = String.Empty;
+                String txtClp = header;
                 var tempFileObjects = fileObjects.OrderBy(p => p.FullName);
 
                 foreach (FileObject fileObject in tempFileObjects)
                 {
-                    // Lines are separated by newlines, with no leading separator. An empty
-                    // selection gives an empty text, so no notice is added and the file ends up
-                    // holding just a newline.
+                    // The header is the first line; the lines after it are separated by newlines.
                     if (txtClp.Length > 0)
                         txtClp += Environment.NewLine;
 

@@ -92,8 +92,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                     continue;
                 }
                 var clr = CategoryConverter.CategoryColor(stat.Category);
-                // A category with no colour is skipped here but still gets a name in the second
-                // loop, which would shift the names against the bars.
+                // A category with no colour is skipped here and in the second loop alike.
                 if (clr == null)
                     continue;
                 var barItem = new OxyPlot.Series.BarItem()
@@ -114,7 +113,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
             // Collect categories - On top push higher categories
             foreach (var stat in stats.OrderBy(p => p.SizeOnDisk))
             {
-                if (stat.Category == null)
+                if (stat.Category == null || CategoryConverter.CategoryColor(stat.Category) == null)
                 {
                     continue;
                 }

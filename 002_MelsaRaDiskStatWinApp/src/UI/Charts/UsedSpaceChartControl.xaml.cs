@@ -295,9 +295,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
 
             if (!capacityReached)
             {
-                var maxExtrapolatedValue = DateTime.Now.AddDays(extraPolatedDays);
+                // Counted, as the projected series is, from the newest sample.
+                var maxExtrapolatedValue = start.AddDays(extraPolatedDays);
                 annotationText = String.Format(Properties.Resources.UsedSpaceChartControl_CapacityLimitInTheFuture_Text, extraPolatedDays,
-                    DateTime.Now.ToString("D"), maxExtrapolatedValue.ToString("D"));
+                    start.ToString("D"), maxExtrapolatedValue.ToString("D"));
             }
 
             var result = new AreaSeries

@@ -154,11 +154,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
                 FilterOptionsControl_Category.ItemsSource = categories;
                 // Index 0 is the "All" entry added above, so a stored category at position n in
-                // FileCategories shows at n + 1. A category not found, or at position 0, falls
-                // back to index 0 here.
-                int index = FilterContext.FileCategory == null ? 0
+                // FileCategories shows at n + 1. A category not found falls back to index 0 here.
+                int index = FilterContext.FileCategory == null ? -1
                     : AppConfig.UserSettings.FileCategories.GetIndex(FilterContext.FileCategory);
-                if (index <= 0)
+                if (index < 0)
                 {
                     index = 0;
                 }

@@ -2,6 +2,7 @@ using MelsaRa.DiskStat.LibEngine.Configuration;
 using MelsaRa.DiskStat.WinApp.Logic.Navigation;
 using MelsaRa.DiskStat.WinApp.Support;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -576,8 +577,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
         private void RenameButton_Click(object sender, RoutedEventArgs e)
         {
-            // Only the first selected item is renamed; with no selection, null is passed on.
-            DiskStatContent?.Shell_Rename(SelectedItems?[0]);
+            // Only the first selected item is renamed; with no selection, or an empty one, null is
+            // passed on.
+            DiskStatContent?.Shell_Rename(SelectedItems?.FirstOrDefault());
         }
 
         private void NewFolderButton_Click(object sender, RoutedEventArgs e)

@@ -199,8 +199,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         /// </summary>
         protected virtual void UpdateVisibility()
         {
-            // If the tree is not processing and we found any data, the data presentation is shown, so this control is hidden
-            if (!IsProcessing && HasData && DataCount > 0)
+            // If the tree is not processing (a static control ignores processing) and we found any data, the data presentation is shown, so this control is hidden
+            if ((IsStatic || !IsProcessing) && HasData && DataCount > 0)
             {
                 Visibility = Visibility.Hidden;
             }

@@ -228,7 +228,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
                 {
                     searchString += s.ToString();
 
-                    for (int i = (SelectedIndex + offset); i < Items.Count; i++)
+                    for (int i = Math.Max(SelectedIndex + offset, 0); i < Items.Count; i++)
                     {
                         var item = Items[i];
 

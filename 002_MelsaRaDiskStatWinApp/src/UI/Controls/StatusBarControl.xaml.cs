@@ -22,15 +22,17 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             UpdateStatus();
         }
 
-        public static readonly System.Windows.DependencyProperty IsUpdateAvailableProperty = System.Windows.DependencyProperty.Register(nameof(IsUpdateAvailable), typeof(bool?), typeof(StatusBarControl));
+        public static readonly System.Windows.DependencyProperty IsUpdateAvailableProperty = System.Windows.DependencyProperty.Register(nameof(IsUpdateAvailable), typeof(bool?), typeof(StatusBarControl),
+            new System.Windows.PropertyMetadata(null, (d, e) => ((StatusBarControl)d).UpdateStatus()));
 
         public bool? IsUpdateAvailable
         {
             get => (bool?) GetValue(IsUpdateAvailableProperty);
             set
             {
+                // The property's callback updates the bars, also for a value set by a binding or a
+                // style.
                 SetValue(IsUpdateAvailableProperty, value);
-                UpdateStatus();
             }
         }
 

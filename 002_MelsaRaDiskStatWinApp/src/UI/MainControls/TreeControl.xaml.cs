@@ -76,10 +76,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             ExpandSubRoot(FileObject.Computer);
 
             var localDrivesTreeViewItem = ExpandSubRoot(FileObject.LocalDrives);
-            if (localDrivesTreeViewItem is not null)
+            if (localDrivesTreeViewItem is not null && localDrivesTreeViewItem.Items.Count > 0)
             {
-                // Selects the first entry under the local drives group and tells the main view
-                // which folder is chosen.
+                // Selects the first entry under the local drives group, when it holds one, and
+                // tells the main view which folder is chosen.
                 var tvLocalDrive = TreeViewHelper.ContainerFromItem(TreeViewControl, localDrivesTreeViewItem.Items.GetItemAt(0));
 
                 if (tvLocalDrive is not null)
