@@ -57,14 +57,24 @@ namespace MelsaRa.DiskStat.FileSystem
 
                 // https://www.pinvoke.net/default.aspx/kernel32.getdiskfreespace
                 uint clusterSize = GetClusterSize(abstractFile.RootPath);
+                // An unknown cluster size (0) counts as one byte, so the sizes below stay unrounded.
+                if (clusterSize == 0)
+                {
+                    clusterSize = 1;
+                }
 
                 // if not optimized to Windows standard
                 if (abstractFile.IsCompressed || abstractFile.IsSparseFile)
                 {
                     uint sizeLow = NativeMethods.GetCompressedFileSizeW(abstractFile.FullPath, out uint sizeHigh);
-                    // Rounds the stored (compressed or sparse) byte count up to whole clusters.
-                    // For example, 5000 bytes with 4096-byte clusters gives 8192.
-                    return ((((long)sizeHigh << 32) | sizeLow) + clusterSize - 1) / clusterSize * clusterSize;
+                    // INVALID_FILE_SIZE with an error set means the query failed; the size is then
+                    // taken from the logical size below.
+                    if (sizeLow != uint.MaxValue || Marshal.GetLastWin32Error() == 0)
+                    {
+                        // Rounds the stored (compressed or sparse) byte count up to whole clusters.
+                        // For example, 5000 bytes with 4096-byte clusters gives 8192.
+                        return ((((long)sizeHigh << 32) | sizeLow) + clusterSize - 1) / clusterSize * clusterSize;
+                    }
                 }
 
                 // see :  https://devblogs.microsoft.com/oldnewthing/?p=70933/
@@ -73,7 +83,7 @@ namespace MelsaRa.DiskStat.FileSystem
                 {
                     if (useGetFileInformationByHandleEx)
                     {
-                        SafeFileHandle safeFileHandle = GetFileHandle(abstractFile.FullPath);
+                        using SafeFileHandle safeFileHandle = GetFileHandle(abstractFile.FullPath);
                         long retVal = 0;
                         NativeMethods.FILE_STANDARD_INFO fileProperties = default;
                         if (NativeMethods.GetFileInformationByHandleEx(safeFileHandle.DangerousGetHandle(), NativeMethods.FILE_INFO_BY_HANDLE_CLASS.FileStandardInfo, out fileProperties, (uint)Marshal.SizeOf(fileProperties)))
@@ -88,7 +98,6 @@ namespace MelsaRa.DiskStat.FileSystem
                             retVal = abstractFile.Size;
                             retVal = (retVal + clusterSize - 1) / clusterSize * clusterSize;
                         }
-                        safeFileHandle.Dispose();
                         return retVal;
                     }
 

@@ -15,8 +15,8 @@ namespace MelsaRa.DiskStat.FileSystem
 	public class NativeFiles : IDisposable
 	{
 		/// <summary>
-		/// Search handle from FindFirstFileEx, advanced by FindNextFile and closed only in
-		/// Dispose(true).
+		/// Search handle from FindFirstFileEx, advanced by FindNextFile and closed in Dispose, or
+		/// by the finalizer.
 		/// </summary>
 		private IntPtr FindHandle;
 		private readonly string Path;
@@ -91,7 +91,8 @@ namespace MelsaRa.DiskStat.FileSystem
 			IntPtr handle = NativeMethods.FindFirstFileEx(FileOps.PrependMaxPathPrefix(fullPath), NativeMethods.FindexInfoLevels.FindExInfoStandard, out NativeMethods.Win32FindData findData, NativeMethods.FindexSearchOps.FindExSearchNameMatch, IntPtr.Zero, 0);
 			if (handle != NativeMethods.INVALID_HANDLE_VALUE)
 			{
-				NativeFile file = new NativeFile(findData, fullPath, useGetFileInformationByHandleEx);
+				// The file's parent folder, so that FullPath is the path looked up.
+				NativeFile file = new NativeFile(findData, FileOps.GetParent(fullPath), useGetFileInformationByHandleEx);
 				NativeMethods.FindClose(handle);
 				return file;
 			}
@@ -111,14 +112,10 @@ namespace MelsaRa.DiskStat.FileSystem
 				return;
 			}
 
-			if (disposing)
+			// The search handle is native, so the finalizer path closes it too.
+			if (IsHandleOpened)
 			{
-				if (IsHandleOpened)
-				{
-					// The handle is closed only on an explicit Dispose; the finalizer path passes
-					// false and leaves it alone.
-					NativeMethods.FindClose(FindHandle);
-				}
+				NativeMethods.FindClose(FindHandle);
 			}
 
 			Disposed = true;

@@ -301,7 +301,7 @@ namespace MelsaRa.DiskStat.FileSystem
 		/// Returns the low 32 bits of the size on disk and writes the high 32 bits to
 		/// lpFileSizeHigh; the full size is (high &lt;&lt; 32) | low.
 		/// </summary>
-		[DllImport(@"kernel32.dll")]
+		[DllImport(@"kernel32.dll", SetLastError = true)]
 		public static extern uint GetCompressedFileSizeW([In, MarshalAs(UnmanagedType.LPWStr)] string lpFileName, [Out, MarshalAs(UnmanagedType.U4)] out uint lpFileSizeHigh);
 
 		/// <summary>

@@ -159,9 +159,9 @@ namespace MelsaRa.DiskStat.FileSystem.Database
             using var command = Connection.CreateCommand();
 
             command.CommandText = @"WITH RECURSIVE getpath(folderName, folderID) AS(VALUES('', 0) UNION ALL SELECT printf('%s\%s', folderName, folder.name), folder.id FROM folder as folder JOIN getpath ON folder.parentfolderid = getpath.folderID ) SELECT folderName, folderID FROM getpath WHERE folderName = @folderName;";
-            // The directory part is passed as given, with no leading separator added as
-            // ReadFolderID does, so it matches only a path already in the query's "\a\b" form.
-            command.Parameters.AddWithValue("@folderName", folderName);
+            // As in ReadFolderID, the directory part loses a trailing separator and gets the leading
+            // one that the query's "\a\b" paths start with.
+            command.Parameters.AddWithValue("@folderName", $"{Path.DirectorySeparatorChar}{FileOps.RemoveLastDirectorySeperator(folderName)}");
 
             using var reader = command.ExecuteReader();
 

@@ -35,7 +35,7 @@ namespace MelsaRa.DiskStat.FileSystem.Abstraction.System
             if (File.Exists(fullPath))
             {
                 // Opens the file with its associated program through the shell.
-                _ = Process.Start(fullPath);
+                _ = Process.Start(new ProcessStartInfo(fullPath) { UseShellExecute = true });
                 return true;
             }
             return false;
@@ -47,7 +47,7 @@ namespace MelsaRa.DiskStat.FileSystem.Abstraction.System
         {
             if (File.Exists(path))
             {
-                _ = Process.Start(path);
+                _ = Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
                 return true;
             }
             return false;
