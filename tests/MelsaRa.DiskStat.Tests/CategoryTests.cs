@@ -25,6 +25,9 @@ public class CategoryTests : IDisposable
         var windows = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
 
         Assert.Equal(CategoryType.Photo, FileCategoryCollection.GetFileCategory(Path.Combine(windows, "Web", "IMG_1.JPG"), ".JPG", true).Category);
+        // The filter options select a stored category by its index in the list.
+        var categories = AppConfig.UserSettings.FileCategories;
+        Assert.Equal(CategoryType.Video, categories.GetItem(categories.GetIndex(new FileCategory(CategoryType.Video))).Category);
     }
 
     [Theory]

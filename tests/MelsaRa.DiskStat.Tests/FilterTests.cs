@@ -62,6 +62,11 @@ public class FilterTests : IDisposable
         return new()
         {
             { FilterDateModifiedEnum.None, DateTime.MinValue, true },
+            { FilterDateModifiedEnum.Today, today.AddHours(-9), false },
+            { FilterDateModifiedEnum.Yesterday, today.AddHours(-12), true },
+            { FilterDateModifiedEnum.Yesterday, today.AddHours(-36), false },
+            { FilterDateModifiedEnum.LastMonth, firstOfMonth.AddHours(-12), true },
+            { FilterDateModifiedEnum.LastYear, firstOfYear.AddHours(-12), true },
             { FilterDateModifiedEnum.ThisMonth, firstOfMonth, true },
             { FilterDateModifiedEnum.ThisMonth, firstOfMonth.AddSeconds(-1), false },
             { FilterDateModifiedEnum.LastMonth, firstOfMonth.AddMonths(-1), true },

@@ -50,8 +50,9 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
         {
             Log?.Debug("Saving settings to {0}", ConfigFullPathFilename);
 
-            // The path is resolved at this point, by the same rule as in Load.
-            var sw = LockedFile.CreateTextFile(ConfigFullPathFilename);
+            // The path is resolved at this point, by the same rule as in Load. The writer is
+            // disposed also when serializing throws, so the file is not left open.
+            using var sw = LockedFile.CreateTextFile(ConfigFullPathFilename);
 
             var serializer = new XmlSerializer(typeof(Settings));
 

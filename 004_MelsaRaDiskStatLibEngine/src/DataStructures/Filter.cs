@@ -48,7 +48,7 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
         public bool IsDateModifiedInRange(DateTime dateTime)
         {
             // Bounds are inclusive. Example: the Today filter keeps anything modified since
-            // midnight at the start of yesterday.
+            // midnight at the start of today.
             if (DateModifiedFrom != null && dateTime < DateModifiedFrom) return false;
             if (DateModifiedTo != null && dateTime > DateModifiedTo) return false;
 
@@ -76,8 +76,9 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
         #endregion
         #region filter properties
         /// <summary>
-        /// Lower bound counted back from midnight today: Today goes back one day, Yesterday two,
-        /// ThisWeek seven, LastWeek fourteen; the month and year ranges start on their first day.
+        /// Lower bound counted back from midnight today: Today starts there, Yesterday goes back one
+        /// day, ThisWeek seven, LastWeek fourteen; the month and year ranges start on their first
+        /// day.
         /// </summary>
         private DateTime? DateModifiedFrom
         {
@@ -86,9 +87,9 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
                 DateTime today = DateTime.Today;
                 switch (this.DateModified)
                 {
-                    case FilterDateModifiedEnum.Today: return today.AddDays(-1);
+                    case FilterDateModifiedEnum.Today: return today;
 
-                    case FilterDateModifiedEnum.Yesterday: return today.AddDays(-2);
+                    case FilterDateModifiedEnum.Yesterday: return today.AddDays(-1);
 
                     case FilterDateModifiedEnum.ThisWeek: return today.AddDays(-7);
 
@@ -112,6 +113,7 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
 
         /// <summary>
         /// Upper bound; the "This" ranges have none, so they also accept timestamps later than now.
+        /// Yesterday, LastMonth and LastYear end one tick before the day that follows them.
         /// </summary>
         private DateTime? DateModifiedTo
         {
@@ -125,19 +127,19 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
                     case FilterDateModifiedEnum.ThisMonth:
                     case FilterDateModifiedEnum.ThisYear: return null;
 
-                    case FilterDateModifiedEnum.Yesterday: return today.AddDays(-1);
+                    case FilterDateModifiedEnum.Yesterday: return today.AddTicks(-1);
 
                     case FilterDateModifiedEnum.LastWeek: return today.AddDays(-7);
 
                     case FilterDateModifiedEnum.LastMonth:
-                        // The first of this month minus one day is the last day of the previous
-                        // month, at midnight.
+                        // The first of this month minus one tick is the end of the last day of the
+                        // previous month.
                         today = new DateTime(today.Year, today.Month, 1);
-                        today = today.AddDays(-1);
+                        today = today.AddTicks(-1);
                         return today;
 
                     case FilterDateModifiedEnum.LastYear: today = today.AddYears(-1);
-                        return new DateTime(today.Year, 12, 31);
+                        return new DateTime(today.Year, 12, 31).AddDays(1).AddTicks(-1);
 
                     default: return null;
                 }

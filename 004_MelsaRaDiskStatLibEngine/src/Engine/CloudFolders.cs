@@ -61,16 +61,16 @@ namespace MelsaRa.DiskStat.LibEngine.Engine
             // yields an empty list.
             try
             {
-                var registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(HKCU_OneDriveKey, false);
+                using var registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(HKCU_OneDriveKey, false);
                 if (registryKey != null)
                 {
                     foreach (string sKey in registryKey.GetSubKeyNames())
                     {
-                        registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey($@"{HKCU_OneDriveKey}\{sKey}", false);
-                        if (registryKey != null)
+                        using var accountKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey($@"{HKCU_OneDriveKey}\{sKey}", false);
+                        if (accountKey != null)
                         {
                             // Accounts without a UserFolder value are skipped.
-                            var key = registryKey.GetValue("UserFolder");
+                            var key = accountKey.GetValue("UserFolder");
                             if (key != null)
                             {
                                 folderCollection.Add(GetPathWithWildcard((string)key));

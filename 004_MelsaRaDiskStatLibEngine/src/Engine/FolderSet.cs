@@ -12,23 +12,27 @@ namespace MelsaRa.DiskStat.LibEngine.Engine
         /// </summary>
         public int AddFolder(string folder)
         {
-            if (!Contains(folder))
+            // The check and the add run under one lock, so two threads cannot add the same folder.
+            lock (ListLock)
             {
-                lock (ListLock)
+                if (!Contains(folder))
                 {
                     Add(folder);
                     return Count - 1;
                 }
-            }
-            else
-            {
-                return IndexOf(folder);
+                else
+                {
+                    return IndexOf(folder);
+                }
             }
         }
 
         public string GetFolder(int index)
         {
-            return this[index];
+            lock (ListLock)
+            {
+                return this[index];
+            }
         }
     }
 }
