@@ -46,9 +46,9 @@ public class TreeViewHelper
                 if (childItemContainer != null)
                     return childItemContainer;
 
-                TreeViewItem productContainer = ContainerFromItem(parentContainer.ItemContainerGenerator, parentContainer.Items, item);
-                if (productContainer != null)
-                    return productContainer;
+                TreeViewItem descendantContainer = ContainerFromItem(parentContainer.ItemContainerGenerator, parentContainer.Items, item);
+                if (descendantContainer != null)
+                    return descendantContainer;
             }
         }
 

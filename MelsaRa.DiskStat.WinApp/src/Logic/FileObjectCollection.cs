@@ -96,13 +96,13 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
             if (FileObject.Root != null)
             {
-                var disks = new Stack<FileObject>(new FileObject[] { FileObject.Root });
-                while (disks.Any())
+                var folders = new Stack<FileObject>(new FileObject[] { FileObject.Root });
+                while (folders.Any())
                 {
-                    var disk = disks.Pop();
-                    if (disk != null && disk.HasChildren && disk.HasChildren && disk.Children != null)
+                    var folder = folders.Pop();
+                    if (folder != null && folder.HasChildren && folder.HasChildren && folder.Children != null)
                     {
-                        foreach (var child in disk.Children)
+                        foreach (var child in folder.Children)
                         {
                             if (child.IsVolume || child.IsFolder)
                             {
@@ -113,7 +113,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
 
                                 if (!child.IsItemMarked || child.IsSubRoot || !skipMarkedChildren)
                                 {
-                                    disks.Push(child);
+                                    folders.Push(child);
                                 }
                             }
                             else if (child.IsFile)
@@ -139,11 +139,11 @@ namespace MelsaRa.DiskStat.WinApp.Logic
         {
             List<String> selectedPaths = new List<string>();
 
-            var tempFileObjects = fileObjects.Where(p => p.IsSubRoot == false && p.IsComputer == false && p.IsRoot == false).OrderBy(p => p.FullPath);
+            var sortedFileObjects = fileObjects.Where(p => p.IsSubRoot == false && p.IsComputer == false && p.IsRoot == false).OrderBy(p => p.FullPath);
 
-            foreach (var selectedElement in tempFileObjects)
+            foreach (var fileObject in sortedFileObjects)
             {
-                var fullPath = pathEnclosed ? selectedElement.FullPathEnclosed : selectedElement.FullPath;
+                var fullPath = pathEnclosed ? fileObject.FullPathEnclosed : fileObject.FullPath;
                 if (fullPath != null)
                     selectedPaths.Add(fullPath);
             }

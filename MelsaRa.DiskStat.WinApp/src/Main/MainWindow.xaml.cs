@@ -145,14 +145,14 @@ namespace MelsaRa.DiskStat.WinApp.Main
                     // Parent is read before refreshing. When RefreshDrives returns true, selection
                     // moves to that parent. With no selected folder nothing is refreshed.
                     var parent = SelectedFolder.Parent;
-                    bool ret = FileObject.RefreshDrives(SelectedFolder);
+                    bool selectedFolderGone = FileObject.RefreshDrives(SelectedFolder);
                     // Groups hidden at start while empty show once a drive appears in them.
                     foreach (var group in FileObject.Computer.SubFolders.Where(p => TreeViewHelper.ContainerFromItem(DiskStatContent.DiskStatTree.TreeViewControl, p)?.Visibility == Visibility.Collapsed))
                     {
                         DiskStatContent.DiskStatTree.ExpandSubRoot(group);
                     }
 
-                    if (parent != null && ret)
+                    if (parent != null && selectedFolderGone)
                     {
                         DiskStatContent.SelectFolder(parent);
                     }
@@ -241,12 +241,12 @@ namespace MelsaRa.DiskStat.WinApp.Main
         public void LoadAnalysisFile()
         {
             // A null or empty result leaves the configuration untouched.
-            string savePath = FileDialogs.BrowseForFileToOpen(null, Properties.Resources.MainWindow_LoadOneVirtualDrive_Title, string.Format(Properties.Resources.MainWindow_LoadOneVirtualDrive_Filter, "oods"), "oods");
-            if (!string.IsNullOrEmpty(savePath))
+            string analysisPath = FileDialogs.BrowseForFileToOpen(null, Properties.Resources.MainWindow_LoadOneVirtualDrive_Title, string.Format(Properties.Resources.MainWindow_LoadOneVirtualDrive_Filter, "oods"), "oods");
+            if (!string.IsNullOrEmpty(analysisPath))
             {
                 // The path is registered first, and LoadVirtualDrives then refreshes drives, tree
                 // and navigation.
-                AppConfig.AddNewAnalysisPath(savePath);
+                AppConfig.AddNewAnalysisPath(analysisPath);
 
                 LoadVirtualDrives();
             }
@@ -637,10 +637,10 @@ namespace MelsaRa.DiskStat.WinApp.Main
         public void UpdateStatusBar()
         {
             // Null when no data grid is selected.
-            long? tmpVisibleItem = GetVisibleItemsOfCurrentDataGrid();
-            long? tmpSelectedItems = GetSelectedItemsOfCurrentDataGrid();
+            long? visibleItems = GetVisibleItemsOfCurrentDataGrid();
+            long? selectedItems = GetSelectedItemsOfCurrentDataGrid();
 
-            StatusBarControl.Show(tmpVisibleItem, tmpSelectedItems);
+            StatusBarControl.Show(visibleItems, selectedItems);
 
             this.DiskStatNavigation.Update();
             ThisMainWindow?.DiskStatContent.NavigationBar.UpdateNavigationButtons();
@@ -654,14 +654,14 @@ namespace MelsaRa.DiskStat.WinApp.Main
             // Otherwise the status bar gets null.
             if (DiskStatContent.SelectedDataGrid != null && DiskStatContent.SelectedFolderSource == Main.Content.SelectedFolderSourceType.DataGrid)
             {
-                int? tmpSelectedItemsCount = DiskStatContent.SelectedDataGrid.SelectedItems?.Count;
-                if (!tmpSelectedItemsCount.HasValue)
+                int? selectedItemsCount = DiskStatContent.SelectedDataGrid.SelectedItems?.Count;
+                if (!selectedItemsCount.HasValue)
                 {
                     return null;
                 }
                 else
                 {
-                    return tmpSelectedItemsCount.Value;
+                    return selectedItemsCount.Value;
                 }
             }
 

@@ -12,14 +12,14 @@ namespace MelsaRa.DiskStat.WinApp.Main
                 return null;
             // Direct lookup first. Only generated containers are found, so items under collapsed
             // or virtualized nodes are missed.
-            if (root.ContainerFromItem(item) is TreeViewItem treeViewItem1)
-                return treeViewItem1;
+            if (root.ContainerFromItem(item) is TreeViewItem container)
+                return container;
             foreach (object obj in root.Items)
             {
                 // Descends only into children whose containers exist.
-                if (root.ContainerFromItem(obj) is TreeViewItem treeViewItem2)
+                if (root.ContainerFromItem(obj) is TreeViewItem childContainer)
                 {
-                    var result = treeViewItem2.ItemContainerGenerator.ContainerFromItemRecursive(item);
+                    var result = childContainer.ItemContainerGenerator.ContainerFromItemRecursive(item);
                     if (result != null)
                         return result;
                 }

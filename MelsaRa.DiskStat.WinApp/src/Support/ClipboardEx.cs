@@ -53,14 +53,14 @@ namespace MelsaRa.DiskStat.WinApp.Support
                         // Notepad's edit control has a different window class on Windows 11, so the
                         // class name is chosen per OS.
                         var editWindowsName = SystemInfo.IsWindows11 ? "RichEditD2DPT" : "Edit";
-                        var ptr1 = NativeMethods.FindWindowEx(notepad.MainWindowHandle, new IntPtr(0), editWindowsName, null);
-                        if (ptr1 != IntPtr.Zero)
+                        var editControl = NativeMethods.FindWindowEx(notepad.MainWindowHandle, new IntPtr(0), editWindowsName, null);
+                        if (editControl != IntPtr.Zero)
                         {
                             const int WM_SETTEXT = 0x000C;
                             // WM_SETTEXT replaces the whole content of the edit control of the new,
                             // empty window. If the control was not found, nothing is sent and no
                             // error is logged.
-                            NativeMethods.SendMessage(ptr1, WM_SETTEXT, 0, text);
+                            NativeMethods.SendMessage(editControl, WM_SETTEXT, 0, text);
                         }
                     }
                 }

@@ -188,9 +188,9 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
     /// The category may be null. Files, Paths and Extensions then return empty text, and Name falls
     /// back to the all-files label.
     /// </summary>
-    public FileCategoryVM(FileCategory fileGroup)
+    public FileCategoryVM(FileCategory fileCategory)
     {
-      this.FileCategory = fileGroup;
+      this.FileCategory = fileCategory;
     }
   }
 

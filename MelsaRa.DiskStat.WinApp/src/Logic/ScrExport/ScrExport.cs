@@ -41,21 +41,21 @@ namespace MelsaRa.DiskStat.WinApp.Logic.ScrExport
         {
             try
             {
-                String txtClp = header;
-                var tempFileObjects = fileObjects.OrderBy(p => p.FullName);
+                String text = header;
+                var sortedFileObjects = fileObjects.OrderBy(p => p.FullName);
 
-                foreach (FileObject fileObject in tempFileObjects)
+                foreach (FileObject fileObject in sortedFileObjects)
                 {
                     // The header is the first line; the lines after it are separated by newlines.
-                    if (txtClp.Length > 0)
-                        txtClp += Environment.NewLine;
+                    if (text.Length > 0)
+                        text += Environment.NewLine;
 
                     string line = fileObject.FullPathEnclosed;
 
-                    txtClp += line;
+                    text += line;
                 }
 
-                return ClipboardEx.SendTextToFile(txtClp, filePath);
+                return ClipboardEx.SendTextToFile(text, filePath);
             }
             catch
             {
