@@ -199,8 +199,7 @@ namespace MelsaRa.DiskStat.WinApp.Main
 
         private void NavigateInSelectedFolder(FileObject fileObject)
         {
-            FileObject fileObjectFromList = fileObject;
-            if (fileObjectFromList == null)
+            if (fileObject == null)
             {
                 return;
             }
@@ -208,8 +207,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
             // Build a stack from the given FileObject up to its root parent. This is needed
             // to be able to expand the nodes including its parent nodes.
             Stack<FileObject> itemsToExpand = new Stack<FileObject>();
-            itemsToExpand.Push(fileObjectFromList);
-            FileObject parentFileObject = fileObjectFromList.Parent;
+            itemsToExpand.Push(fileObject);
+            FileObject parentFileObject = fileObject.Parent;
             while (parentFileObject != null)
             {
                 itemsToExpand.Push(parentFileObject);
@@ -597,10 +596,10 @@ namespace MelsaRa.DiskStat.WinApp.Main
             {
                 // The menu is not in the grid's visual tree, so the grid is found from the element
                 // the menu was opened on.
-                FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
-                if (topMostControl != null)
+                SortKeepingDataGrid dataGrid = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
+                if (dataGrid != null)
                 {
-                    foreach (object item in ((SortKeepingDataGrid)topMostControl).SelectedItems)
+                    foreach (object item in dataGrid.SelectedItems)
                     {
                         if (item is FileObject)
                         {
@@ -666,10 +665,10 @@ namespace MelsaRa.DiskStat.WinApp.Main
         {
             if (sender is MenuItem menuItem)
             {
-                FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
-                if (topMostControl != null)
+                SortKeepingDataGrid dataGrid = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
+                if (dataGrid != null)
                 {
-                    foreach (object item in ((SortKeepingDataGrid)topMostControl).SelectedItems)
+                    foreach (object item in dataGrid.SelectedItems)
                     {
                         if (item is FileObject)
                         {
@@ -762,8 +761,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
             {
                 if (sender is MenuItem menuItem)
                 {
-                    FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
-                    MarkAll(topMostControl, true);
+                    SortKeepingDataGrid dataGrid = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
+                    MarkAll(dataGrid, true);
                     MainWindow.ThisMainWindow?.UpdateStatusBar();
                 }
             }
@@ -775,8 +774,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
             {
                 if (sender is MenuItem menuItem)
                 {
-                    FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
-                    MarkAll(topMostControl, false);
+                    SortKeepingDataGrid dataGrid = GetParent<SortKeepingDataGrid>(((ContextMenu)menuItem.Parent).PlacementTarget);
+                    MarkAll(dataGrid, false);
                     MainWindow.ThisMainWindow?.UpdateStatusBar();
                 }
             }
@@ -1404,8 +1403,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
         {
             if (!IsDataGridMarkAllHeadersUpdating)
             {
-                FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>((DependencyObject)e.OriginalSource);
-                MarkAll(topMostControl, true);
+                SortKeepingDataGrid dataGrid = GetParent<SortKeepingDataGrid>((DependencyObject)e.OriginalSource);
+                MarkAll(dataGrid, true);
             }
         }
 
@@ -1413,8 +1412,8 @@ namespace MelsaRa.DiskStat.WinApp.Main
         {
             if (!IsDataGridMarkAllHeadersUpdating)
             {
-                FrameworkElement topMostControl = GetParent<SortKeepingDataGrid>((DependencyObject)e.OriginalSource);
-                MarkAll(topMostControl, false);
+                SortKeepingDataGrid dataGrid = GetParent<SortKeepingDataGrid>((DependencyObject)e.OriginalSource);
+                MarkAll(dataGrid, false);
             }
         }
 
