@@ -118,8 +118,8 @@ namespace MelsaRa.DiskStat.WinApp
       {
         // Depth-first walk with an explicit stack, so deep folder trees cannot overflow the call
         // stack.
-        System.Collections.Generic.Stack<FileObject> fileObjectStack = new System.Collections.Generic.Stack<FileObject>(System.Linq.Enumerable.Repeat(root, 1));
-        while (System.Linq.Enumerable.Any(fileObjectStack))
+        Stack<FileObject> fileObjectStack = new Stack<FileObject>(Enumerable.Repeat(root, 1));
+        while (fileObjectStack.Any())
         {
           FileObject item = fileObjectStack.Pop();
           // Items without analysis data are skipped when popped, even if they were pushed as a
@@ -134,9 +134,7 @@ namespace MelsaRa.DiskStat.WinApp
                 // themselves are not.
                 if (IsFileTypeExtensionMatch(fileObject, this.Extension))
                 {
-                  {
-                    fileObject.Marked = value;
-                  }
+                  fileObject.Marked = value;
                 }
               }
             }

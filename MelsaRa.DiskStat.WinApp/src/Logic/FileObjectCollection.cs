@@ -100,7 +100,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
                 while (folders.Any())
                 {
                     var folder = folders.Pop();
-                    if (folder != null && folder.HasChildren && folder.HasChildren && folder.Children != null)
+                    if (folder != null && folder.HasChildren && folder.Children != null)
                     {
                         foreach (var child in folder.Children)
                         {

@@ -53,7 +53,7 @@ namespace MelsaRa.DiskStat.WinApp.Support
                         // Notepad's edit control has a different window class on Windows 11, so the
                         // class name is chosen per OS.
                         var editWindowsName = SystemInfo.IsWindows11 ? "RichEditD2DPT" : "Edit";
-                        var editControl = NativeMethods.FindWindowEx(notepad.MainWindowHandle, new IntPtr(0), editWindowsName, null);
+                        var editControl = NativeMethods.FindWindowEx(notepad.MainWindowHandle, IntPtr.Zero, editWindowsName, null);
                         if (editControl != IntPtr.Zero)
                         {
                             const int WM_SETTEXT = 0x000C;

@@ -31,8 +31,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
       {
         foreach (string folder in excludedFiles)
         {
-          ExcludedFolderViewModel item = new ExcludedFolderViewModel() { ExcludedFolder = folder };
-          this.Add(item);
+          this.Add(new ExcludedFolderViewModel() { ExcludedFolder = folder });
         }
       }
     }

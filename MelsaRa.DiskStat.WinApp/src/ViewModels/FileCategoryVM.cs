@@ -39,8 +39,7 @@ namespace MelsaRa.DiskStat.WinApp.ViewModels
     {
       foreach (var item in fileCategories)
       {
-        FileCategoryVM newItem = new FileCategoryVM(item);
-        this.Add(newItem);
+        this.Add(new FileCategoryVM(item));
       }
     }
   }

@@ -50,9 +50,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic.ScrExport
                     if (text.Length > 0)
                         text += Environment.NewLine;
 
-                    string line = fileObject.FullPathEnclosed;
-
-                    text += line;
+                    text += fileObject.FullPathEnclosed;
                 }
 
                 return ClipboardEx.SendTextToFile(text, filePath);
