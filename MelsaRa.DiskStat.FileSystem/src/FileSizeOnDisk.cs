@@ -17,7 +17,7 @@ namespace MelsaRa.DiskStat.FileSystem
         /// Cluster size keyed by root path and kept for the life of the process. A failed query is
         /// cached as 0, so that root is never queried again.
         /// </summary>
-        private static ConcurrentDictionary<string, uint> CluserSizeMapping = new ();
+        private static ConcurrentDictionary<string, uint> ClusterSizeMapping = new ();
 
         private static uint GetClusterSize(string drive)
         {
@@ -26,13 +26,13 @@ namespace MelsaRa.DiskStat.FileSystem
                 return 0;
             }
 
-            if (!CluserSizeMapping.TryGetValue(drive, out uint clusterSize))
+            if (!ClusterSizeMapping.TryGetValue(drive, out uint clusterSize))
             {
                // Cluster size is sectors per cluster times bytes per sector, for example 8 × 512 =
                // 4096. The result is 0 when the call fails.
                clusterSize = NativeMethods.GetDiskFreeSpaceW(drive, out uint SectorsPerCluster, out uint BytesPerSector, out _, out _) == 0
                     ? 0 : SectorsPerCluster * BytesPerSector;
-               CluserSizeMapping.TryAdd(drive, clusterSize);
+               ClusterSizeMapping.TryAdd(drive, clusterSize);
             }
 
             return clusterSize;
@@ -41,22 +41,22 @@ namespace MelsaRa.DiskStat.FileSystem
         /// <summary>
         /// Get size on disk
         /// </summary>
-        /// <param name="abstractFile"></param>
+        /// <param name="nativeFile"></param>
         /// <param name="useGetFileInformationByHandleEx"></param>
         /// <returns></returns>
-        public static long Get(NativeFile abstractFile, bool useGetFileInformationByHandleEx)
+        public static long Get(NativeFile nativeFile, bool useGetFileInformationByHandleEx)
         {
             try
             {
                 // Online-only files hold no local clusters, and empty files take none, so both
                 // count as 0.
-                if (abstractFile == default || abstractFile.IsAvailableOnlineOnly || abstractFile.Size == 0)
+                if (nativeFile == default || nativeFile.IsAvailableOnlineOnly || nativeFile.Size == 0)
                 {
                     return 0;
                 }
 
                 // https://www.pinvoke.net/default.aspx/kernel32.getdiskfreespace
-                uint clusterSize = GetClusterSize(abstractFile.RootPath);
+                uint clusterSize = GetClusterSize(nativeFile.RootPath);
                 // An unknown cluster size (0) counts as one byte, so the sizes below stay unrounded.
                 if (clusterSize == 0)
                 {
@@ -64,9 +64,9 @@ namespace MelsaRa.DiskStat.FileSystem
                 }
 
                 // if not optimized to Windows standard
-                if (abstractFile.IsCompressed || abstractFile.IsSparseFile)
+                if (nativeFile.IsCompressed || nativeFile.IsSparseFile)
                 {
-                    uint sizeLow = NativeMethods.GetCompressedFileSizeW(abstractFile.FullPath, out uint sizeHigh);
+                    uint sizeLow = NativeMethods.GetCompressedFileSizeW(nativeFile.FullPath, out uint sizeHigh);
                     // INVALID_FILE_SIZE with an error set means the query failed; the size is then
                     // taken from the logical size below.
                     if (sizeLow != uint.MaxValue || Marshal.GetLastWin32Error() == 0)
@@ -79,33 +79,33 @@ namespace MelsaRa.DiskStat.FileSystem
 
                 // see :  https://devblogs.microsoft.com/oldnewthing/?p=70933/
                 // MFT resident data
-                if (abstractFile.Size < 900)
+                if (nativeFile.Size < 900)
                 {
                     if (useGetFileInformationByHandleEx)
                     {
-                        using SafeFileHandle safeFileHandle = GetFileHandle(abstractFile.FullPath);
-                        long retVal = 0;
+                        using SafeFileHandle safeFileHandle = GetFileHandle(nativeFile.FullPath);
+                        long sizeOnDisk = 0;
                         NativeMethods.FILE_STANDARD_INFO fileProperties = default;
                         if (NativeMethods.GetFileInformationByHandleEx(safeFileHandle.DangerousGetHandle(), NativeMethods.FILE_INFO_BY_HANDLE_CLASS.FileStandardInfo, out fileProperties, (uint)Marshal.SizeOf(fileProperties)))
                         {
                             // An allocation smaller than one cluster is treated as resident data
                             // and counted as 0.
-                            retVal = fileProperties.AllocationSize.ToInt64() < clusterSize ? 0 : fileProperties.AllocationSize.ToInt64();
+                            sizeOnDisk = fileProperties.AllocationSize.ToInt64() < clusterSize ? 0 : fileProperties.AllocationSize.ToInt64();
                         } else
                         {
                             // If the query fails, the logical size is rounded up to whole clusters
                             // instead.
-                            retVal = abstractFile.Size;
-                            retVal = (retVal + clusterSize - 1) / clusterSize * clusterSize;
+                            sizeOnDisk = nativeFile.Size;
+                            sizeOnDisk = (sizeOnDisk + clusterSize - 1) / clusterSize * clusterSize;
                         }
-                        return retVal;
+                        return sizeOnDisk;
                     }
 
                     // Without the handle query, every small file counts as 0.
                     return 0;
                 }
                 // Ordinary case: 10000 bytes with 4096-byte clusters gives 12288.
-                return (abstractFile.Size + clusterSize - 1) / clusterSize * clusterSize;
+                return (nativeFile.Size + clusterSize - 1) / clusterSize * clusterSize;
             }
             catch
             {
