@@ -68,8 +68,8 @@ namespace MelsaRa.DiskStat.FileSystem
                     {
                         // Only the serial number is wanted, so the name buffers are passed as null
                         // with size 0.
-                        bool result = NativeMethods.GetVolumeInformation(drive, default, 0, out uint SerialNo, out _, out _, default, 0);
-                        _SerialNo = result ? SerialNo.ToString() : "";
+                        bool result = NativeMethods.GetVolumeInformation(drive, default, 0, out uint serialNumber, out _, out _, default, 0);
+                        _SerialNo = result ? serialNumber.ToString() : "";
                     }
                 }
                 catch
@@ -162,13 +162,13 @@ namespace MelsaRa.DiskStat.FileSystem
                     NativeMethods.WNetGetUniversalName(LogicalDiskVolume, NativeMethods.InfoLevel.UniversalName, ref universalNameInfo, ref structLength);
 
                     // Call WNetGetUniversalName With Buffer
-                    IntPtr intPtr = Marshal.AllocHGlobal(structLength);
-                    if (NativeMethods.WNetGetUniversalName(LogicalDiskVolume, NativeMethods.InfoLevel.UniversalName, intPtr, ref structLength) == 0)
+                    IntPtr buffer = Marshal.AllocHGlobal(structLength);
+                    if (NativeMethods.WNetGetUniversalName(LogicalDiskVolume, NativeMethods.InfoLevel.UniversalName, buffer, ref structLength) == 0)
                     {
-                        if (intPtr != IntPtr.Zero)
+                        if (buffer != IntPtr.Zero)
                         {
                             // The struct is read from the buffer before the buffer is freed below.
-                            object structObject = Marshal.PtrToStructure(intPtr, typeof(NativeMethods.UNIVERSAL_NAME_INFO));
+                            object structObject = Marshal.PtrToStructure(buffer, typeof(NativeMethods.UNIVERSAL_NAME_INFO));
                             if (structObject != default)
                             {
                                 universalNameInfo = (NativeMethods.UNIVERSAL_NAME_INFO)structObject;
@@ -186,7 +186,7 @@ namespace MelsaRa.DiskStat.FileSystem
                         }
                     }
 
-                    Marshal.FreeHGlobal(intPtr);
+                    Marshal.FreeHGlobal(buffer);
                 }
             }
             catch

@@ -47,15 +47,15 @@ namespace MelsaRa.DiskStat.FileSystem
 			{
 				using (FileDatabase fileDatabase = new FileDatabase(fullPath))
 				{
-					foreach (VirtualDrive driveInfo in fileDatabase.FindVolumes())
+					foreach (VirtualDrive virtualDrive in fileDatabase.FindVolumes())
 					{
-						Internals.Log?.Debug(string.Format("VirtualDriveList: DateCreated={0}", driveInfo.DateCreated));
+						Internals.Log?.Debug(string.Format("VirtualDriveList: DateCreated={0}", virtualDrive.DateCreated));
 						// DatabasePath ties the drive to its file so later folder reads reopen the
 						// same scan.
-						driveInfo.DatabasePath = fullPath;
+						virtualDrive.DatabasePath = fullPath;
 						// Only the first volume in a database is returned; a database with no
 						// volumes gives null.
-						return driveInfo;
+						return virtualDrive;
 					}
 				}
 			}
