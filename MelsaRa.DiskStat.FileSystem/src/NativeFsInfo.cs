@@ -27,19 +27,18 @@ namespace MelsaRa.DiskStat.FileSystem
 			// FILETIME stores 64 bits as two int halves; the high half is shifted up 32 bits and
 			// the low half is cast to uint so that a set top bit is not sign-extended. For high 1
 			// and low -1 the tick count is 4294967296 + 4294967295 = 8589934591.
-			long val = findData.ftLastWriteTime.dwHighDateTime;
-			val <<= 32;
-			LastWriteTime = DateTime.FromFileTimeUtc(val + (uint)findData.ftLastWriteTime.dwLowDateTime);
+			long fileTime = findData.ftLastWriteTime.dwHighDateTime;
+			fileTime <<= 32;
+			LastWriteTime = DateTime.FromFileTimeUtc(fileTime + (uint)findData.ftLastWriteTime.dwLowDateTime);
 
-			val = findData.ftCreationTime.dwHighDateTime;
-			val <<= 32;
-			CreationTime = DateTime.FromFileTimeUtc(val + (uint)findData.ftCreationTime.dwLowDateTime);
+			fileTime = findData.ftCreationTime.dwHighDateTime;
+			fileTime <<= 32;
+			CreationTime = DateTime.FromFileTimeUtc(fileTime + (uint)findData.ftCreationTime.dwLowDateTime);
 		}
 
 		public NativeFsInfo(string path)
 		{
-			FileAttributes attributes = File.GetAttributes(path);
-			InitAttributes(attributes);
+			InitAttributes(File.GetAttributes(path));
 			CreationTime = File.GetCreationTimeUtc(path);
 			LastWriteTime = File.GetLastWriteTimeUtc(path);
 		}
