@@ -41,17 +41,17 @@ namespace MelsaRa.DiskStat.FileSystem
 		/// search.
 		/// </summary>
 		[DllImport("kernel32.dll")]
-		internal static extern bool FindClose(IntPtr hChangeHandle);
+		internal static extern bool FindClose(IntPtr hFindFile);
 
 		/// <summary>
-		/// dwBufferSize is the byte size of the struct passed for dirInfo, so the native side knows
-		/// how much it may write.
+		/// dwBufferSize is the byte size of the struct passed for lpFileInformation, so the native
+		/// side knows how much it may write.
 		/// </summary>
 		[DllImport("kernel32.dll", SetLastError = true)]
 		internal static extern bool GetFileInformationByHandleEx(
 			IntPtr hFile,
 			FILE_INFO_BY_HANDLE_CLASS infoClass,
-			out FILE_STANDARD_INFO dirInfo,
+			out FILE_STANDARD_INFO lpFileInformation,
 			uint dwBufferSize);
 
 		/// <summary>
