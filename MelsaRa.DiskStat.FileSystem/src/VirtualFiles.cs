@@ -98,7 +98,7 @@ namespace MelsaRa.DiskStat.FileSystem
 
 			if (memoryDatabase is not null && this.FolderID < 0)
 			{
-				this.FolderID = memoryDatabase.ReadFolder(this.Parent?.FullPath);
+				this.FolderID = memoryDatabase.ReadFolderID(this.Parent?.FullPath);
 				// The index restarts at 0 once the folder id is known, and each call then moves on
 				// by one.
 				this.FileIndex = 0;

@@ -41,7 +41,7 @@ namespace MelsaRa.DiskStat.FileSystem.Database
         /// Returns the folder id for a full path, with or without a trailing separator, or -1 when
         /// the path is not known.
         /// </summary>
-        public long ReadFolder(string fullPath)
+        public long ReadFolderID(string fullPath)
         {
             if (!string.IsNullOrEmpty(fullPath))
             {

@@ -149,7 +149,7 @@ namespace MelsaRa.DiskStat.WinApp.Logic
             while (folders.Count > 0)
             {
                 var folder = folders.Pop();
-                var folderID = database.ReadFolder(folder);
+                var folderID = database.ReadFolderID(folder);
                 VirtualFile entry;
                 for (int index = 0; (entry = database.ReadFile(folderID, index)) != null; index++)
                 {
