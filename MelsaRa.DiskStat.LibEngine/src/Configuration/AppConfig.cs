@@ -86,7 +86,7 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
         {
             try
             {
-                bool boAdd = false;
+                bool isNewConfig = false;
 
                 // Load user settings
                 if (!Load())
@@ -94,11 +94,11 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
                     Log?.Info("Configuration file does not exist, will now be created: {0}", ConfigFullPathFilename);
                     UserSettings.ExcludedFileObjects = GetDefaultExcludedFolders();
                     UserSettings.FileCategories = GetDefaultFileCategories();
-                    boAdd = true;
+                    isNewConfig = true;
                 }
 
                 // save only when the configuration was newly created
-                return boAdd ? Save(forceSave: boAdd) : true;
+                return isNewConfig ? Save(forceSave: isNewConfig) : true;
             }
             catch
             {
@@ -119,14 +119,14 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
 
                 if (LockedFile.WaitForFileToRead(ConfigFullPathFilename))
                 {
-                    using var sw = new FileStream(ConfigFullPathFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    using var stream = new FileStream(ConfigFullPathFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     var serializer = new XmlSerializer(typeof(Settings));
-                    var newSettings = (Settings)serializer.Deserialize(sw);
+                    var newSettings = (Settings)serializer.Deserialize(stream);
                     if (newSettings != null) Settings = newSettings;
                     // Rewinds and reads the same stream as raw text to see which sections were
                     // present; a missing section gets the built-in defaults.
-                    sw.Seek(0, SeekOrigin.Begin);
-                    using (var sr = new StreamReader(sw))
+                    stream.Seek(0, SeekOrigin.Begin);
+                    using (var sr = new StreamReader(stream))
                     {
                         // Spaces are removed before the test. An empty element still counts as
                         // present, so a list the user emptied stays empty.
@@ -142,7 +142,7 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
                             UserSettings.FileCategories = GetDefaultFileCategories();
                         }
                     }
-                    sw.Close();
+                    stream.Close();
 
                     return true;
                 }
@@ -173,22 +173,22 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
             get
             {
                 // Computed once and cached for the lifetime of the process.
-                if (_workingFolderAtStartup == null)
+                if (_localAppDataFolder == null)
                 {
-                    _workingFolderAtStartup = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                    _workingFolderAtStartup = FileOps.PathCombine(_workingFolderAtStartup, $"\\{Company.CompanyName}\\{Product.Name}\\");
-                    if (_workingFolderAtStartup.Substring(_workingFolderAtStartup.Length - 1) != "\\")
+                    _localAppDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                    _localAppDataFolder = FileOps.PathCombine(_localAppDataFolder, $"\\{Company.CompanyName}\\{Product.Name}\\");
+                    if (_localAppDataFolder.Substring(_localAppDataFolder.Length - 1) != "\\")
                     {
                         // Ensures a trailing backslash so a file name can be appended.
-                        _workingFolderAtStartup = FileOps.PathCombine(_workingFolderAtStartup, "\\");
+                        _localAppDataFolder = FileOps.PathCombine(_localAppDataFolder, "\\");
                     }
                 }
 
-                return _workingFolderAtStartup;
+                return _localAppDataFolder;
             }
         }
 
-        private static string? _workingFolderAtStartup = null;
+        private static string? _localAppDataFolder = null;
 
         /// <summary>
         /// Sets a public property by name through reflection; returns false when no such property

@@ -122,7 +122,7 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
             {
                 foreach (var arg in args)
                 {
-                    var lcArg = arg.ToUpperInvariant();
+                    var upperArg = arg.ToUpperInvariant();
                     if (AppStart.GetArgument(arg, PARAMETER_BACKGROUND))
                     {
                         Param.StartInBackground = true;
@@ -131,9 +131,9 @@ namespace MelsaRa.DiskStat.LibEngine.Configuration
                     {
                         Param.BackupInBackground = true;
                     }
-                    else if (lcArg.IndexOf(PARAMETER_LANGUAGE, StringComparison.InvariantCultureIgnoreCase) >= 0)
+                    else if (upperArg.IndexOf(PARAMETER_LANGUAGE, StringComparison.InvariantCultureIgnoreCase) >= 0)
                     {
-                        var langCodeFullParam = lcArg.Split(':');
+                        var langCodeFullParam = upperArg.Split(':');
                         Param.LangCode = langCodeFullParam[1];
                         if (String.IsNullOrEmpty(Param.LangCode)) ret = false;
                     }
