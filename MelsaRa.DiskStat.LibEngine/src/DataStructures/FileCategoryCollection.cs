@@ -103,10 +103,10 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
             // Searches the user's categories, not this instance. The first category in list order
             // wins, and a path, file or extension match is enough: C:\Windows\x.exe goes to
             // System, not Application.
-            var c = AppConfig.UserSettings.FileCategories.Find(p => p.IsPathMatching(fullname) ||
+            var category = AppConfig.UserSettings.FileCategories.Find(p => p.IsPathMatching(fullname) ||
                                                                     (isFile && p.IsFileMatching(fullname)) ||
                                                                     p.IsFileExtensionMatching(extension));
-            return (c != null) ? c : DefaultCategory;
+            return (category != null) ? category : DefaultCategory;
         }
     }
 }

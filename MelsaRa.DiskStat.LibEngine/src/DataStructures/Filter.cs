@@ -265,19 +265,19 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
             }
 
             text = "";
-            string tempStr = originalText;
+            string remainingText = originalText;
 
             int index;
-            while (tempStr != null && (index = tempStr.IndexOf(pattern, StringComparison.CurrentCultureIgnoreCase)) != -1)
+            while (remainingText != null && (index = remainingText.IndexOf(pattern, StringComparison.CurrentCultureIgnoreCase)) != -1)
             {
-                text += tempStr.Substring(0, index);     // copy till found
+                text += remainingText.Substring(0, index);     // copy till found
                 text += "<hl>";                          // add <hl> string
-                text += tempStr.Substring(index, pattern.Length);
+                text += remainingText.Substring(index, pattern.Length);
                 text += "</hl>";
                 // Matches do not overlap, because the search resumes after the end of each match.
-                tempStr = tempStr.Substring(index + pattern.Length);
+                remainingText = remainingText.Substring(index + pattern.Length);
             }
-            text += tempStr;
+            text += remainingText;
             return text;
         }
     }

@@ -64,16 +64,16 @@ namespace MelsaRa.DiskStat.LibEngine.Engine
                 using var registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(HKCU_OneDriveKey, false);
                 if (registryKey != null)
                 {
-                    foreach (string sKey in registryKey.GetSubKeyNames())
+                    foreach (string accountName in registryKey.GetSubKeyNames())
                     {
-                        using var accountKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey($@"{HKCU_OneDriveKey}\{sKey}", false);
+                        using var accountKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey($@"{HKCU_OneDriveKey}\{accountName}", false);
                         if (accountKey != null)
                         {
                             // Accounts without a UserFolder value are skipped.
-                            var key = accountKey.GetValue("UserFolder");
-                            if (key != null)
+                            var userFolder = accountKey.GetValue("UserFolder");
+                            if (userFolder != null)
                             {
-                                folderCollection.Add(GetPathWithWildcard((string)key));
+                                folderCollection.Add(GetPathWithWildcard((string)userFolder));
                             }
                         }
                     }
