@@ -30,8 +30,7 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
         public object Clone()
         {
             // Shallow copy: the Extensions, Paths and Files lists are shared with the original.
-            var clone = (FileCategory)MemberwiseClone();
-            return clone;
+            return MemberwiseClone();
         }
 
         public bool IsFileExtensionMatching(string fileExtension)

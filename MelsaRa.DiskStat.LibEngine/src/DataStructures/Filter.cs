@@ -208,8 +208,7 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
         public object Clone()
         {
             // Shallow copy; the FileCategory instance is shared.
-            var clone = (Filter)this.MemberwiseClone();
-            return clone;
+            return this.MemberwiseClone();
         }
 
         public override string ToString()
