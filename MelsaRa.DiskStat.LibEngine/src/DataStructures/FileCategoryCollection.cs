@@ -104,8 +104,8 @@ namespace MelsaRa.DiskStat.LibEngine.DataStructures
             // wins, and a path, file or extension match is enough: C:\Windows\x.exe goes to
             // System, not Application.
             var category = AppConfig.UserSettings.FileCategories.Find(p => p.IsPathMatching(fullname) ||
-                                                                    (isFile && p.IsFileMatching(fullname)) ||
-                                                                    p.IsFileExtensionMatching(extension));
+                                                                           (isFile && p.IsFileMatching(fullname)) ||
+                                                                           p.IsFileExtensionMatching(extension));
             return (category != null) ? category : DefaultCategory;
         }
     }
