@@ -94,8 +94,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 DefaultFont = "Segoe UI",
                 DefaultFontSize = Compact ? 12 : 14,
             };
-            double maxX = 0;
-            double lastValue = 0;
+            double firstX = 0;
+            double lastX = 0;
             double maxY = 0;
             foreach (var overallUsedSpaceStat in usedSpaceStats)
             {
@@ -117,15 +117,14 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 };
                 series.Points.AddRange(dataValues);
                 plotModel.Series.Add(series);
-                // Despite its name, this holds the date of the first sample, the left edge of
-                // every horizontal line.
-                maxX = dataValues[0].X;
-                lastValue = dataValues[dataValues.Count - 1].X;
+                // The date of the first sample, the left edge of every horizontal line.
+                firstX = dataValues[0].X;
+                lastX = dataValues[dataValues.Count - 1].X;
             }
 
             // Nudges the label right of the first date by 0.05 percent of its axis value; 45,000
             // moves to 45,022.5, about 22 days.
-            var pos = new DataPoint(maxX * 1.0005, totalSize / scaleFactor);
+            var pos = new DataPoint(firstX * 1.0005, totalSize / scaleFactor);
 
             ExtrapolationResult result = Extrapolate(usedSpaceStats, dataValuesList, totalSize / scaleFactor);
             // Only a non-empty projection moves the right edge of the lines and supplies maxY, the
@@ -133,7 +132,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
             if(result != null && result.ExtrapolatedSeries != null && result.ExtrapolatedSeries.Points.Count > 0)
             {
                 plotModel.Series.Add(result.ExtrapolatedSeries);
-                lastValue = result.ExtrapolatedSeries.Points[result.ExtrapolatedSeries.Points.Count - 1].X;
+                lastX = result.ExtrapolatedSeries.Points[result.ExtrapolatedSeries.Points.Count - 1].X;
                 maxY = result.ExtrapolatedSeries.Points[result.ExtrapolatedSeries.Points.Count - 1].Y;
             }
 
@@ -143,8 +142,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 {
                     Color = ChartHelpers.HorizontalLineColor,
                     LineStyle = LineStyle.Solid,
-                    MinimumX = maxX,
-                    MaximumX = lastValue,
+                    MinimumX = firstX,
+                    MaximumX = lastX,
                     Y = totalSize / scaleFactor,
                     Type = LineAnnotationType.Horizontal,
                     Text = Properties.Resources.UsedSpaceChartControl_DriveTotalSize,
@@ -161,14 +160,14 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 {
                     Color = ChartHelpers.HorizontalLineColor,
                     LineStyle = LineStyle.Dash,
-                    MinimumX = maxX,
-                    MaximumX = lastValue,
+                    MinimumX = firstX,
+                    MaximumX = lastX,
                     Y = usedSpace / scaleFactor,
                     Type = LineAnnotationType.Horizontal,
                     Text = Properties.Resources.UsedSpaceChartControl_DriveUsedSize,
                     TextVerticalAlignment = OxyPlot.VerticalAlignment.Top,
                     TextHorizontalAlignment = OxyPlot.HorizontalAlignment.Left,
-                    TextPosition = new DataPoint(maxX * 1.0005, usedSpace / scaleFactor)
+                    TextPosition = new DataPoint(firstX * 1.0005, usedSpace / scaleFactor)
                 };
                 plotModel.Annotations.Add(line);
             }
@@ -182,8 +181,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                 {
                     Color = ChartHelpers.HorizontalLineColor,
                     LineStyle = LineStyle.Dash,
-                    MinimumX = maxX,
-                    MaximumX = lastValue,
+                    MinimumX = firstX,
+                    MaximumX = lastX,
                     Y = maxY,
                     Type = LineAnnotationType.Horizontal,
                     TextVerticalAlignment = OxyPlot.VerticalAlignment.Bottom
@@ -195,7 +194,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                     Text = result?.AnnotationText,
                     TextColor = ChartHelpers.TextColor,
                     StrokeThickness = 0,
-                    TextPosition = new DataPoint(maxX + (lastValue - maxX)/2, (totalSize * 1.1) / scaleFactor / 2),
+                    TextPosition = new DataPoint(firstX + (lastX - firstX)/2, (totalSize * 1.1) / scaleFactor / 2),
                     TextVerticalAlignment = OxyPlot.VerticalAlignment.Middle,
                     TextHorizontalAlignment = OxyPlot.HorizontalAlignment.Center,
                 };
@@ -296,9 +295,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
             if (!capacityReached)
             {
                 // Counted, as the projected series is, from the newest sample.
-                var maxExtrapolatedValue = start.AddDays(extraPolatedDays);
+                var maxExtrapolatedDate = start.AddDays(extraPolatedDays);
                 annotationText = String.Format(Properties.Resources.UsedSpaceChartControl_CapacityLimitInTheFuture_Text, extraPolatedDays,
-                    start.ToString("D"), maxExtrapolatedValue.ToString("D"));
+                    start.ToString("D"), maxExtrapolatedDate.ToString("D"));
             }
 
             var result = new AreaSeries

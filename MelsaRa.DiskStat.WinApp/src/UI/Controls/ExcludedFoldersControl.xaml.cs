@@ -106,10 +106,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
     private void UpdateFoldersButtons()
     {
-      long selectedItems = DataGrid.SelectedItems.Count;
+      long selectedCount = DataGrid.SelectedItems.Count;
       // Edit and Remove need at least one selected row.
-      Edit.IsEnabled = selectedItems >= 1;
-      Remove.IsEnabled = selectedItems >= 1;
+      Edit.IsEnabled = selectedCount >= 1;
+      Remove.IsEnabled = selectedCount >= 1;
       AddFolder.IsEnabled = true;
     }
 

@@ -99,10 +99,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
                 // grid's selection stays untouched until Update rebuilds the list.
                 foreach (var selectedItem in DataGrid.SelectedItems)
                 {
-                    var selectedFolder = (FileCategoryVM)selectedItem;
-                    if (selectedFolder.FileCategory != null)
+                    var selectedCategory = (FileCategoryVM)selectedItem;
+                    if (selectedCategory.FileCategory != null)
                     {
-                        UserSettings?.FileCategories.Remove(selectedFolder.FileCategory);
+                        UserSettings?.FileCategories.Remove(selectedCategory.FileCategory);
                     }
                 }
                 Update();

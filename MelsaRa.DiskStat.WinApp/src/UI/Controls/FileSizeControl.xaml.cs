@@ -26,7 +26,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         /// Threshold choices in bytes. Index i in this list matches combo item i, e.g. index 3 is 1
         /// * 1024 * 1024 = 1048576 bytes. Zero means no threshold.
         /// </summary>
-        private readonly List<long> FileSizeN =
+        private readonly List<long> FileSizes =
         [
             0,
             100 * KByte,
@@ -59,7 +59,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
         {
             UpdatingSettings = true;
             var index = 0;
-            foreach (var fileSizeItem in FileSizeN)
+            foreach (var fileSizeItem in FileSizes)
             {
                 if (bytes == fileSizeItem)
                 {
@@ -76,7 +76,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             UpdatingSettings = true;
             FileSizeCombo.Items.Clear();
 
-            foreach (var fileSizeItem in FileSizeN)
+            foreach (var fileSizeItem in FileSizes)
             {
                 FileSizeCombo.Items.Add(fileSizeItem == 0 ? Properties.Resources.FileSizeControl_NotDefined : MelsaRa.Shared.Lib.UI.Converter.Converter.ConvertBytes((ulong)fileSizeItem, 2, true));
             }
@@ -91,8 +91,8 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             if (!UpdatingSettings)
             {
                 // Maps the combo index back to bytes. This relies on the items being added in the
-                // same order as FileSizeN.
-                UpdateSettingsCallback?.Invoke(FileSizeN[FileSizeCombo.SelectedIndex]);
+                // same order as FileSizes.
+                UpdateSettingsCallback?.Invoke(FileSizes[FileSizeCombo.SelectedIndex]);
             }
         }
     }

@@ -135,13 +135,13 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
             if (files!=null)
             {
-                var _files = new List<string>();
+                var matchingFiles = new List<string>();
 
                 foreach (var f in files)
                     if (f.StartsWith(txt, StringComparison.CurrentCultureIgnoreCase))
-                        _files.Add(f);
+                        matchingFiles.Add(f);
 
-                NavigationBarInput.ItemsSource = _files;
+                NavigationBarInput.ItemsSource = matchingFiles;
                 NavigationBarInput.PopulateComplete();
             }
         }

@@ -64,9 +64,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
         {
             UpdateDataGridMarkAllHeaders();
         }
-        protected bool FilterItem(object e)
+        protected bool FilterItem(object item)
         {
-            return e is FileObject p && p.CheckFilterCurrentFolderOnly;
+            return item is FileObject fileObject && fileObject.CheckFilterCurrentFolderOnly;
         }
     }
 }

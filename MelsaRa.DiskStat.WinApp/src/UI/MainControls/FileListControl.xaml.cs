@@ -48,10 +48,10 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             DataGrid_MarkAllCheckBox.DataContext = DataContext;
         }
 
-        protected bool FilterItem(object e)
+        protected bool FilterItem(object item)
         {
             // Only FileObjects that pass CheckFilter are listed.
-            return e is FileObject p && p.CheckFilter;
+            return item is FileObject fileObject && fileObject.CheckFilter;
         }
     }
 }

@@ -102,9 +102,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
         /// <summary>
         /// Non-FileObject items are always hidden.
         /// </summary>
-        protected bool FilterItem(object e)
+        protected bool FilterItem(object item)
         {
-            FileObject fileObject = e as FileObject;
+            FileObject fileObject = item as FileObject;
             return fileObject != null && fileObject.CheckFilterCurrentFolderOnly;
         }
     }

@@ -106,9 +106,9 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
         /// <summary>
         /// Items that are not FileObjects are always filtered out.
         /// </summary>
-        protected bool FilterItem(object e)
+        protected bool FilterItem(object item)
         {
-            FileObject fileObject = e as FileObject;
+            FileObject fileObject = item as FileObject;
             return fileObject != null && fileObject.CheckFilterCurrentFolderOnly;
         }
     }
