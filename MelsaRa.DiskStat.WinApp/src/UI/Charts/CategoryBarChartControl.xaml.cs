@@ -97,14 +97,14 @@ namespace MelsaRa.DiskStat.WinApp.UI.Charts
                     continue;
                 var barItem = new OxyPlot.Series.BarItem()
                 {
-                    Value = stat.SizeOnDisk / (double)scale,
+                    Value = stat.SizeOnDisk / scale,
                     Color = OxyPlot.OxyColor.FromArgb(stat.IsCloud ? (byte)128 : (byte)255, clr.Value.R, clr.Value.G, clr.Value.B),
                 };
                 bars.Items.Add(barItem);
             }
 
             // Round axis
-            maxSize = (long)Math.Ceiling((double)maxSize * 1.25 / scale); // Spacing for title
+            maxSize = (long)Math.Ceiling(maxSize * 1.25 / scale); // Spacing for title
 
             // Add Bar series:
             plotModel.Series.Add(bars);

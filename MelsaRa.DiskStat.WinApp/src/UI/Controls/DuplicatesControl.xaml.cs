@@ -35,7 +35,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
         private static void OnBoundDataContextChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            if ((sender as DuplicatesControl) is DuplicatesControl control)
+            if (sender is DuplicatesControl control)
             {
                 control.UpdateDataContext();
             }

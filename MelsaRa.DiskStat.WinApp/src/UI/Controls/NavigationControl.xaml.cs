@@ -236,7 +236,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
                 button.ContextMenu.IsEnabled = true;
                 // Anchored to the clicked button and placed below it, so it drops down like a
                 // menu.
-                button.ContextMenu.PlacementTarget = sender as Button;
+                button.ContextMenu.PlacementTarget = button;
                 button.ContextMenu.Placement = PlacementMode.Bottom;
                 button.ContextMenu.IsOpen = true;
             }

@@ -146,8 +146,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
         private static void OnVisibilityChangedCallBack(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            var pe = sender as ScanProgressControl;
-            pe?.UpdateVisibility();
+            (sender as ScanProgressControl)?.UpdateVisibility();
         }
 
         #endregion

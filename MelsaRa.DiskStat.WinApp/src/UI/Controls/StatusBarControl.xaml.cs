@@ -124,7 +124,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
 
                 MarkedItemsText.Text = $"{Properties.Resources.StatusBar_ItemsMarked} {combination}";
 
-                var size = (long)FileObject.MarkedFilesSize;
+                var size = FileObject.MarkedFilesSize;
 
                 // A zero size hides both the size and its separator, so no lone separator is left.
                 if (size > 0)

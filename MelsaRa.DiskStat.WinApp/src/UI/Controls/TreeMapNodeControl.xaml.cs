@@ -117,7 +117,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.Controls
             if (fileObject.Children != null)
             {
                 // Largest first, so the biggest child takes the first row or column.
-                foreach (var child in @fileObject.Children.OrderByDescending(p => p.SizeOnDisk))
+                foreach (var child in fileObject.Children.OrderByDescending(p => p.SizeOnDisk))
                 {
                     var childSize = child?.SizeOnDisk ?? 0;
                     if (childSize != 0)

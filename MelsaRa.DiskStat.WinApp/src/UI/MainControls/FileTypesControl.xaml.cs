@@ -47,7 +47,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             var fileObject = (DataContext as FileObject);
             if (fileObject?.FileTypeStats != null)
             {
-                using (var c = new WaitCursor())
+                using (new WaitCursor())
                 {
                     foreach (var fileObjectType in fileObject.FileTypeStats)
                     {
@@ -72,7 +72,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             var fileObject = (DataContext as FileObject);
             if (fileObject?.FileTypeStats != null)
             {
-                using (var c = new WaitCursor())
+                using (new WaitCursor())
                 {
                     foreach (var fileObjectType in fileObject.FileTypeStats)
                     {
@@ -94,7 +94,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             var fileObjectType = (sender as FrameworkElement)?.DataContext as FileObjectType;
             if (fileObjectType != null)
             {
-                using (var c = new WaitCursor())
+                using (new WaitCursor())
                 {
                     fileObjectType.Marked = true;
                     // DataContext may be something other than a FileObject, in which case null is
@@ -111,7 +111,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
             var fileObjectType = (sender as FrameworkElement)?.DataContext as FileObjectType;
             if (fileObjectType != null)
             {
-                using (var c = new WaitCursor())
+                using (new WaitCursor())
                 {
                     fileObjectType.Marked = false;
                     fileObjectType.MarkAll((DataContext as FileObject), false);

@@ -33,8 +33,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 return fileObjectCollection;
             }
 
-            System.Collections.IEnumerable largestFilesCollection = new FileObjectCollection(((FileObjectCollection)fileObjectCollection).OrderByDescending(p => p.SizeOnDisk).Take(10));
-            return largestFilesCollection;
+            return new FileObjectCollection(((FileObjectCollection)fileObjectCollection).OrderByDescending(p => p.SizeOnDisk).Take(10));
         }
 
         public LargestFilesControl()

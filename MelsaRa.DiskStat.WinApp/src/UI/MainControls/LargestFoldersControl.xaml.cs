@@ -36,8 +36,7 @@ namespace MelsaRa.DiskStat.WinApp.UI.MainControls
                 return fileObjectCollection;
             }
 
-            System.Collections.IEnumerable largestFilesCollection = new FileObjectCollection(((FileObjectCollection)fileObjectCollection).OrderByDescending(p => p.FolderSizeOnDiskWithoutSubfolders).Take(10));
-            return largestFilesCollection;
+            return new FileObjectCollection(((FileObjectCollection)fileObjectCollection).OrderByDescending(p => p.FolderSizeOnDiskWithoutSubfolders).Take(10));
         }
 
         public LargestFoldersControl()
